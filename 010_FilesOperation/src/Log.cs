@@ -1,0 +1,15 @@
+namespace FilesOperation
+{
+    /// <summary>
+    /// 同 Common.Log（两个名字各在一个程序集里）
+    /// </summary>
+    public class Log : Common.Log
+    {
+        public static new Log GetIns()
+        {
+            return ins ?? (ins = new Log());
+        }
+
+        private static Log ins;
+    }
+}
