@@ -126,7 +126,8 @@ namespace BucketFrequency.Common
             {
                 UriBuilder uri = new UriBuilder(Assembly.GetExecutingAssembly().CodeBase);
                 string path = System.IO.Path.GetDirectoryName(Uri.UnescapeDataString(uri.Path));
-                return path.Substring(0, path.LastIndexOf(@"\"));
+                // 截到最后一个目录分隔符（Windows 为 \，Linux/Mono 为 /）
+                return path.Substring(0, path.LastIndexOf(System.IO.Path.DirectorySeparatorChar));
             }
         }
     }

@@ -1,0 +1,416 @@
+// Stand-in for SQL Server (not the real server): runs the rewritten statements of one client
+// connection on PostgreSQL (one PostgreSQL connection each), keeps its transaction, runs the
+// stored procedures, and types the result columns the way SQL Server would send them.
+using System.Collections.Concurrent;
+using System.Numerics;
+using Npgsql;
+using NpgsqlTypes;
+
+namespace SqlServerStandIn;
+
+enum TT { Int, Bit, Float, Decimal, DateTime, Guid, NVarChar }
+
+sealed class Col
+{
+    public string Name; public TT Type; public int Size; public byte Prec, Scale;
+}
+
+/// <summary>Where results go (the TDS reply, or nowhere for the database scripts).</summary>
+interface ISink
+{
+    void Result(Col[] cols, List<object[]> rows);
+    void Count(long n);
+    void Done();
+}
+
+sealed class NullSink : ISink
+{
+    public void Result(Col[] cols, List<object[]> rows) { }
+    public void Count(long n) { }
+    public void Done() { }
+}
+
+sealed class Engine : IDisposable
+{
+    public static string PgConnString;
+    static readonly ConcurrentDictionary<string, string> Catalog = new();   // lower -> name as CREATE TABLE wrote it
+    static readonly ConcurrentDictionary<string, string> Procs = new();     // lower -> CREATE PROCEDURE text
+    static volatile HashSet<(uint, short)> BitCols = new();
+
+    NpgsqlConnection pg;
+    NpgsqlTransaction tx;
+    public bool InTransaction => tx != null;
+
+    NpgsqlConnection Conn
+    {
+        get
+        {
+            if (pg == null || pg.State != System.Data.ConnectionState.Open)
+            {
+                pg?.Dispose();
+                pg = new NpgsqlConnection(PgConnString);
+                pg.Open();
+                tx = null;
+            }
+            return pg;
+        }
+    }
+
+    public void Dispose() { try { tx?.Rollback(); } catch { } pg?.Dispose(); }
+
+    /// <summary>Between requests outside a transaction the PostgreSQL connection goes back to the pool.</summary>
+    public void Idle()
+    {
+        if (tx == null && pg != null) { pg.Dispose(); pg = null; }
+    }
+
+    // ---------------------------------------------------------------- start-up
+    const string Bootstrap = @"
+CREATE SCHEMA tsql;
+CREATE DOMAIN tsql.tbit AS smallint;
+CREATE TABLE tsql.names (lname text PRIMARY KEY, name text NOT NULL);
+CREATE TABLE tsql.procs (name text PRIMARY KEY, body text NOT NULL);
+CREATE FUNCTION tsql.getdate() RETURNS timestamp(3) LANGUAGE sql VOLATILE AS 'SELECT localtimestamp(3)';
+CREATE FUNCTION tsql.newid() RETURNS uuid LANGUAGE sql VOLATILE AS 'SELECT gen_random_uuid()';
+CREATE FUNCTION tsql.len(text) RETURNS integer LANGUAGE sql IMMUTABLE AS 'SELECT length(rtrim($1))';
+CREATE FUNCTION tsql.year(timestamp) RETURNS integer LANGUAGE sql IMMUTABLE AS 'SELECT extract(year FROM $1)::integer';
+CREATE FUNCTION tsql.month(timestamp) RETURNS integer LANGUAGE sql IMMUTABLE AS 'SELECT extract(month FROM $1)::integer';
+CREATE FUNCTION tsql.day(timestamp) RETURNS integer LANGUAGE sql IMMUTABLE AS 'SELECT extract(day FROM $1)::integer';
+CREATE OPERATOR tsql.+ (LEFTARG = text, RIGHTARG = text, FUNCTION = textcat);
+CREATE FUNCTION tsql.tn_eq(text, numeric) RETURNS boolean LANGUAGE sql IMMUTABLE AS 'SELECT $1::numeric = $2';
+CREATE FUNCTION tsql.nt_eq(numeric, text) RETURNS boolean LANGUAGE sql IMMUTABLE AS 'SELECT $1 = $2::numeric';
+CREATE FUNCTION tsql.tn_ne(text, numeric) RETURNS boolean LANGUAGE sql IMMUTABLE AS 'SELECT $1::numeric <> $2';
+CREATE FUNCTION tsql.nt_ne(numeric, text) RETURNS boolean LANGUAGE sql IMMUTABLE AS 'SELECT $1 <> $2::numeric';
+CREATE OPERATOR tsql.= (LEFTARG = text, RIGHTARG = numeric, FUNCTION = tsql.tn_eq);
+CREATE OPERATOR tsql.= (LEFTARG = numeric, RIGHTARG = text, FUNCTION = tsql.nt_eq);
+CREATE OPERATOR tsql.<> (LEFTARG = text, RIGHTARG = numeric, FUNCTION = tsql.tn_ne);
+CREATE OPERATOR tsql.<> (LEFTARG = numeric, RIGHTARG = text, FUNCTION = tsql.nt_ne);
+";
+
+    /// <summary>Creates the database when it is missing and applies Database/*.sql to it; loads names and procedures.</summary>
+    public static void Start(string scripts)
+    {
+        var b = new NpgsqlConnectionStringBuilder(PgConnString);
+        string db = b.Database;
+        b.Database = "postgres";
+        bool created = false;
+        using (var c = new NpgsqlConnection(b.ConnectionString))
+        {
+            c.Open();
+            using var q = new NpgsqlCommand("SELECT 1 FROM pg_database WHERE datname = $1", c);
+            q.Parameters.Add(new NpgsqlParameter { Value = db });
+            if (q.ExecuteScalar() == null)
+            {
+                new NpgsqlCommand("CREATE DATABASE \"" + db + "\" TEMPLATE template0 ENCODING 'UTF8'", c).ExecuteNonQuery();
+                created = true;
+            }
+        }
+        if (created)
+        {
+            using (var c = new NpgsqlConnection(PgConnString)) { c.Open(); new NpgsqlCommand(Bootstrap, c).ExecuteNonQuery(); }
+            Console.WriteLine("created database " + db);
+        }
+        Load();
+        if (!created) return;
+        using var e = new Engine();
+        foreach (var f in Directory.GetFiles(scripts, "*.sql").OrderBy(x => Path.GetFileName(x), StringComparer.Ordinal))
+        {
+            int n = 0, bad = 0;
+            foreach (var batch in Rewriter.SplitGo(File.ReadAllText(f)))
+            {
+                n++;
+                try { e.RunBatch(batch, null, new NullSink()); }
+                catch (Exception ex) { bad++; Console.WriteLine($"script error: {Path.GetFileName(f)} batch {n}: {ex.Message}"); }
+            }
+            Console.WriteLine($"applied {Path.GetFileName(f)}: {n} batches, {bad} failed");
+        }
+    }
+
+    static void Load()
+    {
+        using var c = new NpgsqlConnection(PgConnString);
+        c.Open();
+        using (var rd = new NpgsqlCommand("SELECT lname, name FROM tsql.names", c).ExecuteReader())
+            while (rd.Read()) Catalog[rd.GetString(0)] = rd.GetString(1);
+        using (var rd = new NpgsqlCommand("SELECT name, body FROM tsql.procs", c).ExecuteReader())
+            while (rd.Read()) Procs[rd.GetString(0)] = rd.GetString(1);
+        LoadBits(c);
+    }
+
+    static void LoadBits(NpgsqlConnection c)
+    {
+        var set = new HashSet<(uint, short)>();
+        using var rd = new NpgsqlCommand("SELECT a.attrelid::oid, a.attnum FROM pg_attribute a JOIN pg_type t ON t.oid = a.atttypid WHERE t.typname = 'tbit' AND NOT a.attisdropped", c).ExecuteReader();
+        while (rd.Read()) set.Add((rd.GetFieldValue<uint>(0), rd.GetInt16(1)));
+        BitCols = set;
+    }
+
+    // ---------------------------------------------------------------- requests
+    /// <summary>Runs a batch; values holds the @parameters of sp_executesql (or null).</summary>
+    public void RunBatch(string text, Dictionary<string, object> values, ISink sink)
+    {
+        foreach (var st in Rewriter.SplitStatements(Rewriter.Tokenize(text)))
+        {
+            if (st.Count == 1 && st[0].K == K.Word && !st[0].Is("select") && Procs.ContainsKey(st[0].T.ToLowerInvariant()))
+                st.Insert(0, new Tok(K.Word, "EXEC")); // a batch may start with a procedure name alone
+            var s = Rewriter.Rewrite(st);
+            switch (s.Kind)
+            {
+                case SK.Noop: break;
+                case SK.Exec: RunProc(s.ProcName, s.Args.Select(a => Arg(a, values)).ToList(), sink); break;
+                case SK.CreateProc: SaveProc(st, sink); break;
+                case SK.DropProc:
+                    Execute("DELETE FROM tsql.procs WHERE name = $1", s.ProcName.ToLowerInvariant());
+                    Procs.TryRemove(s.ProcName.ToLowerInvariant(), out _);
+                    sink.Done(); break;
+                default: Execute(s, values, sink); break;
+            }
+        }
+    }
+
+    void SaveProc(List<Tok> st, ISink sink)
+    {
+        string text = string.Join(" ", st.Select(Tsql));
+        var p = Rewriter.ParseProc(text); // checks it parses
+        Execute("INSERT INTO tsql.procs (name, body) VALUES ($1, $2) ON CONFLICT (name) DO UPDATE SET body = excluded.body", p.Name.ToLowerInvariant(), text);
+        Procs[p.Name.ToLowerInvariant()] = text;
+        sink.Done();
+    }
+
+    static string Tsql(Tok k) => k.K switch
+    {
+        K.Str => "N'" + k.T.Replace("'", "''") + "'",
+        K.QId => "[" + k.T.Replace("]", "]]") + "]",
+        _ => k.T
+    };
+
+    /// <summary>A procedure argument: (name or null, value); value is a literal, NULL, DEFAULT or a parameter.</summary>
+    static (string, object) Arg(List<Tok> a, Dictionary<string, object> values)
+    {
+        string name = null;
+        if (a.Count > 2 && a[0].K == K.Param && a[1].IsOp("=")) { name = a[0].T; a = a.GetRange(2, a.Count - 2); }
+        if (a.Count > 1 && (a[^1].Is("output") || a[^1].Is("out"))) a = a.GetRange(0, a.Count - 1);
+        return (name, Value(a, values));
+    }
+
+    static readonly object Default = new();
+
+    static object Value(List<Tok> a, Dictionary<string, object> values)
+    {
+        bool neg = a.Count == 2 && a[0].IsOp("-");
+        if (neg || a.Count == 2 && a[0].IsOp("+")) a = a.GetRange(1, 1);
+        if (a.Count != 1) throw Rewriter.Unsupported("expressions as procedure arguments");
+        var k = a[0];
+        switch (k.K)
+        {
+            case K.Str: return k.T;
+            case K.Num:
+                string n = (neg ? "-" : "") + k.T;
+                if (int.TryParse(n, out int i)) return i;
+                if (long.TryParse(n, out long l)) return l;
+                return decimal.Parse(n, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture);
+            case K.Param:
+                if (values != null && values.TryGetValue(k.T, out var v)) return v;
+                throw new TsqlError($"Must declare the scalar variable \"{k.T}\".", 137);
+            default:
+                if (k.Is("null")) return DBNull.Value;
+                if (k.Is("default")) return Default;
+                throw Rewriter.Unsupported("the procedure argument " + k.T);
+        }
+    }
+
+    /// <summary>Runs a stored procedure (EXEC p ..., or an RPC by name) with its arguments in order or by @name.</summary>
+    public void RunProc(string name, List<(string name, object value)> args, ISink sink)
+    {
+        string key = name.Split('.').Last().Trim('[', ']').ToLowerInvariant();
+        if (!Procs.TryGetValue(key, out var text))
+            throw new TsqlError($"Could not find stored procedure '{name}'.", 2812);
+        var p = Rewriter.ParseProc(text);
+        var values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+        var types = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        for (int i = 0; i < args.Count; i++)
+        {
+            int at = args[i].name == null ? i : p.Params.FindIndex(x => x.name.Equals(args[i].name, StringComparison.OrdinalIgnoreCase));
+            if (at < 0 || at >= p.Params.Count)
+                throw new TsqlError(args[i].name == null ? $"Procedure or function {p.Name} has too many arguments specified." : $"{args[i].name} is not a parameter for procedure {p.Name}.", 8144);
+            if (args[i].value != Default) values[p.Params[at].name] = args[i].value;
+        }
+        foreach (var (pn, ty, def) in p.Params)
+        {
+            types[pn] = ty;
+            if (!values.ContainsKey(pn))
+            {
+                if (def == null) throw new TsqlError($"Procedure or function '{p.Name}' expects parameter '{pn}', which was not supplied.", 201);
+                values[pn] = Value(def, null);
+            }
+        }
+        foreach (var st in Rewriter.SplitStatements(p.Body))
+        {
+            var s = Rewriter.Rewrite(st, types);
+            if (s.Kind == SK.Noop) continue;
+            if (s.Kind != SK.Sql) throw Rewriter.Unsupported("EXEC or CREATE inside a procedure");
+            Execute(s, values, sink);
+        }
+    }
+
+    // ---------------------------------------------------------------- transactions
+    public void Begin(System.Data.IsolationLevel iso)
+    {
+        if (tx != null) throw new TsqlError("The stand-in does not nest transactions.", 50002);
+        tx = Conn.BeginTransaction(iso);
+    }
+    public void Commit() { tx?.Commit(); tx = null; }
+    public void Rollback() { try { tx?.Rollback(); } catch (NpgsqlException) { } tx = null; }
+    public void Save(string name) => tx?.Save(name);
+    public void RollbackTo(string name) => tx?.Rollback(name);
+
+    // ---------------------------------------------------------------- statements
+    void Execute(string sql, params object[] args)
+    {
+        using var cmd = new NpgsqlCommand(sql, Conn, tx);
+        foreach (var a in args) cmd.Parameters.Add(new NpgsqlParameter { Value = a });
+        cmd.ExecuteNonQuery();
+    }
+
+    void Execute(Stmt s, Dictionary<string, object> values, ISink sink)
+    {
+        using var cmd = new NpgsqlCommand(s.Sql, Conn, tx);
+        foreach (var p in s.Params)
+        {
+            if (values == null || !values.TryGetValue(p, out var v))
+                throw new TsqlError($"Must declare the scalar variable \"{p}\".", 137);
+            cmd.Parameters.Add(ToPg(v));
+        }
+        if (tx != null) tx.Save("tsql_stmt"); // a failed statement leaves the transaction usable, as on SQL Server
+        try
+        {
+            using (var rd = cmd.ExecuteReader())
+            {
+                do
+                {
+                    if (rd.FieldCount > 0) ReadResult(rd, s, sink);
+                    else if (s.Counted) sink.Count(rd.RecordsAffected);
+                    else sink.Done();
+                } while (rd.NextResult());
+            }
+            if (tx != null) tx.Release("tsql_stmt");
+        }
+        catch (PostgresException e)
+        {
+            Console.WriteLine("statement failed: " + e.MessageText + "\n  T-SQL rewritten: " + s.Sql);
+            if (tx != null) tx.Rollback("tsql_stmt");
+            throw;
+        }
+        if (s.Ddl || s.Created.Count > 0)
+        {
+            foreach (var (table, cols) in s.Created)
+                foreach (var n in cols.Prepend(table))
+                    if (Catalog.TryAdd(n.ToLowerInvariant(), n))
+                        Execute("INSERT INTO tsql.names (lname, name) VALUES ($1, $2) ON CONFLICT DO NOTHING", n.ToLowerInvariant(), n);
+            LoadBits(Conn);
+        }
+    }
+
+    static NpgsqlParameter ToPg(object v) => v switch
+    {
+        null or DBNull => new NpgsqlParameter { Value = DBNull.Value, NpgsqlDbType = NpgsqlDbType.Unknown },
+        string s => new NpgsqlParameter { Value = s, NpgsqlDbType = NpgsqlDbType.Unknown }, // PostgreSQL infers the type from the use
+        bool b => new NpgsqlParameter { Value = (short)(b ? 1 : 0), NpgsqlDbType = NpgsqlDbType.Smallint },
+        byte x => new NpgsqlParameter { Value = (short)x, NpgsqlDbType = NpgsqlDbType.Smallint },
+        DateTime d => new NpgsqlParameter { Value = DateTime.SpecifyKind(d, DateTimeKind.Unspecified), NpgsqlDbType = NpgsqlDbType.Timestamp },
+        _ => new NpgsqlParameter { Value = v }
+    };
+
+    static readonly HashSet<string> ExprNames = new(StringComparer.OrdinalIgnoreCase)
+    { "count", "sum", "max", "min", "avg", "coalesce", "case", "numeric", "int4", "int8", "int2", "float8", "float4", "text", "varchar",
+      "bpchar", "timestamp", "bool", "to_char", "to_timestamp", "length", "len", "upper", "lower", "ltrim", "rtrim", "btrim", "replace",
+      "left", "right", "substring", "substr", "round", "abs", "floor", "ceiling", "getdate", "year", "month", "day", "dense_rank", "rank",
+      "row_number", "lastval", "strpos", "nullif", "tbit", "newid", "uuid", "date", "concat" };
+
+    static string ColName(string pg, Dictionary<string, string> names)
+    {
+        if (pg == "?column?") return "";
+        string low = pg.ToLowerInvariant();
+        if (names.TryGetValue(low, out var w)) return w;
+        if (Catalog.TryGetValue(low, out w)) return w;
+        return ExprNames.Contains(low) ? "" : pg;
+    }
+
+    static void ReadResult(NpgsqlDataReader rd, Stmt s, ISink sink)
+    {
+        int n = rd.FieldCount;
+        var schema = rd.GetColumnSchema();
+        var cols = new Col[n];
+        var rows = new List<object[]>();
+        while (rd.Read())
+        {
+            var row = new object[n];
+            for (int i = 0; i < n; i++)
+            {
+                if (rd.IsDBNull(i)) { row[i] = null; continue; }
+                try { row[i] = rd.GetValue(i); }
+                catch (InvalidCastException) { row[i] = rd.GetFieldValue<string>(i); }
+            }
+            rows.Add(row);
+        }
+        for (int i = 0; i < n; i++)
+        {
+            var c = cols[i] = new Col { Name = ColName(rd.GetName(i), s.Names) };
+            var sc = schema[i];
+            uint oid = rd.GetDataTypeOID(i);
+            bool fromTable = sc.TableOID > 0;
+            switch (oid)
+            {
+                case 23: c.Type = TT.Int; c.Size = 4; break;
+                case 21:
+                    if (fromTable && BitCols.Contains((sc.TableOID, sc.ColumnAttributeNumber ?? 0))) { c.Type = TT.Bit; c.Size = 1; }
+                    else { c.Type = TT.Int; c.Size = 2; }
+                    break;
+                case 20: // COUNT(*), SUM of ints: int as on SQL Server; a bigint column stays bigint
+                    c.Type = TT.Int;
+                    c.Size = fromTable || rows.Any(r => r[i] is long l && (l > int.MaxValue || l < int.MinValue)) ? 8 : 4;
+                    break;
+                case 1700:
+                    c.Type = TT.Decimal;
+                    if (sc.NumericPrecision is > 0 && sc.NumericScale != null) { c.Prec = (byte)sc.NumericPrecision; c.Scale = (byte)sc.NumericScale; }
+                    else { c.Prec = 38; c.Scale = (byte)Math.Min(28, rows.Select(r => r[i] is decimal d ? d.Scale : 0).DefaultIfEmpty(0).Max()); }
+                    break;
+                case 701: c.Type = TT.Float; c.Size = 8; break;
+                case 700: c.Type = TT.Float; c.Size = 4; break;
+                case 16: c.Type = TT.Bit; c.Size = 1; break;
+                case 1114: case 1184: case 1082: c.Type = TT.DateTime; c.Size = 8; break;
+                case 2950: c.Type = TT.Guid; c.Size = 16; break;
+                default: c.Type = TT.NVarChar; break;
+            }
+            foreach (var r in rows)
+            {
+                if (r[i] == null) continue;
+                r[i] = c.Type switch
+                {
+                    TT.Int => c.Size switch { 2 => (object)Convert.ToInt16(r[i]), 4 => Convert.ToInt32(r[i]), _ => Convert.ToInt64(r[i]) },
+                    TT.Bit => r[i] is bool b ? b : (object)(Convert.ToInt64(r[i]) != 0),
+                    TT.Float => c.Size == 8 ? Convert.ToDouble(r[i]) : (object)Convert.ToSingle(r[i]),
+                    TT.DateTime => r[i] is DateTime d ? (d.Kind == DateTimeKind.Utc ? d.ToLocalTime() : d) : r[i] is DateOnly o ? o.ToDateTime(TimeOnly.MinValue) : r[i],
+                    TT.NVarChar => r[i] is string ? r[i] : Convert.ToString(r[i], System.Globalization.CultureInfo.InvariantCulture),
+                    _ => r[i]
+                };
+                if (c.Type == TT.NVarChar && ((string)r[i]).Length > 4000) c.Size = -1;
+            }
+        }
+        sink.Result(cols, rows);
+    }
+
+    /// <summary>The unscaled magnitude of d at the given scale, as 16 little-endian bytes.</summary>
+    public static byte[] Unscaled(decimal d, int scale)
+    {
+        int[] bits = decimal.GetBits(d);
+        var m = new BigInteger((uint)bits[0]) | new BigInteger((uint)bits[1]) << 32 | new BigInteger((uint)bits[2]) << 64;
+        int s = (bits[3] >> 16) & 0xFF;
+        if (scale >= s) m *= BigInteger.Pow(10, scale - s);
+        else m = BigInteger.Divide(m + 5 * BigInteger.Pow(10, s - scale - 1), BigInteger.Pow(10, s - scale));
+        var r = new byte[16];
+        var b = m.ToByteArray(isUnsigned: true, isBigEndian: false);
+        Array.Copy(b, r, Math.Min(16, b.Length));
+        return r;
+    }
+}

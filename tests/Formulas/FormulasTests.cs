@@ -1,0 +1,193 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.SqlClient;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Formulas;
+using Formulas.Model;
+using Xunit;
+
+namespace Tests.Formulas
+{
+    /// <summary>
+    /// 新增、复制配方（窗体 + 数据库）。设置同主程序：config.xml（Config.dll）经 FrmTemp 的 fromInitialize 保存为进程内设置
+    /// </summary>
+    [Collection("ProcessSettings")]
+    public class FormulasTests
+    {
+        class SettingsForm : global::FrmTemp.FrmTemp
+        {
+        }
+
+        readonly global::Formulas.dbHelper.DB db;
+
+        public FormulasTests()
+        {
+            SettingsForm settings = new SettingsForm();
+            settings.systemConfig = new Config.ConfigSetting().GetAppSettings();
+            settings.loginUser = new Dictionary<string, string> { { "UserNo", "T001" }, { "UserName", "FormulaTester" } };
+            settings.fromInitialize();
+            settings.Dispose();
+            db = new global::Formulas.dbHelper.DB();
+        }
+
+        static string NewCode()
+        {
+            return "T" + Guid.NewGuid().ToString("N").Substring(0, 12);
+        }
+
+        static T Field<T>(object form, string name)
+        {
+            return (T)form.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+        }
+
+        /// <summary>
+        /// 点“保存”；期间弹出的提示框由定时器关闭并记下其文字（Mono 下 MessageBox 会阻塞）
+        /// </summary>
+        static List<string> ClickSave(Form form)
+        {
+            List<string> messages = new List<string>();
+            Timer timer = new Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form open in Application.OpenForms.Cast<Form>().ToArray())
+                {
+                    if (open.GetType().Name == "MessageBoxForm")
+                    {
+                        messages.Add((string)open.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(open));
+                        open.Close();
+                    }
+                }
+            };
+            timer.Start();
+            form.GetType().GetMethod("btnSave_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { form, EventArgs.Empty });
+            timer.Stop();
+            timer.Dispose();
+            return messages;
+        }
+
+        DataTable Query(string sql, string value)
+        {
+            return db.ExecuteDataTable(sql, CommandType.Text, new SqlParameter("@v", value));
+        }
+
+        string AddGroup()
+        {
+            string group = NewCode();
+            db.ExecuteNonQuery("insert into t_MFG_FormulaGroup(GroupNo) values(@v)", CommandType.Text, new SqlParameter("@v", group));
+            return group;
+        }
+
+        List<string> Add(string group, string code, string name, List<string> raised)
+        {
+            frm_FormulaAdd form = new frm_FormulaAdd(group);
+            form.EndAddFormula += c => raised.Add(c);
+            form.Show();
+            Field<TextBox>(form, "txtFormulaCode").Text = code;
+            Field<TextBox>(form, "txtFormulaName").Text = name;
+            Field<CheckBox>(form, "cbClose").Checked = true;
+            List<string> messages = ClickSave(form);
+            if (messages.Count == 0)
+            {
+                Assert.Equal(DialogResult.OK, form.DialogResult);
+            }
+            form.Dispose();
+            return messages;
+        }
+
+        [Fact]
+        public void AddRecipeSavesLogsAndRaisesEvent()
+        {
+            string group = AddGroup();
+            string code = NewCode();
+            List<string> raised = new List<string>();
+
+            Assert.Empty(Add(group, code, "配方A", raised));
+
+            DataTable header = Query("select FormulaName,FormulaGroupNo,MachineCode,GUID from t_MFG_Formula where FormulaCode=@v", code);
+            Assert.Single(header.Rows);
+            Assert.Equal("配方A", header.Rows[0]["FormulaName"]);
+            Assert.Equal(group, header.Rows[0]["FormulaGroupNo"]);
+            Assert.Equal(global::Formulas.Common.Mtd.MachineID, header.Rows[0]["MachineCode"]);
+            Assert.Equal(new[] { code }, raised);
+
+            DataTable log = Query("select OperatingForm,OperatingType,Operator,Field,NewValue from t_SYS_OperationLog where OperatingObject=@v order by Field", code);
+            Assert.Equal(new[] { "W0030", "W0031", "W0798" }, log.Rows.Cast<DataRow>().Select(r => r["Field"].ToString()));
+            Assert.All(log.Rows.Cast<DataRow>(), r => Assert.Equal("W1189", r["OperatingType"]));
+            Assert.Equal("FormulaTester", log.Rows[0]["Operator"]);
+            Assert.Equal(group, log.Rows[2]["NewValue"]);
+        }
+
+        [Fact]
+        public void UsedCodeIsRefused()
+        {
+            string code = NewCode();
+            List<string> raised = new List<string>();
+            Assert.Empty(Add("", code, "first", raised));
+
+            List<string> messages = Add("", code, "second", raised);
+
+            Assert.Equal(new[] { "该配方编号已存在,无法重复增加!" }, messages);
+            Assert.Single(raised);
+            Assert.Single(Query("select id from t_MFG_Formula where FormulaCode=@v", code).Rows);
+        }
+
+        [Fact]
+        public void CodeRule()
+        {
+            global::Formulas.Common.Mtd mtd = new global::Formulas.Common.Mtd();
+            Assert.True(mtd.isRegularWords("A-01_b"));
+            Assert.True(mtd.isRegularWords("9x"));
+            Assert.False(mtd.isRegularWords("-A"));
+            Assert.False(mtd.isRegularWords("_A"));
+            Assert.False(mtd.isRegularWords("A B"));
+            Assert.False(mtd.isRegularWords("A/B"));
+            Assert.False(mtd.isRegularWords("配方1"));
+        }
+
+        [Fact]
+        public void CopyMakesNewHeaderWithSourceLines()
+        {
+            string source = NewCode();
+            string guid = Guid.NewGuid().ToString();
+            db.ExecuteNonQuery("insert into t_MFG_Formula(GUID,FormulaCode,FormulaName,ProductNo) values(@g,@c,'src','P-1')", CommandType.Text,
+                new SqlParameter("@g", guid), new SqlParameter("@c", source));
+            db.ExecuteNonQuery("insert into t_MFG_FormulaDetail(FormulaGUID,ChannelNo,MaterialNo,SetValue,Tolerance,[Drop]) values(@g,'NO.01','M1',1.5,0.01,0.1)", CommandType.Text, new SqlParameter("@g", guid));
+            db.ExecuteNonQuery("insert into t_MFG_FormulaDetail(FormulaGUID,ChannelNo,MaterialNo,SetValue,Tolerance,[Drop]) values(@g,'NO.02','M2',2.25,0.02,0.2)", CommandType.Text, new SqlParameter("@g", guid));
+            string group = AddGroup();
+            string copyCode = NewCode();
+            List<string> raised = new List<string>();
+
+            frm_FormulaCopy form = new frm_FormulaCopy(new FormulaModel { GUID = guid, FormulaCode = source, FormulaName = "src", FormulaGroupNo = "" });
+            form.EndCopyFormula += c => raised.Add(c);
+            form.Show();
+            Field<ComboBox>(form, "cmbFormulaGroup").SelectedValue = group;
+            Field<TextBox>(form, "txtFormulaCode").Text = copyCode;
+            Field<TextBox>(form, "txtFormulaName").Text = "copy";
+            Field<CheckBox>(form, "cbClose").Checked = true;
+            Assert.Empty(ClickSave(form));
+            Assert.Equal(DialogResult.OK, form.DialogResult);
+            form.Dispose();
+
+            DataTable header = Query("select GUID,FormulaName,FormulaGroupNo,ProductNo from t_MFG_Formula where FormulaCode=@v", copyCode);
+            Assert.Single(header.Rows);
+            Assert.Equal("copy", header.Rows[0]["FormulaName"]);
+            Assert.Equal(group, header.Rows[0]["FormulaGroupNo"]);
+            Assert.Equal("P-1", header.Rows[0]["ProductNo"]);
+            string newGuid = header.Rows[0]["GUID"].ToString();
+            Assert.NotEqual(guid, newGuid);
+            string lines = "select ChannelNo,MaterialNo,SetValue,Tolerance,[Drop] from t_MFG_FormulaDetail where FormulaGUID=@v order by ChannelNo";
+            Assert.Equal(Query(lines, guid).Rows.Cast<DataRow>().Select(r => string.Join("|", r.ItemArray)),
+                Query(lines, newGuid).Rows.Cast<DataRow>().Select(r => string.Join("|", r.ItemArray)));
+            Assert.Equal(2, Query(lines, newGuid).Rows.Count);
+            Assert.Equal(new[] { copyCode }, raised);
+
+            DataTable log = Query("select OperatingType,Field,OldValve,NewValue from t_SYS_OperationLog where OperatingObject=@v", copyCode);
+            Assert.Single(log.Rows);
+            Assert.Equal("W0057", log.Rows[0]["OperatingType"]);
+            Assert.Equal(source, log.Rows[0]["OldValve"]);
+        }
+    }
+}
