@@ -7,7 +7,7 @@ using System.Linq;
 using ComponentParts;
 using Xunit;
 
-namespace Tests.Config
+namespace Tests.AppSettings
 {
     /// <summary>
     /// Config.dll laid out with a config.xml in a folder of its own and found through MEF the way a host
