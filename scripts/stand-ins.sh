@@ -93,7 +93,13 @@ stop_sql() {
 # The Redis helper starts it here: build if needed, start in the background, write its pid to
 # "$WORK/plc.pid" (stop_plc kills that pid).
 start_plc() {
-  return 0
+  [ -f "$WORK/plc.pid" ] && kill -0 "$(cat "$WORK/plc.pid")" 2>/dev/null && return 0
+  if [ ! -f "$WORK/plc/Plc.exe" ] || [ -n "$(find "$ROOT/stubs/Plc" -name '*.cs*' -newer "$WORK/plc/Plc.exe" -not -path '*/obj/*' -not -path '*/bin/*')" ]; then
+    dotnet build "$ROOT/stubs/Plc/Plc.csproj" -c Release -o "$WORK/plc" -nologo -v q >"$WORK/plc-build.log" 2>&1 \
+      || { tail -30 "$WORK/plc-build.log"; return 1; }
+  fi
+  nohup mono "$WORK/plc/Plc.exe" 127.0.0.1:6379 >"$WORK/plc.log" 2>&1 &
+  echo $! >"$WORK/plc.pid"
 }
 
 stop_plc() {

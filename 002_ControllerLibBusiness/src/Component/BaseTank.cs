@@ -1954,6 +1954,7 @@ namespace ControllerLib.Business.Component
                 {
                     Running = false;
                     ElapsedMilliseconds = 0;
+                    ActualValue = Parameter.ActualWeight;
                     Parameter.TareWeight = 0;
                     // Manual runs with a non-zero ClearWeight store nothing and report nothing.
                     if (WriteTankFrequency.ClearWeight == 0)

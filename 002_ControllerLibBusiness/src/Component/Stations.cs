@@ -5,6 +5,7 @@ using ControllerModel;
 using Newtonsoft.Json;
 using RedisService.DeviceItem;
 using RedisService.Redis;
+using Group = RedisService.DeviceItem.Group;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -58,7 +58,7 @@ namespace Materials.Forms
                 // The cache server and database 14 are created once and kept on Mtd, so later
                 // openings of this dialog reuse the same connection.
                 if (Mtd.rdServer == null)
-                    Mtd.rdServer = new RedisOperation.RedisServer(Mtd.RedisConns, Mtd.RedisIP, 6379);
+                    Mtd.rdServer = new RedisService.Redis.RedisServer(Mtd.RedisConns, Mtd.RedisIP, 6379);
                 if (Mtd.rhdb14 == null)
                     Mtd.rhdb14 = Mtd.rdServer.GetDataBase(14);
 

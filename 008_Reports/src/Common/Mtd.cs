@@ -1,5 +1,5 @@
 using FilesOperation;
-using RedisOperation;
+using RedisService.Redis;
 using Reports.BLL;
 using Reports.Model;
 using System;
@@ -342,9 +342,9 @@ namespace Reports.Common
                 UriBuilder uri = new UriBuilder(codeBase);
                 string path = Uri.UnescapeDataString(uri.Path);
                 string dir = System.IO.Path.GetDirectoryName(path);
-                // Relies on the directory using backslashes. For example, C:\App\Bin gives C:\App,
-                // and LoginFrom then appends \MenuAuth to get C:\App\MenuAuth.
-                return dir.Substring(0, dir.LastIndexOf("\\"));
+                // Cuts at the last directory separator (\ on Windows, / on Mono/Linux). For example,
+                // C:\App\Bin gives C:\App, and LoginFrom then appends \MenuAuth to get C:\App\MenuAuth.
+                return dir.Substring(0, dir.LastIndexOf(System.IO.Path.DirectorySeparatorChar));
             }
         }
 

@@ -204,7 +204,7 @@ namespace Materials.DAL.Forms
                     sqlstr.AppendLine(" ,l.[MaterialNo] ");
                     sqlstr.AppendLine(" ,SUM(ISNULL(l.[UnitBarcodeWeight],0))  as  BarcodeWeight   ");
                     sqlstr.AppendLine(" FROM [dbo].[t_BAS_MaterialBarcode] l ");
-                    sqlstr.AppendLine(" left join [dbo].[t_BAS_BucketStock] r ");
+                    sqlstr.AppendLine(" left join (select MaterialNo,MAX(BucketNo) BucketNo from [dbo].[t_BAS_BucketStock] group by MaterialNo) r ");
                     sqlstr.AppendLine(" on l.MaterialNo=r.MaterialNo ");
                     sqlstr.AppendLine(" where r.BucketNo is not null ");
                     sqlstr.AppendLine(" and l.BeUsed=0 ");
@@ -242,7 +242,7 @@ namespace Materials.DAL.Forms
                     sqlstr.AppendLine(" ,r.MachineID");
                     sqlstr.AppendLine(" ,r.Corp");
                     sqlstr.AppendLine(" FROM LineInventory.[dbo].[t_BAS_MaterialBarcode] l ");
-                    sqlstr.AppendLine(" left join LineInventory.[dbo].[t_BAS_BucketStock] r ");
+                    sqlstr.AppendLine(" left join (select MaterialNo,MAX(BucketNo) BucketNo,MachineID,Corp from LineInventory.[dbo].[t_BAS_BucketStock] group by MaterialNo,MachineID,Corp) r ");
                     sqlstr.AppendLine(" on l.MaterialNo=r.MaterialNo ");
                     sqlstr.AppendLine($"and r.Corp='{Mtd.BU_Code}' and r.MachineID={Mtd.MachineID}");
                     sqlstr.AppendLine(" where r.BucketNo is not null ");

@@ -1,0 +1,16 @@
+using RedisService.Redis;
+
+namespace ControllerLib.Business.Component
+{
+    /// <summary>
+    /// 阶段速度改变处理类
+    /// </summary>
+    public class SpeedControl
+    {
+        private readonly RedisDatabaseEx redisDbEx;
+        public SpeedControl(RedisDatabaseEx redisDbEx)
+        {
+            this.redisDbEx = redisDbEx;
+        }
+    }
+}

@@ -1,0 +1,47 @@
+using Common;
+using System;
+using System.IO;
+using System.Xml.Serialization;
+
+namespace ControllerLib.Business.Convert
+{
+    /// <summary>
+    /// XML 序列化转换
+    /// </summary>
+    public static class XMLConvert
+    {
+        /// <summary>
+        /// 深拷贝：XML 序列化后再反序列化
+        /// </summary>
+        public static T DeepCopy<T>(T obj)
+        {
+            if (obj == null) return default(T);
+            XmlSerializer serializer = new XmlSerializer(typeof(T));
+            using (MemoryStream ms = new MemoryStream())
+            {
+                serializer.Serialize(ms, obj);
+                ms.Position = 0;
+                return (T)serializer.Deserialize(ms);
+            }
+        }
+
+        /// <summary>
+        /// 读取 XML 文件为对象；文件不存在或格式错误时记录日志并返回 default(T)
+        /// </summary>
+        public static T XMLFileConvertClass<T>(string path)
+        {
+            try
+            {
+                using (StreamReader reader = new StreamReader(path))
+                {
+                    return (T)new XmlSerializer(typeof(T)).Deserialize(reader);
+                }
+            }
+            catch (Exception ex)
+            {
+                Log.GetIns().WriteErrorLog(ex, Log.LogType.Error);
+                return default(T);
+            }
+        }
+    }
+}

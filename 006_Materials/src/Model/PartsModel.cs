@@ -1,0 +1,10 @@
+namespace Materials.Model
+{
+    /// <summary>
+    /// 物料
+    /// </summary>
+    public class PartsModel
+    {
+        public string PartNo { get; set; }
+    }
+}

@@ -1,0 +1,162 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel.Composition;
+using System.ComponentModel.Composition.Hosting;
+using System.Data;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using ComponentParts;
+using Materials.Forms;
+using StackExchange.Redis;
+using Xunit;
+
+namespace Tests.Materials
+{
+    /// <summary>
+    /// M041 料桶手工入料：通过窗体（MEF 创建）入料、写日志、Redis 计数
+    /// </summary>
+    [Collection("ProcessSettings")]
+    public class TankStorageAddTests
+    {
+        /// <summary>
+        /// 关掉弹出的消息框并记下它的文字（Mono 下 MessageBox.Show 会阻塞）
+        /// </summary>
+        sealed class MessageBoxCloser : IDisposable
+        {
+            public readonly List<string> Messages = new List<string>();
+            readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
+
+            public MessageBoxCloser()
+            {
+                timer.Tick += delegate
+                {
+                    foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
+                    {
+                        if (f.GetType().Name == "MessageBoxForm")
+                        {
+                            FieldInfo text = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+                            Messages.Add(text != null ? (string)text.GetValue(f) : f.Text);
+                            f.Close();
+                        }
+                    }
+                };
+                timer.Start();
+            }
+
+            public void Dispose()
+            {
+                timer.Dispose();
+            }
+        }
+
+        static T Find<T>(Form form, string name) where T : Control
+        {
+            return (T)form.Controls.Find(name, true).Single();
+        }
+
+        static readonly Lazy<ConnectionMultiplexer> redis = new Lazy<ConnectionMultiplexer>(() => ConnectionMultiplexer.Connect("127.0.0.1:6379"));
+
+        static IDatabase Db14()
+        {
+            return redis.Value.GetDatabase(14);
+        }
+
+        static string WaitCounter(IDatabase db14, string expected)
+        {
+            string value = null;
+            for (int i = 0; i < 50 && value != expected; i++)
+            {
+                Thread.Sleep(50);
+                value = db14.HashGet("MaterialAndBucket", "BucketStock");
+            }
+            return value;
+        }
+
+        [Fact]
+        public void M041_OkSavesStockWritesLogAndBumpsCounter()
+        {
+            MaterialsDb.UseSettings();
+            MaterialsDb.Reset();
+            IDatabase db14 = Db14();
+            db14.HashSet("MaterialAndBucket", "BucketStock", "253");
+
+            // 同主程序：MEF 目录里的 M041，导入系统配置、登录用户和语言包
+            CompositionContainer container = new CompositionContainer(new TypeCatalog(typeof(frm_TankStorageAdd)));
+            container.ComposeExportedValue("SystemConfig", MaterialsDb.SystemConfig());
+            container.ComposeExportedValue("LoginUser", MaterialsDb.LoginUser());
+            container.ComposeExportedValue("Languages", new Dictionary<string, Hashtable>());
+            global::FrmTemp.FrmTemp.AppSystemConfig = new Dictionary<string, string>();
+            Form form = (Form)container.GetExports<IFormManageCompose, IDictionary<string, object>>()
+                .Single(e => (string)e.Metadata["name"] == "M041").Value;
+            int finished = 0;
+            ((frm_TankStorageAdd)form).FinishStockAdd += () => finished++;
+
+            using (MessageBoxCloser boxes = new MessageBoxCloser())
+            {
+                form.Show();
+                Application.DoEvents();
+
+                ComboBox cbTankNo = Find<ComboBox>(form, "cbTankNo");
+                ComboBox cbMaterialNo = Find<ComboBox>(form, "cbMaterialNo");
+                DataTable buckets = (DataTable)cbTankNo.DataSource;
+                Assert.Contains(buckets.Rows.Cast<DataRow>(), r => (string)r["BucketNo"] == "T6NO.01" && (string)r["PartNo"] == "T6-M01");
+                Assert.DoesNotContain(buckets.Rows.Cast<DataRow>(), r => (string)r["BucketNo"] == "T6NO.09");
+
+                cbTankNo.SelectedValue = "T6NO.02";
+                Assert.Equal("T6-M02", cbMaterialNo.SelectedValue);
+                Find<TextBox>(form, "txtWt").Text = "12.5";
+                Find<Button>(form, "btnOK").PerformClick();
+                Assert.Equal("254", WaitCounter(db14, "254"));
+
+                Find<TextBox>(form, "txtWt").Text = "3";
+                Find<Button>(form, "btnOK").PerformClick();
+                Assert.Equal("1", WaitCounter(db14, "1"));
+                Assert.Empty(boxes.Messages);
+            }
+            form.Dispose();
+
+            Assert.Equal(2, finished);
+            DataTable stock = MaterialsDb.Table("select MaterialNo,BucketNo,Qty,SignedQty,Validflag from t_BAS_BucketStock where MaterialNo like 'T6%' order by Qty desc");
+            Assert.Equal(2, stock.Rows.Count);
+            Assert.Equal("T6-M02", stock.Rows[0]["MaterialNo"]);
+            Assert.Equal("T6NO.02", stock.Rows[0]["BucketNo"]);
+            Assert.Equal(12.5m, Convert.ToDecimal(stock.Rows[0]["SignedQty"]));
+            Assert.Equal(1, Convert.ToInt32(stock.Rows[0]["Validflag"]));
+
+            DataTable log = MaterialsDb.Table("select OperatingForm,OperatingType,OperatingObject,Field,NewValue from t_SYS_OperationLog where Operator='T6Tester' order by id");
+            Assert.Equal(6, log.Rows.Count);
+            Assert.All(log.Rows.Cast<DataRow>(), r => Assert.Equal("W0091|W0417|", r["OperatingForm"] + "|" + r["OperatingType"] + "|" + r["OperatingObject"]));
+            Assert.Equal(new[] { "W0013=T6NO.02", "W0424=T6-M02", "W0092=12.5" },
+                log.Rows.Cast<DataRow>().Take(3).Select(r => r["Field"] + "=" + r["NewValue"]).ToArray());
+        }
+
+        [Fact]
+        public void M041_InvalidWeightIsRefusedAndSavesNothing()
+        {
+            MaterialsDb.UseSettings();
+            MaterialsDb.Reset();
+            IDatabase db14 = Db14();
+            db14.HashSet("MaterialAndBucket", "BucketStock", "7");
+
+            frm_TankStorageAdd form = new frm_TankStorageAdd();
+            using (MessageBoxCloser boxes = new MessageBoxCloser())
+            {
+                form.Show();
+                Application.DoEvents();
+                Find<ComboBox>(form, "cbTankNo").SelectedValue = "T6NO.01";
+                Find<TextBox>(form, "txtWt").Text = "12,5kg";
+                Find<Button>(form, "btnOK").PerformClick();
+                Assert.Equal(new[] { "请输入正确格式的重量" }, boxes.Messages.ToArray());
+            }
+            form.Dispose();
+
+            Assert.Equal(0, Convert.ToInt32(MaterialsDb.Scalar("select count(*) from t_BAS_BucketStock where MaterialNo like 'T6%'")));
+            Assert.Equal(0, Convert.ToInt32(MaterialsDb.Scalar("select count(*) from t_SYS_OperationLog where Operator='T6Tester'")));
+            Thread.Sleep(200);
+            Assert.Equal("7", (string)db14.HashGet("MaterialAndBucket", "BucketStock"));
+        }
+    }
+}
