@@ -649,9 +649,9 @@ namespace Reports.DAL.Forms
                 sb.AppendLine("group by WorkOrderNo)  t6 on  t6.WorkOrderNo =  t1.WorkOrderNo ");
                 sb.AppendLine("left join  t_MFG_WorkOrder t2 on t2.WorkOrderNo = t1.WorkOrderNo ");
                 sb.AppendLine("left join t_MFG_Formula t3 on t3.GUID = t2.FormulaGUID ");
-                // Grouping by NGBatch splits a formula into several rows. The outer query adds
-                // them back into one row per formula.
-                sb.AppendLine("group by t3.FormulaCode,t3.FormulaName ,t6.NGBatch ");
+                // One row per work order (its NG count taken once). The outer query adds them
+                // into one row per formula.
+                sb.AppendLine("group by t3.FormulaCode,t3.FormulaName ,t1.WorkOrderNo,t6.NGBatch ");
                 sb.AppendLine(") tt group by  FormulaCode,FormulaName)tn ");
 
                 return db.ExecuteDataTable(sb.ToString());

@@ -1,0 +1,220 @@
+namespace Reports.Forms
+{
+    partial class frm_Rpt_AutoCheckScaleRecord
+    {
+        /// <summary>
+        /// 必需的设计器变量。
+        /// </summary>
+        private System.ComponentModel.IContainer components = null;
+
+        /// <summary>
+        /// 清理所有正在使用的资源。
+        /// </summary>
+        /// <param name="disposing">如果应释放托管资源，为 true；否则为 false。</param>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        #region Windows 窗体设计器生成的代码
+
+        /// <summary>
+        /// 设计器支持所需的方法 - 不要修改
+        /// 使用代码编辑器修改此方法的内容。
+        /// </summary>
+        private void InitializeComponent()
+        {
+            System.Windows.Forms.DataGridViewCellStyle dataGridViewCellStyle1 = new System.Windows.Forms.DataGridViewCellStyle();
+            this.label1 = new System.Windows.Forms.Label();
+            this.dtpFrom = new System.Windows.Forms.DateTimePicker();
+            this.label2 = new System.Windows.Forms.Label();
+            this.dtpTo = new System.Windows.Forms.DateTimePicker();
+            this.btnQuery = new System.Windows.Forms.Button();
+            this.btnExport = new System.Windows.Forms.Button();
+            this.dgv1 = new System.Windows.Forms.DataGridView();
+            this.RecordNo = new System.Windows.Forms.DataGridViewTextBoxColumn();
+            this.ScaleNo = new System.Windows.Forms.DataGridViewTextBoxColumn();
+            this.Tolerance = new System.Windows.Forms.DataGridViewTextBoxColumn();
+            this.StandardValue = new System.Windows.Forms.DataGridViewTextBoxColumn();
+            this.RealValue = new System.Windows.Forms.DataGridViewTextBoxColumn();
+            this.StartTime = new System.Windows.Forms.DataGridViewTextBoxColumn();
+            this.EndTime = new System.Windows.Forms.DataGridViewTextBoxColumn();
+            this.IsError = new System.Windows.Forms.DataGridViewTextBoxColumn();
+            ((System.ComponentModel.ISupportInitialize)(this.dgv1)).BeginInit();
+            this.SuspendLayout();
+            // 
+            // label1
+            // 
+            this.label1.AutoSize = true;
+            this.label1.Location = new System.Drawing.Point(12, 17);
+            this.label1.Name = "label1";
+            this.label1.Size = new System.Drawing.Size(53, 12);
+            this.label1.TabIndex = 0;
+            this.label1.Text = "开始时间";
+            // 
+            // dtpFrom
+            // 
+            this.dtpFrom.CustomFormat = "yyyy-MM-dd HH:mm:ss";
+            this.dtpFrom.Format = System.Windows.Forms.DateTimePickerFormat.Custom;
+            this.dtpFrom.Location = new System.Drawing.Point(69, 13);
+            this.dtpFrom.Name = "dtpFrom";
+            this.dtpFrom.Size = new System.Drawing.Size(150, 21);
+            this.dtpFrom.TabIndex = 1;
+            // 
+            // label2
+            // 
+            this.label2.AutoSize = true;
+            this.label2.Location = new System.Drawing.Point(231, 17);
+            this.label2.Name = "label2";
+            this.label2.Size = new System.Drawing.Size(53, 12);
+            this.label2.TabIndex = 2;
+            this.label2.Text = "结束时间";
+            // 
+            // dtpTo
+            // 
+            this.dtpTo.CustomFormat = "yyyy-MM-dd HH:mm:ss";
+            this.dtpTo.Format = System.Windows.Forms.DateTimePickerFormat.Custom;
+            this.dtpTo.Location = new System.Drawing.Point(288, 13);
+            this.dtpTo.Name = "dtpTo";
+            this.dtpTo.Size = new System.Drawing.Size(150, 21);
+            this.dtpTo.TabIndex = 3;
+            // 
+            // btnQuery
+            // 
+            this.btnQuery.Location = new System.Drawing.Point(450, 12);
+            this.btnQuery.Name = "btnQuery";
+            this.btnQuery.Size = new System.Drawing.Size(75, 23);
+            this.btnQuery.TabIndex = 4;
+            this.btnQuery.Text = "查询";
+            this.btnQuery.UseVisualStyleBackColor = true;
+            this.btnQuery.Click += new System.EventHandler(this.btnQuery_Click);
+            // 
+            // btnExport
+            // 
+            this.btnExport.Location = new System.Drawing.Point(531, 12);
+            this.btnExport.Name = "btnExport";
+            this.btnExport.Size = new System.Drawing.Size(75, 23);
+            this.btnExport.TabIndex = 5;
+            this.btnExport.Text = "导出";
+            this.btnExport.UseVisualStyleBackColor = true;
+            this.btnExport.Click += new System.EventHandler(this.btnExport_Click);
+            // 
+            // dgv1
+            // 
+            this.dgv1.AllowUserToDeleteRows = false;
+            this.dgv1.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
+            | System.Windows.Forms.AnchorStyles.Left) 
+            | System.Windows.Forms.AnchorStyles.Right)));
+            this.dgv1.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
+            this.dgv1.Columns.AddRange(new System.Windows.Forms.DataGridViewColumn[] {
+            this.RecordNo,
+            this.ScaleNo,
+            this.Tolerance,
+            this.StandardValue,
+            this.RealValue,
+            this.StartTime,
+            this.EndTime,
+            this.IsError});
+            this.dgv1.Location = new System.Drawing.Point(12, 45);
+            this.dgv1.Name = "dgv1";
+            this.dgv1.ReadOnly = true;
+            this.dgv1.RowTemplate.Height = 23;
+            this.dgv1.Size = new System.Drawing.Size(776, 393);
+            this.dgv1.TabIndex = 6;
+            // 
+            // RecordNo
+            // 
+            this.RecordNo.DataPropertyName = "RecordNo";
+            this.RecordNo.HeaderText = "记录号";
+            this.RecordNo.Name = "RecordNo";
+            // 
+            // ScaleNo
+            // 
+            this.ScaleNo.DataPropertyName = "ScaleNo";
+            this.ScaleNo.HeaderText = "秤号";
+            this.ScaleNo.Name = "ScaleNo";
+            // 
+            // Tolerance
+            // 
+            this.Tolerance.DataPropertyName = "Tolerance";
+            this.Tolerance.HeaderText = "允差";
+            this.Tolerance.Name = "Tolerance";
+            // 
+            // StandardValue
+            // 
+            this.StandardValue.DataPropertyName = "StandardValue";
+            this.StandardValue.HeaderText = "标准值";
+            this.StandardValue.Name = "StandardValue";
+            // 
+            // RealValue
+            // 
+            this.RealValue.DataPropertyName = "RealValue";
+            this.RealValue.HeaderText = "实际值";
+            this.RealValue.Name = "RealValue";
+            // 
+            // StartTime
+            // 
+            dataGridViewCellStyle1.Format = "yyyy-MM-dd HH:mm:ss";
+            this.StartTime.DefaultCellStyle = dataGridViewCellStyle1;
+            this.StartTime.DataPropertyName = "StartTime";
+            this.StartTime.HeaderText = "开始时间";
+            this.StartTime.Name = "StartTime";
+            // 
+            // EndTime
+            // 
+            this.EndTime.DefaultCellStyle = dataGridViewCellStyle1;
+            this.EndTime.DataPropertyName = "EndTime";
+            this.EndTime.HeaderText = "结束时间";
+            this.EndTime.Name = "EndTime";
+            // 
+            // IsError
+            // 
+            this.IsError.DataPropertyName = "IsError";
+            this.IsError.HeaderText = "是否异常";
+            this.IsError.Name = "IsError";
+            // 
+            // frm_Rpt_AutoCheckScaleRecord
+            // 
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.ClientSize = new System.Drawing.Size(800, 450);
+            this.Controls.Add(this.dgv1);
+            this.Controls.Add(this.btnExport);
+            this.Controls.Add(this.btnQuery);
+            this.Controls.Add(this.dtpTo);
+            this.Controls.Add(this.label2);
+            this.Controls.Add(this.dtpFrom);
+            this.Controls.Add(this.label1);
+            this.Name = "frm_Rpt_AutoCheckScaleRecord";
+            this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
+            this.Text = "自动校秤记录";
+            this.Load += new System.EventHandler(this.frm_Rpt_AutoCheckScaleRecord_Load);
+            ((System.ComponentModel.ISupportInitialize)(this.dgv1)).EndInit();
+            this.ResumeLayout(false);
+            this.PerformLayout();
+
+        }
+
+        #endregion
+
+        private System.Windows.Forms.Label label1;
+        private System.Windows.Forms.DateTimePicker dtpFrom;
+        private System.Windows.Forms.Label label2;
+        private System.Windows.Forms.DateTimePicker dtpTo;
+        private System.Windows.Forms.Button btnQuery;
+        private System.Windows.Forms.Button btnExport;
+        private System.Windows.Forms.DataGridView dgv1;
+        private System.Windows.Forms.DataGridViewTextBoxColumn RecordNo;
+        private System.Windows.Forms.DataGridViewTextBoxColumn ScaleNo;
+        private System.Windows.Forms.DataGridViewTextBoxColumn Tolerance;
+        private System.Windows.Forms.DataGridViewTextBoxColumn StandardValue;
+        private System.Windows.Forms.DataGridViewTextBoxColumn RealValue;
+        private System.Windows.Forms.DataGridViewTextBoxColumn StartTime;
+        private System.Windows.Forms.DataGridViewTextBoxColumn EndTime;
+        private System.Windows.Forms.DataGridViewTextBoxColumn IsError;
+    }
+}
