@@ -1,0 +1,158 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Reports.Common;
+using Reports.dbHelper;
+using Xunit;
+
+namespace Tests.ReportForms
+{
+    /// <summary>
+    /// 报表窗体测试的共用部分：设置、测试数据（RF 前缀，每个测试先删后插）、按启动窗体的方式打开报表、点查询并关掉其间弹出的对话框
+    /// </summary>
+    static class ReportFormsHelper
+    {
+        public static Dictionary<string, string> SystemConfig()
+        {
+            return new Dictionary<string, string>
+            {
+                { "connstring", "Data Source={0},1433;Initial Catalog=AWS_V5;User ID=aws;Password=aws;Connect Timeout={1}" },
+                { "DBIP", "127.0.0.1" },
+                { "MachineID", "1" },
+                { "Language", "zh-CN" },
+                { "RedisConns", "127.0.0.1:6379,allowAdmin=true,abortConnect=false" },
+                { "RedisIP", "127.0.0.1" },
+                { "WorkOrderCompletionPath", "" },
+                { "CreateBarcode", "N" },
+                { "FactoryCode", "AWS" },
+                { "ScaleNum", "2" },
+                { "EmptyScaleNum", "0" },
+                { "EachScaleBucketNum", "4" },
+            };
+        }
+
+        public static void Exec(params string[] sql)
+        {
+            Mtd.ConnString = SystemConfig()["connstring"];
+            Mtd.DBIP = "127.0.0.1";
+            DB db = new DB();
+            foreach (string s in sql)
+            {
+                db.ExecuteNonQuery(s);
+            }
+        }
+
+        /// <summary>
+        /// 称量记录：时间为 yyyy-MM-dd HH:mm:ss，重量为 kg
+        /// </summary>
+        public static string Weighing(string workOrderNo, int batch, string materialNo, string channelNo, string kg, int isError, string time)
+        {
+            return string.Format("insert into t_MFG_WeighingRecord(WorkOrderNo,Batch,MaterialNo,ChannelNo,WeighingValue,IsError,IsValid,WeighTime) values('{0}',{1},'{2}','{3}',{4},{5},1,'{6}')",
+                workOrderNo, batch, materialNo, channelNo, kg, isError, time);
+        }
+
+        /// <summary>
+        /// 工单与其配方
+        /// </summary>
+        public static string[] WorkOrder(string workOrderNo, string formulaCode)
+        {
+            return new[]
+            {
+                string.Format("insert into t_MFG_Formula(GUID,FormulaCode,FormulaName,ProductNo) values('{0}G','{0}',N'{0}名','{0}P')", formulaCode),
+                string.Format("insert into t_MFG_WorkOrder(WorkOrderNo,FormulaGUID) values('{0}','{1}G')", workOrderNo, formulaCode),
+            };
+        }
+
+        /// <summary>
+        /// 按启动窗体的方式（三个字典）建报表窗体，非模态显示
+        /// </summary>
+        public static T Open<T>() where T : Form
+        {
+            T form = (T)Activator.CreateInstance(typeof(T), SystemConfig(),
+                new Dictionary<string, string> { { "UserNo", "RF01" }, { "UserName", "RFTester" } }, new Dictionary<string, Hashtable>());
+            Assert.Empty(WhileDialogs(null, form.Show));
+            return form;
+        }
+
+        public static TC Ctl<TC>(Control form, string name) where TC : Control
+        {
+            return (TC)form.Controls.Find(name, true).Single();
+        }
+
+        /// <summary>
+        /// 点查询，返回其间弹出的提示
+        /// </summary>
+        public static List<string> Query(Form form)
+        {
+            return WhileDialogs(null, Ctl<Button>(form, "btnQuery").PerformClick);
+        }
+
+        /// <summary>
+        /// 表格 dgv1 的行（不含新行），所给列的值用 | 连接（数字去掉多余的 0，时间为 yyyy-MM-dd HH:mm:ss）
+        /// </summary>
+        public static string[] Rows(Control form, params string[] columns)
+        {
+            return Rows(Ctl<DataGridView>(form, "dgv1"), columns);
+        }
+
+        public static string[] Rows(DataGridView dgv, params string[] columns)
+        {
+            return dgv.Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow)
+                .Select(r => string.Join("|", columns.Select(c => Text(r.Cells[c].Value)))).ToArray();
+        }
+
+        public static string Text(object value)
+        {
+            if (value is decimal || value is double || value is float)
+            {
+                return Convert.ToDecimal(value).ToString("0.####");
+            }
+            if (value is DateTime)
+            {
+                return ((DateTime)value).ToString("yyyy-MM-dd HH:mm:ss");
+            }
+            return Convert.ToString(value);
+        }
+
+        /// <summary>
+        /// 运行 action；其间新弹出的模态窗体交给 drive（如登录窗体），消息框记下文字后关掉
+        /// </summary>
+        public static List<string> WhileDialogs(Action<Form> drive, Action action)
+        {
+            List<string> shown = new List<string>();
+            HashSet<Form> before = new HashSet<Form>(Application.OpenForms.Cast<Form>());
+            Timer timer = new Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal && !before.Contains(f)).ToList())
+                {
+                    FieldInfo text = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+                    if (text != null || drive == null)
+                    {
+                        shown.Add(text != null ? Convert.ToString(text.GetValue(f)) : f.Text);
+                        f.Close();
+                    }
+                    else
+                    {
+                        drive(f);
+                    }
+                }
+            };
+            timer.Start();
+            try
+            {
+                action();
+            }
+            finally
+            {
+                timer.Stop();
+                timer.Dispose();
+            }
+            return shown;
+        }
+    }
+}
