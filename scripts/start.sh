@@ -1,0 +1,32 @@
+#!/usr/bin/env bash
+# Starts a program the way a user runs it: builds, lays out run/ (see README), starts the stand-ins
+# and, without a DISPLAY, an Xvfb of its own.   Usage: bash scripts/start.sh reports|host
+set -u
+ROOT="$(cd "$(dirname "${BASH_SOURCE[0]}")/.." && pwd)"
+RUN="${AWS_RUN:-$ROOT/run}"
+cd "$ROOT" || exit 1
+case "${1:-}" in
+  reports) dir=Reports; exe=Reports.exe ;;
+  host) dir=Host; exe=Host.exe ;;
+  *) echo "usage: $0 reports|host" >&2; exit 2 ;;
+esac
+
+dotnet build AWS.slnx -nologo -v q >/dev/null || { echo "build failed: dotnet build AWS.slnx"; exit 1; }
+mkdir -p "$RUN/Reports" "$RUN/MenuAuth" "$RUN/Host"
+cp -r 008_Reports/bin/Debug/net48/. "$RUN/Reports/"
+cp 013_MenuAuthority/bin/Debug/net48/MenuAuthority.exe "$RUN/MenuAuth/"
+[ -d 014_Host/bin/Debug/net48 ] && cp -r 014_Host/bin/Debug/net48/. "$RUN/Host/"
+cp 003_ControllerSettingForms/Device/*.xml "$RUN/"
+
+bash scripts/stand-ins.sh start || exit 1
+export MONO_IOMAP=all
+if [ -z "${DISPLAY:-}" ]; then
+  Xvfb :1 -screen 0 1280x1024x24 >/dev/null 2>&1 &
+  xvfb=$!
+  export DISPLAY=:1
+  sleep 1
+fi
+cd "$RUN/$dir" && mono "$exe"
+rc=$?
+[ -n "${xvfb:-}" ] && kill "$xvfb"
+exit $rc

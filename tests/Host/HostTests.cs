@@ -1,0 +1,203 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SqlClient;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using ComponentParts;
+using ControllerLib.Business.Component;
+using ControllerSetting.Forms;
+using Host;
+using Tests.ControllerSetting;
+using Xunit;
+
+namespace Tests.Host
+{
+    /// <summary>
+    /// 主程序（014_Host）：配置、登录、MEF 窗体清单，以及主窗体里的产线控制器（Redis 6379 与 PLC 替身，SQL Server 替身）
+    /// </summary>
+    [Collection("ProcessSettings")]
+    public class HostTests : IDisposable
+    {
+        private frm_Main window;
+
+        public void Dispose()
+        {
+            if (window == null) return;
+            if (window.Stations != null)
+            {
+                // Stations 的四个线程是永不结束的前台线程：测试结束时中止
+                foreach (string name in new[] { "thread", "threadWorkOrder", "threadStationTank", "threadSystemState" })
+                {
+                    ((Thread)typeof(Stations).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(window.Stations)).Abort();
+                }
+            }
+            window.Dispose();
+        }
+
+        private static void Sql(HostStart start, string sql, params SqlParameter[] parameters)
+        {
+            using (SqlConnection connection = new SqlConnection(string.Format(start.SystemConfig["connstring"], start.SystemConfig["DBIP"], 15)))
+            using (SqlCommand command = new SqlCommand(sql, connection))
+            {
+                connection.Open();
+                command.Parameters.AddRange(parameters);
+                command.ExecuteNonQuery();
+            }
+        }
+
+        /// <summary>
+        /// 登录对话框出现后输入密码并登录（测试不等对话框：3 秒后仍开着就关掉）
+        /// </summary>
+        private static bool Login(HostStart start, string userNo, string password)
+        {
+            string dir = Path.Combine(Line.RunDirectory, "MenuAuth");
+            Directory.CreateDirectory(dir);
+            File.Copy(Path.Combine(Line.Directory, "MenuAuthority.exe"), Path.Combine(dir, "MenuAuthority.exe"), true);
+            int ticks = 0;
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += delegate
+            {
+                Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f is IFormManageCompose && f.Visible);
+                if (form == null) return;
+                if (ticks++ == 0)
+                {
+                    Func<string, object> control = name => form.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+                    ((ComboBox)control("cboUser")).SelectedValue = userNo;
+                    ((TextBox)control("txtPassword")).Text = password;
+                    ((Button)control("btnLogin")).PerformClick();
+                }
+                else if (ticks > 30) form.Close();
+            };
+            timer.Start();
+            try
+            {
+                return start.Login();
+            }
+            finally
+            {
+                timer.Dispose();
+            }
+        }
+
+        [Fact]
+        public void Start_FindsSettings_LogsIn_AndOffersOnlyTheGrantedForms()
+        {
+            HostStart start = new HostStart(Line.Directory);
+            Assert.True(start.LoadSettings());
+            Assert.StartsWith("Data Source=", start.SystemConfig["connstring"]);
+            Assert.Equal("2", start.SystemConfig["ScaleNum"]);
+
+            Sql(start, "delete from org_usermenu where UserNo='T14U1'");
+            Sql(start, "delete from org_user where UserNo='T14U1'");
+            Sql(start, "insert into org_user(UserNo,UserName,Password) values(@no,@name,@pw)",
+                new SqlParameter("@no", "T14U1"), new SqlParameter("@name", "主程序测试"), new SqlParameter("@pw", "pw14"));
+            foreach (string menu in new[] { "M070", "M013" })
+            {
+                Sql(start, "insert into org_usermenu(UserNo,MenuNo) values(@no,@menu)", new SqlParameter("@no", "T14U1"), new SqlParameter("@menu", menu));
+            }
+
+            try
+            {
+                LoginAndList(start);
+            }
+            finally
+            {
+                Sql(start, "delete from org_usermenu where UserNo='T14U1'");
+                Sql(start, "delete from org_user where UserNo='T14U1'");
+            }
+        }
+
+        private static void LoginAndList(HostStart start)
+        {
+            Assert.False(Login(start, "T14U1", "wrong"));
+            Assert.Empty(start.FormNames());
+
+            Assert.True(Login(start, "T14U1", "pw14"));
+            // Config.dll、ControllerSetting.dll、Materials.dll 中有 M030、M041、M070，只授权了 M070
+            Assert.Equal(new[] { "M030", "M041", "M070" }, start.FormParts.Select(f => (string)f.Metadata["name"]).OrderBy(n => n).ToArray());
+            Assert.Equal(new[] { "M070" }, start.FormNames());
+            Assert.Null(start.CreateForm("M030"));
+            using (var form = start.CreateForm("M070"))
+            {
+                Assert.IsType<frm_BucketParameter>(form.Value);
+                Assert.Equal("T14U1", Line.Field<Dictionary<string, string>>(form.Value, "_loginUser")["UserNo"]);
+                Assert.Equal("2", Line.Field<Dictionary<string, string>>(form.Value, "_systemConfig")["ScaleNum"]);
+            }
+        }
+
+        /// <summary>
+        /// 主窗体按主程序的方式建立产线控制器（点位先由 M030 初始化）
+        /// </summary>
+        private frm_Main OpenWindow()
+        {
+            ControllerSettingTests.InitializePoints();
+            HostStart start = new HostStart(Line.Directory);
+            Assert.True(start.LoadSettings());
+            start.Grant(new List<string> { "M030" }, "T14U1", "主程序测试");
+            window = new frm_Main(start);
+            window.Show();
+            Assert.NotNull(window.Stations);
+            foreach (string name in new[] { "thread", "threadWorkOrder", "threadStationTank", "threadSystemState" })
+            {
+                ((Thread)typeof(Stations).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(window.Stations)).IsBackground = true;
+            }
+            return window;
+        }
+
+        private static void Click(Form form, string button)
+        {
+            ((Button)form.Controls.Find(button, true).Single()).PerformClick();
+        }
+
+        private static string Text(Form form, string control)
+        {
+            return form.Controls.Find(control, true).Single().Text;
+        }
+
+        [Fact]
+        public void Window_StartRefusedWithoutPressure_PauseAndAutoManualWritten_AlarmsShownLive()
+        {
+            Line.Db(2).HashSet("HX001", "Value", "1");
+            frm_Main form = OpenWindow();
+            Line.Db(2).HashSet("HX001", "Value", "1");
+            Line.Db(2).HashSet("HX022", "Value", "0");
+            Assert.True(Line.Pump(() => Text(form, "lblState").Contains("急停: False")));
+
+            Click(form, "btnRun");
+            Line.Pump(() => false, 1000);
+            Assert.False(Line.Db(2).HashExists("HM001", "WriteValue"));
+            Assert.Equal("0", (string)Line.Db(2).HashGet("HM001", "Value"));
+
+            Click(form, "btnPause");
+            Assert.True(Line.Pump(() => Text(form, "lblState").Contains("暂停: True")));
+            Assert.Equal("1", (string)Line.Db(2).HashGet("HY017", "Value"));
+            Click(form, "btnResume");
+            Assert.True(Line.Pump(() => Text(form, "lblState").Contains("暂停: False")));
+
+            Click(form, "btnAM");
+            Assert.True(Line.Pump(() => Text(form, "lblState").Contains("自动: True")));
+            Assert.Equal("1", (string)Line.Db(2).HashGet("HM002", "Value"));
+
+            // PLC 报警：报警文字取自设备配置中报警点位的说明
+            Line.Db(2).HashSet("HA005", "Value", "1");
+            ListBox alarms = (ListBox)form.Controls.Find("lstAlarms", true).Single();
+            Assert.True(Line.Pump(() => alarms.Items.Contains("料桶5计量超时")));
+        }
+
+        [Fact]
+        public void Window_ResetEndsWithResetCompleteAfterThePlcRestartHandshake()
+        {
+            frm_Main form = OpenWindow();
+            Click(form, "btnReset");
+            Assert.False(window.Stations.SystemState.ResetComplete);
+            // PLC 一侧：重启交握请求（Restart 组 ClientHandle 1）到达后完成
+            Assert.True(Line.Pump(() => Line.Db(2).HashGet("HM241", "Value") == "1"));
+            Assert.False(window.Stations.SystemState.ResetComplete);
+            Line.Db(2).HashSet("HM241", "Value", "0");
+            Assert.True(Line.Pump(() => Text(form, "lblState").Contains("复位完成: True")));
+        }
+    }
+}
