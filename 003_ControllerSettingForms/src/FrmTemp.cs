@@ -55,7 +55,7 @@ namespace ControllerSetting.Forms
                     Mtd.languageDic = _languageDic;
                 }
                 // 每次打开都重新读取，窗体改动的点位对象不会带到下一次
-                deviceServices = XMLConvert.XMLFileConvertClass<List<DeviceService>>(Mtd.AssemblyDirectoryPre + "\\DeviceService.xml") ?? new List<DeviceService>();
+                deviceServices = XMLConvert.XMLFileConvertClass<List<DeviceService>>(Mtd.AssemblyDirectoryPre + "\\DeviceService.xml");
                 RServer = new RedisServer(Mtd.RedisConns, Mtd.RedisIP, 6379);
                 if (deviceServices.Count > 0)
                 {

@@ -59,7 +59,7 @@ namespace Tests.Controller
         }
 
         /// <summary>
-        /// 控制器读取的组（/tmp 说明中的最小配置）：料斗 1 的时长点位、称架稳定点、属性参数、暂停点、报警、复位
+        /// 控制器读取的组（最小配置）：料斗 1 的时长点位、称架稳定点、属性参数、暂停点、报警、复位
         /// </summary>
         static DeviceService Service()
         {

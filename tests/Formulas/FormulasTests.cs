@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using Formulas;
 using Formulas.Model;
+using Tests.ControllerSetting;
 using Xunit;
 
 namespace Tests.Formulas
@@ -44,28 +45,15 @@ namespace Tests.Formulas
         }
 
         /// <summary>
-        /// 点“保存”；期间弹出的提示框由定时器关闭并记下其文字（Mono 下 MessageBox 会阻塞）
+        /// 点“保存”；期间弹出的提示框由 Line.MessageBoxCloser 关闭并记下其文字
         /// </summary>
         static List<string> ClickSave(Form form)
         {
-            List<string> messages = new List<string>();
-            Timer timer = new Timer { Interval = 100 };
-            timer.Tick += (s, e) =>
+            using (Line.MessageBoxCloser closer = new Line.MessageBoxCloser())
             {
-                foreach (Form open in Application.OpenForms.Cast<Form>().ToArray())
-                {
-                    if (open.GetType().Name == "MessageBoxForm")
-                    {
-                        messages.Add((string)open.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(open));
-                        open.Close();
-                    }
-                }
-            };
-            timer.Start();
-            form.GetType().GetMethod("btnSave_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { form, EventArgs.Empty });
-            timer.Stop();
-            timer.Dispose();
-            return messages;
+                form.GetType().GetMethod("btnSave_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { form, EventArgs.Empty });
+                return closer.Messages;
+            }
         }
 
         DataTable Query(string sql, string value)

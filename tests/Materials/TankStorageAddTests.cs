@@ -5,12 +5,12 @@ using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.Data;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using ComponentParts;
 using Materials.Forms;
 using StackExchange.Redis;
+using Tests.ControllerSetting;
 using Xunit;
 
 namespace Tests.Materials
@@ -21,37 +21,6 @@ namespace Tests.Materials
     [Collection("ProcessSettings")]
     public class TankStorageAddTests
     {
-        /// <summary>
-        /// 关掉弹出的消息框并记下它的文字（Mono 下 MessageBox.Show 会阻塞）
-        /// </summary>
-        sealed class MessageBoxCloser : IDisposable
-        {
-            public readonly List<string> Messages = new List<string>();
-            readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
-
-            public MessageBoxCloser()
-            {
-                timer.Tick += delegate
-                {
-                    foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
-                    {
-                        if (f.GetType().Name == "MessageBoxForm")
-                        {
-                            FieldInfo text = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-                            Messages.Add(text != null ? (string)text.GetValue(f) : f.Text);
-                            f.Close();
-                        }
-                    }
-                };
-                timer.Start();
-            }
-
-            public void Dispose()
-            {
-                timer.Dispose();
-            }
-        }
-
         static T Find<T>(Form form, string name) where T : Control
         {
             return (T)form.Controls.Find(name, true).Single();
@@ -94,7 +63,7 @@ namespace Tests.Materials
             int finished = 0;
             ((frm_TankStorageAdd)form).FinishStockAdd += () => finished++;
 
-            using (MessageBoxCloser boxes = new MessageBoxCloser())
+            using (Line.MessageBoxCloser boxes = new Line.MessageBoxCloser())
             {
                 form.Show();
                 Application.DoEvents();
@@ -142,7 +111,7 @@ namespace Tests.Materials
             db14.HashSet("MaterialAndBucket", "BucketStock", "7");
 
             frm_TankStorageAdd form = new frm_TankStorageAdd();
-            using (MessageBoxCloser boxes = new MessageBoxCloser())
+            using (Line.MessageBoxCloser boxes = new Line.MessageBoxCloser())
             {
                 form.Show();
                 Application.DoEvents();

@@ -10,10 +10,6 @@ using Xunit;
 namespace Tests.Redis
 {
     /// <summary>
-    /// RedisService 的点位读写与交握：在测试自己启动的 Redis（127.0.0.1:6390，避开整套程序的 PLC 替身）上，
-    /// 有无 PLC 替身（stubs/Plc，Plc.exe 随测试输出）两种情况。
-    /// </summary>
-    /// <summary>
     /// 测试用 Redis：127.0.0.1:6390，整个测试类共用
     /// </summary>
     public class RedisFixture : IDisposable
@@ -39,6 +35,10 @@ namespace Tests.Redis
         }
     }
 
+    /// <summary>
+    /// RedisService 的点位写入：在测试自己启动的 Redis（127.0.0.1:6390，避开整套程序的 PLC 替身）上，
+    /// 有无 PLC 替身（stubs/Plc，Plc.exe 随测试输出）两种情况。读取与交握经 003 的设置画面和 002 的 Stations 测试。
+    /// </summary>
     public class RedisGroupTests : IClassFixture<RedisFixture>, IDisposable
     {
         private const int Port = RedisFixture.Port;
@@ -74,13 +74,13 @@ namespace Tests.Redis
         /// <summary>
         /// 按 003 初始化点位的方式写一条定长点位记录（写请求标志为 "0"）和 H&lt;Key&gt; 的 Value
         /// </summary>
-        private Device Point(string key, string value, int clientHandle = 1)
+        private Device Point(string key, string value)
         {
             long ms = 1700000000000;
             pointDb.UpdateStringValue(key, string.Format("{0:0}{1:0}{2:0}{3:0}0{4,-2}0{5,-2}{6,-20}{7,-20}{8,-20}{9,-20}{10,-13}{11,-7}{12,-13}{13,-13}",
                 0, 1, 0, 1, "1", "", key, "", "", "", ms, 100, ms, ms));
             pointDb.UpdateHashValue("H" + key, "Value", value);
-            return new Device { Key = key, Address = key, Value = value, ClientHandle = clientHandle };
+            return new Device { Key = key, Value = value };
         }
 
         private static List<Device> Write(RedisGroup group, List<Device> devices)
@@ -121,45 +121,6 @@ namespace Tests.Redis
             Assert.Equal("1", pointDb.GetHashValue("HP_Reset", "Value"));
             Assert.Equal("0", pointDb.GetHashValue("HP_Reset", "WriteValue"));
             Assert.True(pointDb.GetCommunication(3000));
-        }
-
-        [Fact]
-        public void Read_ReturnsPointValue_AndFailsForMissingPoint()
-        {
-            Device present = Point("P_Duration1", "125");
-            Device missing = new Device { Key = "P_None", Address = "P_None", Value = "7" };
-            RedisGroup group = pointDb.CreateGroup(new List<Device> { present, missing }, null);
-            List<Device> result = null;
-            ManualResetEvent done = new ManualResetEvent(false);
-            group.AsyncReadComplete += (items, handle) => { result = items; done.Set(); };
-
-            group.AsynRead(new List<Device> { present, missing });
-
-            Assert.True(done.WaitOne(5000));
-            Assert.Equal("125", result.Find(d => d.Address == "P_Duration1").Value);
-            Assert.Equal(OperationEnum.Success, result.Find(d => d.Address == "P_Duration1").ResultID);
-            Assert.Equal(OperationEnum.Fail, result.Find(d => d.Address == "P_None").ResultID);
-        }
-
-        [Fact]
-        public void HandShake_CompletesWhenPlcClearsRequest_WithResultValue()
-        {
-            StartPlc();
-            Group conveyor = new Group { Name = "Conveyor", Devices = new List<Device> { Point("P_ConvReq", "0", 1), Point("P_ConvResult", "0", 2) } };
-            PcHandShake handShake = new PcHandShake(pointDb, conveyor, "链运机单独运行");
-            int? handShakeClient = null;
-            ManualResetEvent done = new ManualResetEvent(false);
-            handShake.DeviceActionComplete += v => { handShakeClient = v; done.Set(); };
-
-            handShake.DeviceAction(1);
-
-            // 请求写入完成后 PLC 执行动作，完成时把请求点置回 "0"
-            for (int i = 0; i < 100 && pointDb.GetHashValue("HP_ConvReq", "Value") != "1"; i++) Thread.Sleep(50);
-            Assert.Equal("1", pointDb.GetHashValue("HP_ConvReq", "Value"));
-            Assert.False(done.WaitOne(300));
-            pointDb.UpdateHashValue("HP_ConvReq", "Value", "0");
-            Assert.True(done.WaitOne(5000));
-            Assert.Equal(1, handShakeClient);
         }
     }
 }

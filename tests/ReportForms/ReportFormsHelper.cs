@@ -5,8 +5,6 @@ using System.Data;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
-using Reports.Common;
-using Reports.dbHelper;
 using Xunit;
 
 namespace Tests.ReportForms
@@ -18,32 +16,13 @@ namespace Tests.ReportForms
     {
         public static Dictionary<string, string> SystemConfig()
         {
-            return new Dictionary<string, string>
-            {
-                { "connstring", "Data Source={0},1433;Initial Catalog=AWS_V5;User ID=aws;Password=aws;Connect Timeout={1}" },
-                { "DBIP", "127.0.0.1" },
-                { "MachineID", "1" },
-                { "Language", "zh-CN" },
-                { "RedisConns", "127.0.0.1:6379,allowAdmin=true,abortConnect=false" },
-                { "RedisIP", "127.0.0.1" },
-                { "WorkOrderCompletionPath", "" },
-                { "CreateBarcode", "N" },
-                { "FactoryCode", "AWS" },
-                { "ScaleNum", "2" },
-                { "EmptyScaleNum", "0" },
-                { "EachScaleBucketNum", "4" },
-            };
+            return Tests.Reports.ReportsDb.SystemConfig();
         }
 
         public static void Exec(params string[] sql)
         {
-            Mtd.ConnString = SystemConfig()["connstring"];
-            Mtd.DBIP = "127.0.0.1";
-            DB db = new DB();
-            foreach (string s in sql)
-            {
-                db.ExecuteNonQuery(s);
-            }
+            Tests.Reports.ReportsDb.UseSettings();
+            Tests.Reports.ReportsDb.Exec(sql);
         }
 
         /// <summary>

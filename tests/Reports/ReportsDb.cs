@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Data;
 using Reports.BLL.Forms;
 using Reports.Common;
 using Reports.dbHelper;
@@ -53,37 +52,19 @@ namespace Tests.Reports
             }
         }
 
-        public static DataTable Table(string sql)
-        {
-            return new DB().ExecuteDataTable(sql);
-        }
-
         /// <summary>
-        /// 清掉 T8 的行，放入配方 T8F1（T8-A 于 NO.01、T8-B 于 NO.02）和工单 T8WO1、T8WO2
+        /// 清掉 T8 的行，放入配方 T8F1 和它的工单 T8WO1、T8WO2
         /// </summary>
         public static void Reset()
         {
             UseSettings();
             Exec("delete from t_MFG_WeighingRecord where WorkOrderNo like 'T8%' or MaterialNo like 'T8%'",
-                "delete from t_MFG_WorkOrderCompletionBarcode where WorkOrderNo like 'T8%'",
-                "delete from t_MFG_WeighingRecordBarcode where WorkOrderNo like 'T8%'",
                 "delete from t_MFG_WorkOrder where WorkOrderNo like 'T8%'",
-                "delete from t_MFG_FormulaDetail where FormulaGUID like 'T8%'",
                 "delete from t_MFG_Formula where GUID like 'T8%'",
-                "delete from t_SYS_AlarmLog where WorkOrderNo like 'T8%'",
-                "delete from t_BAS_BucketStock where MaterialNo like 'T8%'",
-                "delete from t_BAS_MaterialBarcode where Barcode like 'T8%'",
-                "delete from t_BAS_BucketStockAdjustment where MaterialNo like 'T8%'",
-                "delete from t_BAS_Buckets where BucketNo like 'T8%'",
-                "delete from t_BAS_Parts where PartNo like 'T8%'",
                 "delete from t_SYS_OperationLog where Operator like 'T8%'",
                 "delete from org_usermenu where UserNo like 'T8%'",
-                "delete from org_user where UserNo like 'T8%'",
-                "delete from t_BAS_ShiftsEntry where ShiftGuid like 'T8%'",
-                "delete from t_BAS_Shifts where [Guid] like 'T8%'");
+                "delete from org_user where UserNo like 'T8%'");
             Exec("insert into t_MFG_Formula(GUID,FormulaCode,FormulaName,ProductNo,CreateTime) values('T8G1','T8F1',N'配方一','T8P1','2030-01-01 08:00:00')",
-                "insert into t_MFG_FormulaDetail(FormulaGUID,ChannelNo,MaterialNo,SetValue,Tolerance) values('T8G1','NO.01','T8-A',0.5,0.01)",
-                "insert into t_MFG_FormulaDetail(FormulaGUID,ChannelNo,MaterialNo,SetValue,Tolerance) values('T8G1','NO.02','T8-B',0.25,0.01)",
                 "insert into t_MFG_WorkOrder(WorkOrderNo,CusWorkOrderNo,ProductNo,FormulaGUID,BatchNum) values('T8WO1','C1','T8P1','T8G1',2)",
                 "insert into t_MFG_WorkOrder(WorkOrderNo,CusWorkOrderNo,ProductNo,FormulaGUID,BatchNum) values('T8WO2','C2','T8P1','T8G1',1)");
         }
@@ -91,9 +72,9 @@ namespace Tests.Reports
         /// <summary>
         /// 一条称量记录（kg）
         /// </summary>
-        public static void Weighing(string workOrderNo, int batch, string channelNo, string materialNo, string kg, int isError, string weighTime, int isValid = 1)
+        public static void Weighing(string workOrderNo, int batch, string channelNo, string materialNo, string kg, int isError, string weighTime)
         {
-            Exec($"insert into t_MFG_WeighingRecord(WorkOrderNo,Batch,ChannelNo,MaterialNo,WeighingValue,IsError,IsValid,WeighTime) values('{workOrderNo}',{batch},'{channelNo}','{materialNo}',{kg},{isError},{isValid},'{weighTime}')");
+            Exec($"insert into t_MFG_WeighingRecord(WorkOrderNo,Batch,ChannelNo,MaterialNo,WeighingValue,IsError,IsValid,WeighTime) values('{workOrderNo}',{batch},'{channelNo}','{materialNo}',{kg},{isError},1,'{weighTime}')");
         }
     }
 }

@@ -1,5 +1,3 @@
-using Common;
-using System;
 using System.IO;
 using System.Xml.Serialization;
 
@@ -26,21 +24,13 @@ namespace ControllerLib.Business.Convert
         }
 
         /// <summary>
-        /// 读取 XML 文件为对象；文件不存在或格式错误时记录日志并返回 default(T)
+        /// 读取 XML 文件为对象
         /// </summary>
         public static T XMLFileConvertClass<T>(string path)
         {
-            try
+            using (StreamReader reader = new StreamReader(path))
             {
-                using (StreamReader reader = new StreamReader(path))
-                {
-                    return (T)new XmlSerializer(typeof(T)).Deserialize(reader);
-                }
-            }
-            catch (Exception ex)
-            {
-                Log.GetIns().WriteErrorLog(ex, Log.LogType.Error);
-                return default(T);
+                return (T)new XmlSerializer(typeof(T)).Deserialize(reader);
             }
         }
     }

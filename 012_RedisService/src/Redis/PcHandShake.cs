@@ -25,6 +25,8 @@ namespace RedisService.Redis
         private readonly RedisDatabaseEx redisDbEx;
         private readonly Device request;
         private readonly Device result;
+        /// <summary>交握名称（记录用）</summary>
+        private readonly string name;
         private int action;
 
         /// <summary>
@@ -33,13 +35,10 @@ namespace RedisService.Redis
         public PcHandShake(RedisDatabaseEx redisDbEx, Group group, string name)
         {
             this.redisDbEx = redisDbEx;
-            Name = name;
+            this.name = name;
             request = group?.Devices?.FirstOrDefault(d => d.ClientHandle == 1);
             result = group?.Devices?.FirstOrDefault(d => d.ClientHandle == 2);
         }
-
-        /// <summary>交握名称</summary>
-        public string Name { get; }
 
         /// <summary>
         /// 发出动作请求（工作线程上等待 PLC 完成）；未完成的前一次交握由此次取代
@@ -49,7 +48,7 @@ namespace RedisService.Redis
             int current = Interlocked.Increment(ref action);
             if (request == null)
             {
-                Trace.WriteLine(Name + "：没有交握请求点位，不执行");
+                Trace.WriteLine(name + "：没有交握请求点位，不执行");
                 return;
             }
             List<Device> items = result == null ? new List<Device> { request } : new List<Device> { result, request };
@@ -60,7 +59,7 @@ namespace RedisService.Redis
             {
                 if (itemValues.Any(d => d.ResultID != OperationEnum.Success))
                 {
-                    Trace.WriteLine(Name + "：交握请求写入失败");
+                    Trace.WriteLine(name + "：交握请求写入失败");
                     return;
                 }
                 while (action == current)
