@@ -4,6 +4,7 @@ using Reports.BLL.Forms;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Data;
 using System.Windows.Forms;
 
 namespace Reports.Forms
@@ -35,13 +36,21 @@ namespace Reports.Forms
         {
             try
             {
-                dgv1.DataSource = new B_Rpt_WeighingRecord().GetAutoCheckScaleRecord(dtpFrom.Value, dtpTo.Value);
+                dgv1.DataSource = Query(dtpFrom.Value, dtpTo.Value);
             }
             catch (Exception ex)
             {
                 Log.GetIns().WriteErrorLog(ex);
                 MessageBox.Show(ex.Message);
             }
+        }
+
+        /// <summary>
+        /// 查询校秤记录
+        /// </summary>
+        protected virtual DataTable Query(DateTime fromTime, DateTime toTime)
+        {
+            return new B_Rpt_WeighingRecord().GetAutoCheckScaleRecord(fromTime, toTime);
         }
 
         /// <summary>

@@ -1,63 +1,26 @@
-using FilesOperation;
-using Reports.BLL;
 using Reports.BLL.Forms;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Windows.Forms;
+using System.Data;
 
 namespace Reports.Forms
 {
     /// <summary>
-    /// 空桶复秤记录 (M054)
+    /// 空桶复秤记录 (M054)：界面同自动校秤记录，查询空桶复秤记录
     /// </summary>
-    public partial class frm_Rpt_EmptyBucketCheckScaleRecord : FrmTemp
+    public class frm_Rpt_EmptyBucketCheckScaleRecord : frm_Rpt_AutoCheckScaleRecord
     {
         public frm_Rpt_EmptyBucketCheckScaleRecord(Dictionary<string, string> systemConfig, Dictionary<string, string> loginUser, Dictionary<string, Hashtable> languageDic)
+            : base(systemConfig, loginUser, languageDic)
         {
-            InitializeComponent();
-            this.systemConfig = systemConfig;
-            this.loginUser = loginUser;
-            this.languageDic = languageDic;
-            dgv1.AutoGenerateColumns = false;
-            dtpFrom.Value = DateTime.Today;
+            this.Name = "frm_Rpt_EmptyBucketCheckScaleRecord";
+            this.Text = "空桶复秤记录";
         }
 
-        private void frm_Rpt_EmptyBucketCheckScaleRecord_Load(object sender, EventArgs e)
+        protected override DataTable Query(DateTime fromTime, DateTime toTime)
         {
-            SetLanguage();
-        }
-
-        /// <summary>
-        /// 查询
-        /// </summary>
-        private void btnQuery_Click(object sender, EventArgs e)
-        {
-            try
-            {
-                dgv1.DataSource = new B_Rpt_WeighingRecord().GetScaleCheckRecord(dtpFrom.Value, dtpTo.Value);
-            }
-            catch (Exception ex)
-            {
-                Log.GetIns().WriteErrorLog(ex);
-                MessageBox.Show(ex.Message);
-            }
-        }
-
-        /// <summary>
-        /// 导出Excel
-        /// </summary>
-        private void btnExport_Click(object sender, EventArgs e)
-        {
-            try
-            {
-                new B_Common().DataGridviewShowToExcel(dgv1, true);
-            }
-            catch (Exception ex)
-            {
-                Log.GetIns().WriteErrorLog(ex);
-                MessageBox.Show(ex.Message);
-            }
+            return new B_Rpt_WeighingRecord().GetScaleCheckRecord(fromTime, toTime);
         }
     }
 }
