@@ -12,11 +12,18 @@ case "${1:-}" in
 esac
 
 dotnet build AWS.slnx -nologo -v q >/dev/null || { echo "build failed: dotnet build AWS.slnx"; exit 1; }
+# Copies a build output into run/; settings (*.xml, *.config) that run/ already holds are kept.
+lay_out() { # from to
+  (cd "$1" && find . -type f) | while read -r f; do
+    mkdir -p "$2/$(dirname "$f")"
+    case "$f" in *.xml|*.config) cp -n "$1/$f" "$2/$f" ;; *) cp "$1/$f" "$2/$f" ;; esac
+  done
+}
 mkdir -p "$RUN/Reports" "$RUN/MenuAuth" "$RUN/Host"
-cp -r 008_Reports/bin/Debug/net48/. "$RUN/Reports/"
+lay_out 008_Reports/bin/Debug/net48 "$RUN/Reports"
 cp 013_MenuAuthority/bin/Debug/net48/MenuAuthority.exe "$RUN/MenuAuth/"
-[ -d 014_Host/bin/Debug/net48 ] && cp -r 014_Host/bin/Debug/net48/. "$RUN/Host/"
-cp 003_ControllerSettingForms/Device/*.xml "$RUN/"
+[ -d 014_Host/bin/Debug/net48 ] && lay_out 014_Host/bin/Debug/net48 "$RUN/Host"
+lay_out 003_ControllerSettingForms/Device "$RUN"
 
 bash scripts/stand-ins.sh start || exit 1
 export MONO_IOMAP=all
