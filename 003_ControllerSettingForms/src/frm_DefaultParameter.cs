@@ -931,7 +931,7 @@ namespace ControllerSetting.Forms
             // 
             // ValueB
             // 
-            this.ValueB.DataPropertyName = "Value";
+            this.ValueB.DataPropertyName = "Checked";
             dataGridViewCellStyle2.Alignment = System.Windows.Forms.DataGridViewContentAlignment.MiddleCenter;
             dataGridViewCellStyle2.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(255)))), ((int)(((byte)(255)))), ((int)(((byte)(192)))));
             dataGridViewCellStyle2.NullValue = false;

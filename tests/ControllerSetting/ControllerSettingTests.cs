@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using ControllerSetting.Forms;
 using RedisService.DeviceItem;
@@ -80,15 +81,22 @@ namespace Tests.ControllerSetting
                 Assert.Equal("1234", (string)Line.Db(2).HashGet("HD203", "Value"));
                 Assert.True(Line.Pump(() => Point(grid, "D203").Value == "12.34"));
 
-                // 磅桶传送型式：勾选为螺旋 "1"，取消为皮带 "0"
+                // 磅桶传送型式：存的 "1" 显示为勾选（螺旋）；在表格里勾上 "0"（皮带）的一格，存档为 "1"
+                Line.Db(2).HashSet("HB0101", "Value", "0");
                 tabs.SelectedTab = tabs.TabPages["tabBlankingParameter"];
                 DataGridView bucket = (DataGridView)form.Controls.Find("dgvBlankingParameter", true).Single();
-                Assert.True(Line.Pump(() => Point(bucket, "B0101").Value == "true"));
+                Assert.True(Line.Pump(() => Point(bucket, "B0101").Value == "false"));
                 Assert.Equal(8, ((List<Device>)bucket.DataSource).Count);
-                Point(bucket, "B0101").Value = "false";
+                Assert.Equal(new object[] { false, true }, bucket.Rows.Cast<DataGridViewRow>().Take(2).Select(r => r.Cells["ValueB"].FormattedValue).ToArray());
+                Rectangle box = bucket.GetCellDisplayRectangle(bucket.Columns["ValueB"].Index, 0, false);
+                MouseEventArgs click = new MouseEventArgs(MouseButtons.Left, 1, box.X + box.Width / 2, box.Y + box.Height / 2, 0);
+                foreach (string step in new[] { "OnMouseDown", "OnMouseUp", "OnMouseClick" })
+                {
+                    typeof(Control).GetMethod(step, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(bucket, new object[] { click });
+                }
                 Line.Invoke(form, "tsmiSave_Click");
                 Assert.True(closer.WaitFor("执行成功") && Line.Pump(() => closer.Messages.Count == 2));
-                Assert.Equal("0", (string)Line.Db(2).HashGet("HB0101", "Value"));
+                Assert.Equal("1", (string)Line.Db(2).HashGet("HB0101", "Value"));
                 Assert.Equal("1", (string)Line.Db(2).HashGet("HB0102", "Value"));
             }
         }

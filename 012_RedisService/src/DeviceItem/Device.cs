@@ -14,6 +14,9 @@ namespace RedisService.DeviceItem
         public string Name { get; set; }
         /// <summary>值：按 DecimalDigit 放大后的整数字符串</summary>
         public string Value { get; set; }
+        /// <summary>勾选框列绑定用（Mono 的勾选框只认 bool）：Value 为 "true" 时勾选，勾选写回 "true"/"false"；深拷贝时不序列化</summary>
+        [System.Xml.Serialization.XmlIgnore]
+        public bool Checked { get { return Value == "true"; } set { Value = value ? "true" : "false"; } }
         public int ClientHandle { get; set; }
         public string Type { get; set; }
         /// <summary>小数位数</summary>

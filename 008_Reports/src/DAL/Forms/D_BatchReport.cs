@@ -118,7 +118,7 @@ namespace Reports.DAL.Forms
         /// </summary>
         public void GetRdlcParameters(string WorkOrderNo, string FormulaCode, ref string WOBeginTime, ref string WOFinishTime, ref string FormulaCreateTime)
         {
-            DataTable dt = db.ExecuteDataTable("select min(WeighTime) BeginTime,max(WeighTime) FinishTime from t_MFG_WeighingRecord where WorkOrderNo=@WorkOrderNo",
+            DataTable dt = db.ExecuteDataTable("select min(WeighTime) BeginTime,max(WeighTime) FinishTime from t_MFG_WeighingRecord where WorkOrderNo=@WorkOrderNo and IsValid=1",
                 CommandType.Text, new SqlParameter("@WorkOrderNo", WorkOrderNo ?? string.Empty));
             WOBeginTime = FormatTime(dt.Rows[0]["BeginTime"]);
             WOFinishTime = FormatTime(dt.Rows[0]["FinishTime"]);

@@ -16,7 +16,7 @@ namespace Reports.DAL.Forms
         /// </summary>
         private DataTable GetBatches(string StartTime, string FinishTime)
         {
-            return new DB().ExecuteDataTable("select WorkOrderNo,Batch,min(WeighTime) WeighTime,sum(WeighingValue)*1000 Weight from t_MFG_WeighingRecord"
+            return new DB().ExecuteDataTable("select WorkOrderNo,Batch,min(WeighTime) WeighTime,sum(isnull(WeighingValue,0))*1000 Weight from t_MFG_WeighingRecord"
                 + " where WeighTime>=@StartTime and WeighTime<=@FinishTime and IsValid=1 group by WorkOrderNo,Batch",
                 CommandType.Text, new SqlParameter("@StartTime", Convert.ToDateTime(StartTime)), new SqlParameter("@FinishTime", Convert.ToDateTime(FinishTime)));
         }
@@ -71,7 +71,7 @@ namespace Reports.DAL.Forms
         /// </summary>
         public DataTable GetMaterialUseAnalyse(string StartTime, string FinishTime, bool SortByPercent)
         {
-            DataTable dt = new DB().ExecuteDataTable("select MaterialNo,sum(WeighingValue)*1000 Weight from t_MFG_WeighingRecord"
+            DataTable dt = new DB().ExecuteDataTable("select MaterialNo,sum(isnull(WeighingValue,0))*1000 Weight from t_MFG_WeighingRecord"
                 + " where WeighTime>=@StartTime and WeighTime<=@FinishTime and IsValid=1 and MaterialNo<>'' group by MaterialNo order by MaterialNo",
                 CommandType.Text, new SqlParameter("@StartTime", Convert.ToDateTime(StartTime)), new SqlParameter("@FinishTime", Convert.ToDateTime(FinishTime)));
             dt.Columns.Add("Percent", typeof(decimal));

@@ -68,6 +68,8 @@ namespace Reports.DAL.Forms
                     // name as an identifier for the pivot.
                     list.Add(SqlName(name.Substring(1, name.Length - 2)));
                 }
+                // No material matches: an empty pivot list would be a syntax error, so only the fixed columns come back.
+                if (list.Count == 0) return new DataTable { Columns = { "WorkOrderNo", "Batch" } };
                 string result = string.Join(",", list);
                 sb.Clear();
                 sb.AppendFormat("select WorkOrderNo,Batch,{0} from (select WorkOrderNo,Batch,MaterialNo, ", result);
