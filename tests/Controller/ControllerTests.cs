@@ -228,7 +228,17 @@ namespace Tests.Controller
             // 生产中的工单（批次都已进桶）不再作为下一个工单
             Assert.True(!stations.GetWorkOrder() || stations.CurrentWorkOrder.WorkOrderNo != running);
 
-            records.UpdateWorkOrderState("", 1);
+            // 重启交握（测试里的 PLC 完成）后，生产中的工单置为中断
+            CancellationTokenSource plc = RunPlc();
+            try
+            {
+                stations.Restart();
+                Assert.True(WaitFor(() => Query("select OrderState from t_MFG_WorkOrder where WorkOrderNo=@v", running).Rows[0][0].ToString() == "1"));
+            }
+            finally
+            {
+                plc.Cancel();
+            }
 
             Assert.True(stations.GetWorkOrder());
             Assert.Equal(running, stations.CurrentWorkOrder.WorkOrderNo);

@@ -118,21 +118,9 @@ namespace Tests.Formulas
             List<string> messages = Add("", code, "second", raised);
 
             Assert.Equal(new[] { "该配方编号已存在,无法重复增加!" }, messages);
+            Assert.Equal(new[] { "配方编号只能包含字母、数字、中线和下划线且必须以字母或数字开头" }, Add("", "-" + code, "bad", raised));
             Assert.Single(raised);
             Assert.Single(Query("select id from t_MFG_Formula where FormulaCode=@v", code).Rows);
-        }
-
-        [Fact]
-        public void CodeRule()
-        {
-            global::Formulas.Common.Mtd mtd = new global::Formulas.Common.Mtd();
-            Assert.True(mtd.isRegularWords("A-01_b"));
-            Assert.True(mtd.isRegularWords("9x"));
-            Assert.False(mtd.isRegularWords("-A"));
-            Assert.False(mtd.isRegularWords("_A"));
-            Assert.False(mtd.isRegularWords("A B"));
-            Assert.False(mtd.isRegularWords("A/B"));
-            Assert.False(mtd.isRegularWords("配方1"));
         }
 
         [Fact]

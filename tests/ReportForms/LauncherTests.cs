@@ -1,4 +1,4 @@
-using System;
+using System.Data.SqlClient;
 using System.Linq;
 using System.Windows.Forms;
 using Reports;
@@ -18,9 +18,12 @@ namespace Tests.ReportForms
         /// </summary>
         static frm_zzzTest Launch(string userNo, string[] menus, out string[] shown)
         {
-            Exec("delete from org_user where UserNo='" + userNo + "'", "delete from org_usermenu where UserNo='" + userNo + "'",
-                "insert into org_user(UserNo,UserName,Password) values('" + userNo + "','" + userNo + "','pw')");
-            Exec(menus.Select(m => "insert into org_usermenu(UserNo,MenuNo) values('" + userNo + "','" + m + "')").ToArray());
+            DeleteUser(userNo);
+            Exec("insert into org_user(UserNo,UserName,Password) values(@u,@u,'pw')", new SqlParameter("@u", userNo));
+            foreach (string m in menus)
+            {
+                Exec("insert into org_usermenu(UserNo,MenuNo) values(@u,@m)", new SqlParameter("@u", userNo), new SqlParameter("@m", m));
+            }
             frm_zzzTest frm = new frm_zzzTest();
             bool tried = false;
             shown = WhileDialogs(login =>
@@ -36,8 +39,14 @@ namespace Tests.ReportForms
                 Ctl<Button>(login, "btnLogin").PerformClick();
             }, frm.Show).ToArray();
             // 登录已读过用户，删掉测试用户，登录窗体的用户列表里不留测试用户
-            Exec("delete from org_user where UserNo='" + userNo + "'", "delete from org_usermenu where UserNo='" + userNo + "'");
+            DeleteUser(userNo);
             return frm;
+        }
+
+        static void DeleteUser(string userNo)
+        {
+            Exec("delete from org_user where UserNo=@u", new SqlParameter("@u", userNo));
+            Exec("delete from org_usermenu where UserNo=@u", new SqlParameter("@u", userNo));
         }
 
         [Fact]

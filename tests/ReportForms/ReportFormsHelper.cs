@@ -2,9 +2,11 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Data;
+using System.Data.SqlClient;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using Reports.dbHelper;
 using Xunit;
 
 namespace Tests.ReportForms
@@ -26,24 +28,32 @@ namespace Tests.ReportForms
         }
 
         /// <summary>
+        /// 带参数的一条 SQL
+        /// </summary>
+        public static void Exec(string sql, params SqlParameter[] parameters)
+        {
+            Tests.Reports.ReportsDb.UseSettings();
+            new DB().ExecuteDataTable(sql, CommandType.Text, parameters);
+        }
+
+        /// <summary>
         /// 称量记录：时间为 yyyy-MM-dd HH:mm:ss，重量为 kg
         /// </summary>
-        public static string Weighing(string workOrderNo, int batch, string materialNo, string channelNo, string kg, int isError, string time)
+        public static void Weighing(string workOrderNo, int batch, string materialNo, string channelNo, string kg, int isError, string time)
         {
-            return string.Format("insert into t_MFG_WeighingRecord(WorkOrderNo,Batch,MaterialNo,ChannelNo,WeighingValue,IsError,IsValid,WeighTime) values('{0}',{1},'{2}','{3}',{4},{5},1,'{6}')",
-                workOrderNo, batch, materialNo, channelNo, kg, isError, time);
+            Exec("insert into t_MFG_WeighingRecord(WorkOrderNo,Batch,MaterialNo,ChannelNo,WeighingValue,IsError,IsValid,WeighTime) values(@w,@b,@m,@c,@kg,@e,1,@t)",
+                new SqlParameter("@w", workOrderNo), new SqlParameter("@b", batch), new SqlParameter("@m", materialNo), new SqlParameter("@c", channelNo),
+                new SqlParameter("@kg", decimal.Parse(kg)), new SqlParameter("@e", isError), new SqlParameter("@t", DateTime.Parse(time)));
         }
 
         /// <summary>
         /// 工单与其配方
         /// </summary>
-        public static string[] WorkOrder(string workOrderNo, string formulaCode)
+        public static void WorkOrder(string workOrderNo, string formulaCode)
         {
-            return new[]
-            {
-                string.Format("insert into t_MFG_Formula(GUID,FormulaCode,FormulaName,ProductNo) values('{0}G','{0}',N'{0}名','{0}P')", formulaCode),
-                string.Format("insert into t_MFG_WorkOrder(WorkOrderNo,FormulaGUID) values('{0}','{1}G')", workOrderNo, formulaCode),
-            };
+            Exec("insert into t_MFG_Formula(GUID,FormulaCode,FormulaName,ProductNo) values(@g,@f,@n,@p)", new SqlParameter("@g", formulaCode + "G"),
+                new SqlParameter("@f", formulaCode), new SqlParameter("@n", formulaCode + "名"), new SqlParameter("@p", formulaCode + "P"));
+            Exec("insert into t_MFG_WorkOrder(WorkOrderNo,FormulaGUID) values(@w,@g)", new SqlParameter("@w", workOrderNo), new SqlParameter("@g", formulaCode + "G"));
         }
 
         /// <summary>

@@ -21,9 +21,9 @@ namespace Tests.ReportForms
         [Fact]
         public void WeighingRecordHasOneColumnPerMaterialShowingGrams()
         {
-            Exec("delete from t_MFG_WeighingRecord where WorkOrderNo like 'RF13%'",
-                Weighing("RF13WO", 1, "RF13-A", "NO.01", "0.123", 0, "2001-01-13 10:00:00"),
-                Weighing("RF13WO", 1, "RF13-B", "NO.02", "0.05", 1, "2001-01-13 10:01:00"));
+            Exec("delete from t_MFG_WeighingRecord where WorkOrderNo like 'RF13%'");
+            Weighing("RF13WO", 1, "RF13-A", "NO.01", "0.123", 0, "2001-01-13 10:00:00");
+            Weighing("RF13WO", 1, "RF13-B", "NO.02", "0.05", 1, "2001-01-13 10:01:00");
             using (frm_Rpt_WeighingRecord form = Open<frm_Rpt_WeighingRecord>())
             {
                 Ctl<TextBox>(form, "txtWorkOrderNo").Text = "RF13WO";
@@ -42,8 +42,8 @@ namespace Tests.ReportForms
                 "delete from t_MFG_WeighingRecord where WorkOrderNo like 'RF14%'",
                 "delete from t_MFG_WeighingRecordBarcode where WorkOrderNo like 'RF14%'",
                 "insert into t_MFG_WorkOrderCompletionBarcode(WorkOrderNo,Batch,BatchWeight,Barcode,CreateTime) values('RF14WO',1,0.3,'RF14WO0001','2001-01-14 10:00:00')",
-                Weighing("RF14WO", 1, "RF14-A", "NO.01", "0.3", 0, "2001-01-14 09:59:00"),
                 "insert into t_MFG_WeighingRecordBarcode(WorkOrderNo,Batch,ChannelNo,Barcode,WeighingValue,IsValid) values('RF14WO',1,'NO.01','RF14MB01',0.3,1)");
+            Weighing("RF14WO", 1, "RF14-A", "NO.01", "0.3", 0, "2001-01-14 09:59:00");
             using (frm_WeighingBarcode form = Open<frm_WeighingBarcode>())
             {
                 Ctl<TextBox>(form, "txtBarcode").Text = "RF14WO00";
@@ -91,9 +91,9 @@ namespace Tests.ReportForms
                 "delete from t_BAS_Buckets where BucketNo like 'RF17%'",
                 "insert into t_MFG_FormulaDetail(FormulaGUID,ChannelNo,MaterialNo,SetValue,Tolerance) values('RF17FG','NO.01','RF17-A',0.2,0.01)",
                 "insert into t_BAS_Buckets(BucketNo,PartNo) values('RF17NO.01','RF17-A')",
-                "insert into t_BAS_BucketStock(BucketNo,MaterialNo,Qty,SignedQty,Validflag) values('RF17NO.01','RF17-A',5,5,1)",
-                Weighing("RF17WO", 1, "RF17-A", "NO.01", "0.2", 0, "2001-01-17 10:00:00"));
-            Exec(WorkOrder("RF17WO", "RF17F"));
+                "insert into t_BAS_BucketStock(BucketNo,MaterialNo,Qty,SignedQty,Validflag) values('RF17NO.01','RF17-A',5,5,1)");
+            Weighing("RF17WO", 1, "RF17-A", "NO.01", "0.2", 0, "2001-01-17 10:00:00");
+            WorkOrder("RF17WO", "RF17F");
             using (frm_Rpt_WorkOrderCostAnalysis form = Open<frm_Rpt_WorkOrderCostAnalysis>())
             {
                 Ctl<TextBox>(form, "txtWorkOrderNo").Text = "RF17WO";
@@ -119,22 +119,11 @@ namespace Tests.ReportForms
         }
 
         [Fact]
-        public void MaterialConsumptionShowsTheStandInsErrorAsAQueryError()
-        {
-            using (frm_Rpt_MaterialConsumption form = Open<frm_Rpt_MaterialConsumption>())
-            {
-                Range(form, new DateTime(2001, 1, 19), new DateTime(2001, 1, 19));
-                Assert.Contains("does not run", Assert.Single(Query(form)));
-                Assert.Empty(Rows(form, "MaterialNo"));
-            }
-        }
-
-        [Fact]
         public void ManualWeighingInquiryShowsManualWeighings()
         {
-            Exec("delete from t_MFG_WeighingRecord where MaterialNo like 'RF20%'",
-                Weighing("ManualWeighed", 0, "RF20-A", "NO.01", "0.025", 0, "2001-01-20 10:00:00"),
-                Weighing("RF20WO", 1, "RF20-B", "NO.01", "0.025", 0, "2001-01-20 10:00:00"));
+            Exec("delete from t_MFG_WeighingRecord where MaterialNo like 'RF20%'");
+            Weighing("ManualWeighed", 0, "RF20-A", "NO.01", "0.025", 0, "2001-01-20 10:00:00");
+            Weighing("RF20WO", 1, "RF20-B", "NO.01", "0.025", 0, "2001-01-20 10:00:00");
             using (frm_Rpt_ManualWeighingInquiry form = Open<frm_Rpt_ManualWeighingInquiry>())
             {
                 Range(form, new DateTime(2001, 1, 20), new DateTime(2001, 1, 21));

@@ -1,9 +1,13 @@
 using System;
+using System.Collections.Generic;
+using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Microsoft.Reporting.WinForms;
+using Reports.BLL.Forms;
 using Reports.Forms;
+using Reports.Model;
 using Xunit;
 using static Tests.ReportForms.ReportFormsHelper;
 
@@ -26,13 +30,14 @@ namespace Tests.ReportForms
         /// </summary>
         static void WorkOrderWeighed(string prefix, string time, params int[] errorOfBatch)
         {
-            Exec("delete from t_MFG_WeighingRecord where WorkOrderNo like '" + prefix + "%'",
-                "delete from t_MFG_WorkOrder where WorkOrderNo like '" + prefix + "%'",
-                "delete from t_MFG_Formula where FormulaCode like '" + prefix + "%'");
-            Exec(WorkOrder(prefix + "WO", prefix + "F"));
+            foreach (string sql in new[] { "delete from t_MFG_WeighingRecord where WorkOrderNo like @p", "delete from t_MFG_WorkOrder where WorkOrderNo like @p", "delete from t_MFG_Formula where FormulaCode like @p" })
+            {
+                Exec(sql, new SqlParameter("@p", prefix + "%"));
+            }
+            WorkOrder(prefix + "WO", prefix + "F");
             for (int i = 0; i < errorOfBatch.Length; i++)
             {
-                Exec(Weighing(prefix + "WO", i + 1, prefix + "-A", "NO.01", "0.1", errorOfBatch[i], time));
+                Weighing(prefix + "WO", i + 1, prefix + "-A", "NO.01", "0.1", errorOfBatch[i], time);
             }
         }
 
@@ -40,6 +45,9 @@ namespace Tests.ReportForms
         public void ProductionStatisticsCountsBatchesAndNgOfShift()
         {
             WorkOrderWeighed("RF71", "2001-02-01 09:00:00", 0, 1);
+            // 同一配方的第二个工单也有一个 NG 批次：NG 批次按工单相加
+            Exec("insert into t_MFG_WorkOrder(WorkOrderNo,FormulaGUID) values('RF71WO2','RF71FG')");
+            Weighing("RF71WO2", 1, "RF71-A", "NO.01", "0.1", 1, "2001-02-01 09:00:00");
             Exec("delete from t_BAS_Shifts where ShiftNo like 'RF71%'", "delete from t_BAS_ShiftsEntry where ShiftGuid like 'RF71%'",
                 "insert into t_BAS_Shifts(Guid,ShiftNo,IsEffect) values('RF71S','RF71',1)",
                 "insert into t_BAS_ShiftsEntry(ShiftGuid,ShiftName,StartTime,EndTime,StartTimeMinutes,EndTimeMinutes) values('RF71S',N'早班','08:00','20:00',480,1200)");
@@ -50,22 +58,25 @@ namespace Tests.ReportForms
                 shift.SelectedIndex = shift.FindStringExact("RF71-早班");
                 Assert.Equal(new DateTime(2001, 2, 1, 8, 0, 0), Ctl<DateTimePicker>(form, "dtpFrom").Value);
                 Assert.Empty(Query(form));
-                Assert.Equal(new[] { "RF71F|2|1|50" }, Rows(form, "FormulaCode", "TotalBatch", "NGBatch", "NGRate"));
+                Assert.Equal(new[] { "RF71F|3|2|66.67" }, Rows(form, "FormulaCode", "TotalBatch", "NGBatch", "NGRate"));
             }
         }
 
         [Fact]
         public void OperationLogGroupsTheFieldsOfOneOperation()
         {
-            Exec("delete from t_SYS_OperationLog where OperatingForm like 'RF72%'",
-                "insert into t_SYS_OperationLog(OperatingForm,OperatingType,Operator,OperatingObject,Field,OldValve,NewValue,OperatingTime) values('RF72F','RF72T','RFTester','NO.01','F1','1','2','2001-02-02 10:00:00')",
-                "insert into t_SYS_OperationLog(OperatingForm,OperatingType,Operator,OperatingObject,Field,OldValve,NewValue,OperatingTime) values('RF72F','RF72T','RFTester','NO.01','F2','','x','2001-02-02 10:00:00')");
+            Exec("delete from t_SYS_OperationLog where OperatingForm like 'RF72%'");
+            new B_OperationLog().AddOperationLogs(new List<OperationLog>
+            {
+                new OperationLog { Field = "F1", OldValve = "1", NewValue = "2" },
+                new OperationLog { Field = "F2", OldValve = "", NewValue = "x" },
+            }, new OperationLog { OperatingForm = "RF72F", OperatingType = "RF72T", Operator = "RFTester", OperatingObject = "O'Brien", OperatingTime = new DateTime(2001, 2, 2, 10, 0, 0) });
             using (frm_Rpt_OperationLog form = Open<frm_Rpt_OperationLog>())
             {
                 Ctl<ComboBox>(form, "cbForm").SelectedValue = "RF72F";
                 Range(form, new DateTime(2001, 2, 2), new DateTime(2001, 2, 3));
                 Assert.Empty(Query(form));
-                Assert.Equal(new[] { "RF72F|RF72T|RFTester|RF72T:NO.01|2001-02-02 10:00:00|F11-->2,F2x" },
+                Assert.Equal(new[] { "RF72F|RF72T|RFTester|RF72T:O'Brien|2001-02-02 10:00:00|F11-->2,F2x" },
                     Rows(form, "OperatingForm", "OperatingType", "Operator", "OperatingObject", "OperatingTime", "Field"));
             }
         }

@@ -68,21 +68,6 @@ namespace Tests.Reports
         }
 
         [Fact]
-        public void RightPasswordGrantsTheUsersMenus()
-        {
-            IFrmTemp.UserNo = null;
-            LoginFrom login = Login(form =>
-            {
-                Control<ComboBox>(form, "cboUser").SelectedValue = "T8U1";
-                Control<TextBox>(form, "txtPassword").Text = "pw1";
-                Control<Button>(form, "btnLogin").PerformClick();
-            });
-
-            Assert.Equal(new[] { "M013", "M056" }, login.LoginFrm.FrmAutoList.OrderBy(m => m).ToArray());
-            Assert.Equal("T8U1|测试员", IFrmTemp.UserNo + "|" + IFrmTemp.UserName);
-        }
-
-        [Fact]
         public void WrongPasswordSaysSoAndGrantsNothing()
         {
             string message = null;

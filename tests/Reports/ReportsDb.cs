@@ -6,7 +6,7 @@ using Reports.dbHelper;
 namespace Tests.Reports
 {
     /// <summary>
-    /// 报表测试的设置和数据：测试自己的行用 T8 前缀，每个测试先删后插
+    /// 报表测试的设置和数据：测试自己的行用 T8 前缀
     /// </summary>
     static class ReportsDb
     {
@@ -53,28 +53,12 @@ namespace Tests.Reports
         }
 
         /// <summary>
-        /// 清掉 T8 的行，放入配方 T8F1 和它的工单 T8WO1、T8WO2
+        /// 清掉 T8 的用户
         /// </summary>
         public static void Reset()
         {
             UseSettings();
-            Exec("delete from t_MFG_WeighingRecord where WorkOrderNo like 'T8%' or MaterialNo like 'T8%'",
-                "delete from t_MFG_WorkOrder where WorkOrderNo like 'T8%'",
-                "delete from t_MFG_Formula where GUID like 'T8%'",
-                "delete from t_SYS_OperationLog where Operator like 'T8%'",
-                "delete from org_usermenu where UserNo like 'T8%'",
-                "delete from org_user where UserNo like 'T8%'");
-            Exec("insert into t_MFG_Formula(GUID,FormulaCode,FormulaName,ProductNo,CreateTime) values('T8G1','T8F1',N'配方一','T8P1','2030-01-01 08:00:00')",
-                "insert into t_MFG_WorkOrder(WorkOrderNo,CusWorkOrderNo,ProductNo,FormulaGUID,BatchNum) values('T8WO1','C1','T8P1','T8G1',2)",
-                "insert into t_MFG_WorkOrder(WorkOrderNo,CusWorkOrderNo,ProductNo,FormulaGUID,BatchNum) values('T8WO2','C2','T8P1','T8G1',1)");
-        }
-
-        /// <summary>
-        /// 一条称量记录（kg）
-        /// </summary>
-        public static void Weighing(string workOrderNo, int batch, string channelNo, string materialNo, string kg, int isError, string weighTime)
-        {
-            Exec($"insert into t_MFG_WeighingRecord(WorkOrderNo,Batch,ChannelNo,MaterialNo,WeighingValue,IsError,IsValid,WeighTime) values('{workOrderNo}',{batch},'{channelNo}','{materialNo}',{kg},{isError},1,'{weighTime}')");
+            Exec("delete from org_usermenu where UserNo like 'T8%'", "delete from org_user where UserNo like 'T8%'");
         }
     }
 }

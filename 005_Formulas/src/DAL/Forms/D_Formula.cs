@@ -56,12 +56,6 @@ namespace Formulas.DAL.Forms
         /// </summary>
         public void CopyFormula(FormulaModel fm)
         {
-            object count = db.ExecuteScalar("select count(1) from t_MFG_Formula where GUID=@SourceGUID", CommandType.Text,
-                new SqlParameter("@SourceGUID", (object)fm.GUID ?? DBNull.Value));
-            if (Convert.ToInt32(count) <= 0)
-            {
-                throw new Exception("源配方不存在");
-            }
             string guid = Guid.NewGuid().ToString();
             List<SqlParameter> header = new List<SqlParameter>(Parameters(fm, guid));
             header.Add(new SqlParameter("@SourceGUID", fm.GUID));
