@@ -8,7 +8,7 @@ using NpgsqlTypes;
 
 namespace SqlServerStandIn;
 
-enum TT { Int, Bit, Float, Decimal, DateTime, Guid, NVarChar }
+enum TT { Int, Float, Decimal, DateTime, NVarChar }
 
 sealed class Col
 {
@@ -35,7 +35,6 @@ sealed class Engine : IDisposable
     public static string PgConnString;
     static readonly ConcurrentDictionary<string, string> Catalog = new();   // lower -> name as CREATE TABLE wrote it
     static readonly ConcurrentDictionary<string, string> Procs = new();     // lower -> CREATE PROCEDURE text
-    static volatile HashSet<(uint, short)> BitCols = new();
 
     NpgsqlConnection pg;
     NpgsqlTransaction tx;
@@ -67,15 +66,9 @@ sealed class Engine : IDisposable
     // ---------------------------------------------------------------- start-up
     const string Bootstrap = @"
 CREATE SCHEMA tsql;
-CREATE DOMAIN tsql.tbit AS smallint;
 CREATE TABLE tsql.names (lname text PRIMARY KEY, name text NOT NULL);
 CREATE TABLE tsql.procs (name text PRIMARY KEY, body text NOT NULL);
 CREATE FUNCTION tsql.getdate() RETURNS timestamp(3) LANGUAGE sql VOLATILE AS 'SELECT localtimestamp(3)';
-CREATE FUNCTION tsql.newid() RETURNS uuid LANGUAGE sql VOLATILE AS 'SELECT gen_random_uuid()';
-CREATE FUNCTION tsql.len(text) RETURNS integer LANGUAGE sql IMMUTABLE AS 'SELECT length(rtrim($1))';
-CREATE FUNCTION tsql.year(timestamp) RETURNS integer LANGUAGE sql IMMUTABLE AS 'SELECT extract(year FROM $1)::integer';
-CREATE FUNCTION tsql.month(timestamp) RETURNS integer LANGUAGE sql IMMUTABLE AS 'SELECT extract(month FROM $1)::integer';
-CREATE FUNCTION tsql.day(timestamp) RETURNS integer LANGUAGE sql IMMUTABLE AS 'SELECT extract(day FROM $1)::integer';
 CREATE OPERATOR tsql.+ (LEFTARG = text, RIGHTARG = text, FUNCTION = textcat);
 CREATE FUNCTION tsql.tn_eq(text, numeric) RETURNS boolean LANGUAGE sql IMMUTABLE AS 'SELECT $1::numeric = $2';
 CREATE FUNCTION tsql.nt_eq(numeric, text) RETURNS boolean LANGUAGE sql IMMUTABLE AS 'SELECT $1 = $2::numeric';
@@ -134,15 +127,6 @@ CREATE OPERATOR tsql.<> (LEFTARG = numeric, RIGHTARG = text, FUNCTION = tsql.nt_
             while (rd.Read()) Catalog[rd.GetString(0)] = rd.GetString(1);
         using (var rd = new NpgsqlCommand("SELECT name, body FROM tsql.procs", c).ExecuteReader())
             while (rd.Read()) Procs[rd.GetString(0)] = rd.GetString(1);
-        LoadBits(c);
-    }
-
-    static void LoadBits(NpgsqlConnection c)
-    {
-        var set = new HashSet<(uint, short)>();
-        using var rd = new NpgsqlCommand("SELECT a.attrelid::oid, a.attnum FROM pg_attribute a JOIN pg_type t ON t.oid = a.atttypid WHERE t.typname = 'tbit' AND NOT a.attisdropped", c).ExecuteReader();
-        while (rd.Read()) set.Add((rd.GetFieldValue<uint>(0), rd.GetInt16(1)));
-        BitCols = set;
     }
 
     // ---------------------------------------------------------------- requests
@@ -151,18 +135,12 @@ CREATE OPERATOR tsql.<> (LEFTARG = numeric, RIGHTARG = text, FUNCTION = tsql.nt_
     {
         foreach (var st in Rewriter.SplitStatements(Rewriter.Tokenize(text)))
         {
-            if (st.Count == 1 && st[0].K == K.Word && !st[0].Is("select") && Procs.ContainsKey(st[0].T.ToLowerInvariant()))
-                st.Insert(0, new Tok(K.Word, "EXEC")); // a batch may start with a procedure name alone
             var s = Rewriter.Rewrite(st);
             switch (s.Kind)
             {
                 case SK.Noop: break;
-                case SK.Exec: RunProc(s.ProcName, s.Args.Select(a => Arg(a, values)).ToList(), sink); break;
+                case SK.Exec: RunProc(s.ProcName, s.Args.Select(Value).ToList(), sink); break;
                 case SK.CreateProc: SaveProc(st, sink); break;
-                case SK.DropProc:
-                    Execute("DELETE FROM tsql.procs WHERE name = $1", s.ProcName.ToLowerInvariant());
-                    Procs.TryRemove(s.ProcName.ToLowerInvariant(), out _);
-                    sink.Done(); break;
                 default: Execute(s, values, sink); break;
             }
         }
@@ -172,7 +150,7 @@ CREATE OPERATOR tsql.<> (LEFTARG = numeric, RIGHTARG = text, FUNCTION = tsql.nt_
     {
         string text = string.Join(" ", st.Select(Tsql));
         var p = Rewriter.ParseProc(text); // checks it parses
-        Execute("INSERT INTO tsql.procs (name, body) VALUES ($1, $2) ON CONFLICT (name) DO UPDATE SET body = excluded.body", p.Name.ToLowerInvariant(), text);
+        Execute("INSERT INTO tsql.procs (name, body) VALUES ($1, $2)", p.Name.ToLowerInvariant(), text);
         Procs[p.Name.ToLowerInvariant()] = text;
         sink.Done();
     }
@@ -184,65 +162,26 @@ CREATE OPERATOR tsql.<> (LEFTARG = numeric, RIGHTARG = text, FUNCTION = tsql.nt_
         _ => k.T
     };
 
-    /// <summary>A procedure argument: (name or null, value); value is a literal, NULL, DEFAULT or a parameter.</summary>
-    static (string, object) Arg(List<Tok> a, Dictionary<string, object> values)
-    {
-        string name = null;
-        if (a.Count > 2 && a[0].K == K.Param && a[1].IsOp("=")) { name = a[0].T; a = a.GetRange(2, a.Count - 2); }
-        if (a.Count > 1 && (a[^1].Is("output") || a[^1].Is("out"))) a = a.GetRange(0, a.Count - 1);
-        return (name, Value(a, values));
-    }
+    /// <summary>A procedure argument: a string or a (negative) whole number.</summary>
+    static object Value(List<Tok> a) =>
+        a[^1].K == K.Str ? a[^1].T : int.Parse((a[0].IsOp("-") ? "-" : "") + a[^1].T, System.Globalization.CultureInfo.InvariantCulture);
 
-    static readonly object Default = new();
-
-    static object Value(List<Tok> a, Dictionary<string, object> values)
-    {
-        bool neg = a.Count == 2 && a[0].IsOp("-");
-        if (neg || a.Count == 2 && a[0].IsOp("+")) a = a.GetRange(1, 1);
-        if (a.Count != 1) throw Rewriter.Unsupported("expressions as procedure arguments");
-        var k = a[0];
-        switch (k.K)
-        {
-            case K.Str: return k.T;
-            case K.Num:
-                string n = (neg ? "-" : "") + k.T;
-                if (int.TryParse(n, out int i)) return i;
-                if (long.TryParse(n, out long l)) return l;
-                return decimal.Parse(n, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture);
-            case K.Param:
-                if (values != null && values.TryGetValue(k.T, out var v)) return v;
-                throw new TsqlError($"Must declare the scalar variable \"{k.T}\".", 137);
-            default:
-                if (k.Is("null")) return DBNull.Value;
-                if (k.Is("default")) return Default;
-                throw Rewriter.Unsupported("the procedure argument " + k.T);
-        }
-    }
-
-    /// <summary>Runs a stored procedure (EXEC p ..., or an RPC by name) with its arguments in order or by @name.</summary>
-    public void RunProc(string name, List<(string name, object value)> args, ISink sink)
+    /// <summary>Runs a stored procedure (EXEC p ...) with its arguments in order.</summary>
+    void RunProc(string name, List<object> args, ISink sink)
     {
         string key = name.Split('.').Last().Trim('[', ']').ToLowerInvariant();
         if (!Procs.TryGetValue(key, out var text))
             throw new TsqlError($"Could not find stored procedure '{name}'.", 2812);
         var p = Rewriter.ParseProc(text);
+        if (args.Count > p.Params.Count) throw new TsqlError($"Procedure or function {p.Name} has too many arguments specified.", 8144);
         var values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
         var types = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-        for (int i = 0; i < args.Count; i++)
+        for (int i = 0; i < p.Params.Count; i++)
         {
-            int at = args[i].name == null ? i : p.Params.FindIndex(x => x.name.Equals(args[i].name, StringComparison.OrdinalIgnoreCase));
-            if (at < 0 || at >= p.Params.Count)
-                throw new TsqlError(args[i].name == null ? $"Procedure or function {p.Name} has too many arguments specified." : $"{args[i].name} is not a parameter for procedure {p.Name}.", 8144);
-            if (args[i].value != Default) values[p.Params[at].name] = args[i].value;
-        }
-        foreach (var (pn, ty, def) in p.Params)
-        {
+            var (pn, ty) = p.Params[i];
+            if (i >= args.Count) throw new TsqlError($"Procedure or function '{p.Name}' expects parameter '{pn}', which was not supplied.", 201);
+            values[pn] = args[i];
             types[pn] = ty;
-            if (!values.ContainsKey(pn))
-            {
-                if (def == null) throw new TsqlError($"Procedure or function '{p.Name}' expects parameter '{pn}', which was not supplied.", 201);
-                values[pn] = Value(def, null);
-            }
         }
         foreach (var st in Rewriter.SplitStatements(p.Body))
         {
@@ -254,15 +193,13 @@ CREATE OPERATOR tsql.<> (LEFTARG = numeric, RIGHTARG = text, FUNCTION = tsql.nt_
     }
 
     // ---------------------------------------------------------------- transactions
-    public void Begin(System.Data.IsolationLevel iso)
+    public void Begin()
     {
         if (tx != null) throw new TsqlError("The stand-in does not nest transactions.", 50002);
-        tx = Conn.BeginTransaction(iso);
+        tx = Conn.BeginTransaction();
     }
     public void Commit() { tx?.Commit(); tx = null; }
     public void Rollback() { try { tx?.Rollback(); } catch (NpgsqlException) { } tx = null; }
-    public void Save(string name) => tx?.Save(name);
-    public void RollbackTo(string name) => tx?.Rollback(name);
 
     // ---------------------------------------------------------------- statements
     void Execute(string sql, params object[] args)
@@ -301,31 +238,22 @@ CREATE OPERATOR tsql.<> (LEFTARG = numeric, RIGHTARG = text, FUNCTION = tsql.nt_
             if (tx != null) tx.Rollback("tsql_stmt");
             throw;
         }
-        if (s.Ddl || s.Created.Count > 0)
-        {
-            foreach (var (table, cols) in s.Created)
-                foreach (var n in cols.Prepend(table))
-                    if (Catalog.TryAdd(n.ToLowerInvariant(), n))
-                        Execute("INSERT INTO tsql.names (lname, name) VALUES ($1, $2) ON CONFLICT DO NOTHING", n.ToLowerInvariant(), n);
-            LoadBits(Conn);
-        }
+        foreach (var (table, cols) in s.Created)
+            foreach (var n in cols.Prepend(table))
+                if (Catalog.TryAdd(n.ToLowerInvariant(), n))
+                    Execute("INSERT INTO tsql.names (lname, name) VALUES ($1, $2) ON CONFLICT DO NOTHING", n.ToLowerInvariant(), n);
     }
 
     static NpgsqlParameter ToPg(object v) => v switch
     {
         null or DBNull => new NpgsqlParameter { Value = DBNull.Value, NpgsqlDbType = NpgsqlDbType.Unknown },
         string s => new NpgsqlParameter { Value = s, NpgsqlDbType = NpgsqlDbType.Unknown }, // PostgreSQL infers the type from the use
-        bool b => new NpgsqlParameter { Value = (short)(b ? 1 : 0), NpgsqlDbType = NpgsqlDbType.Smallint },
-        byte x => new NpgsqlParameter { Value = (short)x, NpgsqlDbType = NpgsqlDbType.Smallint },
         DateTime d => new NpgsqlParameter { Value = DateTime.SpecifyKind(d, DateTimeKind.Unspecified), NpgsqlDbType = NpgsqlDbType.Timestamp },
         _ => new NpgsqlParameter { Value = v }
     };
 
     static readonly HashSet<string> ExprNames = new(StringComparer.OrdinalIgnoreCase)
-    { "count", "sum", "max", "min", "avg", "coalesce", "case", "numeric", "int4", "int8", "int2", "float8", "float4", "text", "varchar",
-      "bpchar", "timestamp", "bool", "to_char", "to_timestamp", "length", "len", "upper", "lower", "ltrim", "rtrim", "btrim", "replace",
-      "left", "right", "substring", "substr", "round", "abs", "floor", "ceiling", "getdate", "year", "month", "day", "dense_rank", "rank",
-      "row_number", "lastval", "strpos", "nullif", "tbit", "newid", "uuid", "date", "concat" };
+    { "count", "sum", "max", "min", "coalesce", "case", "numeric", "int4", "float8", "float4", "varchar", "right", "dense_rank" };
 
     static string ColName(string pg, Dictionary<string, string> names)
     {
@@ -358,17 +286,12 @@ CREATE OPERATOR tsql.<> (LEFTARG = numeric, RIGHTARG = text, FUNCTION = tsql.nt_
             var c = cols[i] = new Col { Name = ColName(rd.GetName(i), s.Names) };
             var sc = schema[i];
             uint oid = rd.GetDataTypeOID(i);
-            bool fromTable = sc.TableOID > 0;
             switch (oid)
             {
                 case 23: c.Type = TT.Int; c.Size = 4; break;
-                case 21:
-                    if (fromTable && BitCols.Contains((sc.TableOID, sc.ColumnAttributeNumber ?? 0))) { c.Type = TT.Bit; c.Size = 1; }
-                    else { c.Type = TT.Int; c.Size = 2; }
-                    break;
-                case 20: // COUNT(*), SUM of ints: int as on SQL Server; a bigint column stays bigint
+                case 20: // SUM of ints: int as on SQL Server
                     c.Type = TT.Int;
-                    c.Size = fromTable || rows.Any(r => r[i] is long l && (l > int.MaxValue || l < int.MinValue)) ? 8 : 4;
+                    c.Size = rows.Any(r => r[i] is long l && (l > int.MaxValue || l < int.MinValue)) ? 8 : 4;
                     break;
                 case 1700:
                     c.Type = TT.Decimal;
@@ -377,9 +300,7 @@ CREATE OPERATOR tsql.<> (LEFTARG = numeric, RIGHTARG = text, FUNCTION = tsql.nt_
                     break;
                 case 701: c.Type = TT.Float; c.Size = 8; break;
                 case 700: c.Type = TT.Float; c.Size = 4; break;
-                case 16: c.Type = TT.Bit; c.Size = 1; break;
-                case 1114: case 1184: case 1082: c.Type = TT.DateTime; c.Size = 8; break;
-                case 2950: c.Type = TT.Guid; c.Size = 16; break;
+                case 1114: c.Type = TT.DateTime; c.Size = 8; break;
                 default: c.Type = TT.NVarChar; break;
             }
             foreach (var r in rows)
@@ -387,10 +308,8 @@ CREATE OPERATOR tsql.<> (LEFTARG = numeric, RIGHTARG = text, FUNCTION = tsql.nt_
                 if (r[i] == null) continue;
                 r[i] = c.Type switch
                 {
-                    TT.Int => c.Size switch { 2 => (object)Convert.ToInt16(r[i]), 4 => Convert.ToInt32(r[i]), _ => Convert.ToInt64(r[i]) },
-                    TT.Bit => r[i] is bool b ? b : (object)(Convert.ToInt64(r[i]) != 0),
+                    TT.Int => c.Size == 4 ? Convert.ToInt32(r[i]) : (object)Convert.ToInt64(r[i]),
                     TT.Float => c.Size == 8 ? Convert.ToDouble(r[i]) : (object)Convert.ToSingle(r[i]),
-                    TT.DateTime => r[i] is DateTime d ? (d.Kind == DateTimeKind.Utc ? d.ToLocalTime() : d) : r[i] is DateOnly o ? o.ToDateTime(TimeOnly.MinValue) : r[i],
                     TT.NVarChar => r[i] is string ? r[i] : Convert.ToString(r[i], System.Globalization.CultureInfo.InvariantCulture),
                     _ => r[i]
                 };

@@ -1,6 +1,6 @@
 // Stand-in for SQL Server (not the real server): the TDS side. One Session per client
 // connection: PRELOGIN (no encryption), LOGIN7 (any SQL login is accepted), SQL batches,
-// RPC (sp_executesql, sp_prepexec/sp_execute, procedures by name), transaction requests.
+// RPC (sp_executesql), transaction requests.
 using System.Buffers.Binary;
 using System.Net;
 using System.Net.Sockets;
@@ -22,7 +22,6 @@ static class Program
                 case "--port": port = int.Parse(args[i + 1]); break;
             }
         scripts ??= FindScripts();
-        Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
         Engine.PgConnString = pgcs + ";Search Path=public,tsql;Options=-c DateStyle=ISO,MDY;No Reset On Close=true";
         Engine.Start(scripts);
         var l = new TcpListener(IPAddress.Loopback, port);
@@ -52,7 +51,6 @@ sealed class Session : ISink
     int packetSize = 4096;
     bool rpc;                          // inner DONEs are DONEINPROC
     long txId;
-    readonly Dictionary<int, string> prepared = new();
     static readonly byte[] Collation = { 0x09, 0x04, 0xD0, 0x00, 0x34 };
 
     public Session(TcpClient c) { client = c; net = c.GetStream(); }
@@ -274,11 +272,9 @@ sealed class Session : ISink
         switch (c.Type)
         {
             case TT.Int: B(0x26); B(c.Size); break;
-            case TT.Bit: B(0x68); B(1); break;
             case TT.Float: B(0x6D); B(c.Size); break;
             case TT.Decimal: B(0x6A); B(17); B(c.Prec); B(c.Scale); break;
             case TT.DateTime: B(0x6F); B(8); break;
-            case TT.Guid: B(0x24); B(16); break;
             default: B(0xE7); U16(c.Size == -1 ? 0xFFFF : 8000); Bytes(Collation); break;
         }
     }
@@ -295,9 +291,8 @@ sealed class Session : ISink
         {
             case TT.Int:
                 B(c.Size);
-                if (c.Size == 2) U16((short)v); else if (c.Size == 4) I32((int)v); else I64((long)v);
+                if (c.Size == 4) I32((int)v); else I64((long)v);
                 break;
-            case TT.Bit: B(1); B((bool)v ? 1 : 0); break;
             case TT.Float:
                 B(c.Size);
                 if (c.Size == 8) I64(BitConverter.DoubleToInt64Bits((double)v)); else I32(BitConverter.SingleToInt32Bits((float)v));
@@ -313,7 +308,6 @@ sealed class Session : ISink
                 if (ticks >= 25920000) { days++; ticks = 0; }
                 B(8); I32(days); I32((int)ticks);
                 break;
-            case TT.Guid: B(16); Bytes(((Guid)v).ToByteArray()); break;
             default:
                 var s = Encoding.Unicode.GetBytes((string)v);
                 if (c.Size == -1) { I64(s.Length); if (s.Length > 0) { I32(s.Length); Bytes(s); } I32(0); }
@@ -327,56 +321,21 @@ sealed class Session : ISink
     {
         int at = SkipHeaders(p);
         int nameLen = BinaryPrimitives.ReadUInt16LittleEndian(p.AsSpan(at)); at += 2;
-        string name = null; int procId = 0;
-        if (nameLen == 0xFFFF) { procId = BinaryPrimitives.ReadUInt16LittleEndian(p.AsSpan(at)); at += 2; }
-        else { name = Encoding.Unicode.GetString(p, at, nameLen * 2); at += nameLen * 2; }
-        at += 2; // option flags
+        if (nameLen != 0xFFFF || BinaryPrimitives.ReadUInt16LittleEndian(p.AsSpan(at)) != 10)
+            throw new TsqlError("The SQL Server stand-in runs only sp_executesql as an RPC.", 50003);
+        at += 4; // procedure id 10, option flags
         var args = new List<(string name, object value)>();
         while (at < p.Length)
         {
-            if (p[at] == 0x80 || p[at] == 0xFF) throw new TsqlError("The SQL Server stand-in takes one RPC per request.", 50003);
             int n = p[at++];
             string pn = Encoding.Unicode.GetString(p, at, n * 2); at += n * 2;
             at++; // status
             args.Add((pn.Length == 0 ? null : pn, ReadValue(p, ref at)));
         }
         rpc = true;
-        Dictionary<string, object> Named(int from)
-        {
-            var d = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
-            for (int i = from; i < args.Count; i++) if (args[i].name != null) d[args[i].name] = args[i].value;
-            return d;
-        }
-        switch (procId)
-        {
-            case 10: // sp_executesql @stmt, @params, @p1...
-                Run(() => engine.RunBatch((string)args[0].value, Named(2), this));
-                break;
-            case 13: // sp_prepexec @handle OUTPUT, @params, @stmt, @p1...
-                int h = prepared.Count + 1;
-                prepared[h] = (string)args[2].value;
-                Run(() =>
-                {
-                    engine.RunBatch(prepared[h], Named(3), this);
-                    Token0xAC(h);
-                });
-                break;
-            case 12: // sp_execute @handle, @p1...
-                int hh = Convert.ToInt32(args[0].value);
-                if (!prepared.TryGetValue(hh, out var text)) throw new TsqlError("Could not find prepared statement with handle " + hh + ".", 8179);
-                Run(() => engine.RunBatch(text, Named(1), this));
-                break;
-            case 15: Run(() => { }); break; // sp_unprepare
-            case 0:
-                Run(() => engine.RunProc(name, args.Select(a => (a.name, a.value)).ToList(), this));
-                break;
-            default: throw new TsqlError("The SQL Server stand-in does not run the system procedure " + procId + ".", 50003);
-        }
-    }
-
-    void Token0xAC(int handle)
-    {   // RETURNVALUE of @handle, before the RETURNSTATUS that Run adds
-        B(0xAC); U16(0); BVarChar("@handle"); B(1); I32(0); U16(0x0001); B(0x26); B(4); B(4); I32(handle);
+        var values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase); // sp_executesql @stmt, @params, @p1...
+        for (int i = 2; i < args.Count; i++) values[args[i].name] = args[i].value;
+        Run(() => engine.RunBatch((string)args[0].value, values, this));
     }
 
     object ReadValue(byte[] p, ref int at)
@@ -384,10 +343,9 @@ sealed class Session : ISink
         int type = p[at++];
         switch (type)
         {
-            case 0xE7: case 0xA7: case 0xEF: case 0xAF: // NVARCHAR, VARCHAR, NCHAR, CHAR
+            case 0xE7: // NVARCHAR
             {
                 int max = BinaryPrimitives.ReadUInt16LittleEndian(p.AsSpan(at)); at += 2 + 5;
-                bool uni = type == 0xE7 || type == 0xEF;
                 byte[] raw;
                 if (max == 0xFFFF)
                 {
@@ -408,34 +366,18 @@ sealed class Session : ISink
                     if (len == 0xFFFF) return DBNull.Value;
                     raw = p.AsSpan(at, len).ToArray(); at += len;
                 }
-                return uni ? Encoding.Unicode.GetString(raw) : Encoding.GetEncoding(1252).GetString(raw);
+                return Encoding.Unicode.GetString(raw);
             }
-            case 0x63: case 0x23: // NTEXT, TEXT
-            {
-                at += 4 + 5;
-                int len = BinaryPrimitives.ReadInt32LittleEndian(p.AsSpan(at)); at += 4;
-                if (len == -1) return DBNull.Value;
-                var s = type == 0x63 ? Encoding.Unicode.GetString(p, at, len) : Encoding.GetEncoding(1252).GetString(p, at, len);
-                at += len; return s;
-            }
-            case 0x26: case 0x6D: case 0x68: case 0x6F: case 0x24: // INTN FLTN BITN DATETIMN GUID
+            case 0x26: case 0x6F: // INTN (int) DATETIMN (datetime)
             {
                 at++; // max length
                 int len = p[at++];
                 if (len == 0) return DBNull.Value;
                 var s = p.AsSpan(at, len); at += len;
-                return type switch
-                {
-                    0x26 => len switch { 1 => (object)(int)s[0], 2 => (int)BinaryPrimitives.ReadInt16LittleEndian(s), 4 => BinaryPrimitives.ReadInt32LittleEndian(s), _ => BinaryPrimitives.ReadInt64LittleEndian(s) },
-                    0x6D => len == 4 ? (double)BitConverter.Int32BitsToSingle(BinaryPrimitives.ReadInt32LittleEndian(s)) : BitConverter.Int64BitsToDouble(BinaryPrimitives.ReadInt64LittleEndian(s)),
-                    0x68 => s[0] != 0,
-                    0x24 => new Guid(s),
-                    _ => len == 8
-                        ? new DateTime(1900, 1, 1).AddDays(BinaryPrimitives.ReadInt32LittleEndian(s)).AddMilliseconds(Math.Round(BinaryPrimitives.ReadUInt32LittleEndian(s.Slice(4)) * 10 / 3.0))
-                        : new DateTime(1900, 1, 1).AddDays(BinaryPrimitives.ReadUInt16LittleEndian(s)).AddMinutes(BinaryPrimitives.ReadUInt16LittleEndian(s.Slice(2)))
-                };
+                if (type == 0x26) return BinaryPrimitives.ReadInt32LittleEndian(s);
+                return new DateTime(1900, 1, 1).AddDays(BinaryPrimitives.ReadInt32LittleEndian(s)).AddMilliseconds(Math.Round(BinaryPrimitives.ReadUInt32LittleEndian(s.Slice(4)) * 10 / 3.0));
             }
-            case 0x6A: case 0x6C: // DECIMALN NUMERICN
+            case 0x6C: // NUMERICN (decimal)
             {
                 at++; at++; int scale = p[at++];
                 int len = p[at++];
@@ -446,25 +388,6 @@ sealed class Session : ISink
                 decimal d = (decimal)m / (decimal)System.Numerics.BigInteger.Pow(10, scale);
                 return pos ? d : -d;
             }
-            case 0x28: // DATEN
-            {
-                int len = p[at++];
-                if (len == 0) return DBNull.Value;
-                int days = p[at] | p[at + 1] << 8 | p[at + 2] << 16; at += 3;
-                return new DateTime(1, 1, 1).AddDays(days);
-            }
-            case 0x2A: // DATETIME2N
-            {
-                int scale = p[at++]; int len = p[at++];
-                if (len == 0) return DBNull.Value;
-                int tl = len - 3; long t = 0;
-                for (int i = tl - 1; i >= 0; i--) t = t << 8 | p[at + i];
-                int days = p[at + tl] | p[at + tl + 1] << 8 | p[at + tl + 2] << 16; at += len;
-                return new DateTime(1, 1, 1).AddDays(days).AddTicks(t * (long)Math.Pow(10, 7 - scale));
-            }
-            case 0x38: { var v = BinaryPrimitives.ReadInt32LittleEndian(p.AsSpan(at)); at += 4; return v; }
-            case 0x7F: { var v = BinaryPrimitives.ReadInt64LittleEndian(p.AsSpan(at)); at += 8; return v; }
-            case 0x32: return p[at++] != 0;
             default: throw new TsqlError("The SQL Server stand-in does not take parameters of TDS type 0x" + type.ToString("X2") + ".", 50003);
         }
     }
@@ -473,19 +396,12 @@ sealed class Session : ISink
     void Transaction(byte[] p)
     {
         int at = SkipHeaders(p);
-        int req = BinaryPrimitives.ReadUInt16LittleEndian(p.AsSpan(at)); at += 2;
-        string Name() { int n = p[at++]; var s = Encoding.Unicode.GetString(p, at, n); at += n; return s; }
+        int req = BinaryPrimitives.ReadUInt16LittleEndian(p.AsSpan(at));
         byte[] Id() => BitConverter.GetBytes(txId);
         switch (req)
         {
-            case 5: // begin: isolation, name
-                int iso = p[at++];
-                engine.Begin(iso switch
-                {
-                    1 => System.Data.IsolationLevel.ReadUncommitted, 3 => System.Data.IsolationLevel.RepeatableRead,
-                    4 => System.Data.IsolationLevel.Serializable, 5 => System.Data.IsolationLevel.Snapshot,
-                    _ => System.Data.IsolationLevel.ReadCommitted
-                });
+            case 5: // begin (read committed)
+                engine.Begin();
                 txId++;
                 Token(0xE3, () => { B(8); B(8); Bytes(Id()); B(0); });
                 break;
@@ -493,12 +409,10 @@ sealed class Session : ISink
                 engine.Commit();
                 Token(0xE3, () => { B(9); B(0); B(8); Bytes(Id()); });
                 break;
-            case 8: // rollback [to a savepoint]
-                string sp = at < p.Length ? Name() : "";
-                if (sp.Length > 0) engine.RollbackTo(sp);
-                else { engine.Rollback(); Token(0xE3, () => { B(10); B(0); B(8); Bytes(Id()); }); }
+            case 8: // rollback
+                engine.Rollback();
+                Token(0xE3, () => { B(10); B(0); B(8); Bytes(Id()); });
                 break;
-            case 9: engine.Save(Name()); break;
             default: throw new TsqlError("The SQL Server stand-in does not take transaction request " + req + ".", 50003);
         }
         DoneToken(0xFD, 0, 0, 0);
