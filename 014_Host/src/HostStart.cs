@@ -9,6 +9,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
+using System.Data;
 using System.IO;
 using System.Linq;
 
@@ -63,6 +64,16 @@ namespace Host
             AttributedModelServices.ComposeExportedValue(container, "LoginUser", LoginUser);
             AttributedModelServices.ComposeExportedValue(container, "Languages", Languages);
             AttributedModelServices.ComposeParts(container, this);
+            // 语言包：程序目录的单词银行 WordBank.xml，WordCode 的中文、英文单词
+            DataSet words = new DataSet();
+            words.ReadXml(Path.Combine(directory, "WordBank.xml"));
+            Languages["CN"] = new Hashtable();
+            Languages["EN"] = new Hashtable();
+            foreach (DataRow row in words.Tables["WordBank"].Rows)
+            {
+                Languages["CN"][row["WordCode"]] = row["ChineseWord"];
+                Languages["EN"][row["WordCode"]] = row["EnglishWord"];
+            }
         }
 
         private static string NameOf(IDictionary<string, object> metadata)

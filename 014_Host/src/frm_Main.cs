@@ -1,4 +1,5 @@
 using ControllerLib.Business.Component;
+using ControllerLib.Business.Convert;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -95,7 +96,32 @@ namespace Host
             });
         }
         private void btnSchedule_Click(object sender, EventArgs e) { Run(s => s.UpdateWorkOrder()); }
-        private void btnBatch_Click(object sender, EventArgs e) { Run(s => s.UpdateWorkOrderBatch((int)numBatch.Value)); }
+        /// <summary>
+        /// 界面更新批次：当前工单的计划批次写入数据库，再改内存中的工单
+        /// </summary>
+        private void btnBatch_Click(object sender, EventArgs e)
+        {
+            Run(s =>
+            {
+                s.GetCurrentWorkOrder(out string workOrderNo, out _);
+                s.UpdateWorkOrder(workOrderNo, (int)numBatch.Value);
+                s.UpdateWorkOrderBatch((int)numBatch.Value);
+            });
+        }
+
+        /// <summary>
+        /// 选中料斗的命令（启动、停止、手动）
+        /// </summary>
+        private void RunTank(Func<BaseTank, RelayCommand> command)
+        {
+            Run(s =>
+            {
+                if (lstTanks.SelectedIndex >= 0) command(s.ArrStation.SelectMany(a => a.Tanks).ElementAt(lstTanks.SelectedIndex)).Execute(null);
+            });
+        }
+        private void btnTankStart_Click(object sender, EventArgs e) { RunTank(t => t.ClickCommandStart); }
+        private void btnTankStop_Click(object sender, EventArgs e) { RunTank(t => t.ClickCommandStop); }
+        private void btnTankManual_Click(object sender, EventArgs e) { RunTank(t => t.ClickCommandManual); }
 
         /// <summary>
         /// 校准：标准砝码值与允差由 SystemState 读取
@@ -133,7 +159,7 @@ namespace Host
         }
 
         /// <summary>
-        /// 显示系统状态、报警信息和生产排程
+        /// 显示系统状态、报警信息、生产排程和料斗
         /// </summary>
         public void RefreshState()
         {
@@ -168,6 +194,16 @@ namespace Host
                 lstSchedule.Items.Clear();
                 lstSchedule.Items.AddRange(schedule);
             }
+
+            string[] tanks = Stations.TankShowAttributes.Where(t => t != null)
+                .Select(t => string.Format("{0}  {1}  库存: {2}  低料位: {3}  禁用: {4}", t.TankNo, t.MaterialNo, t.Stock, t.LowLevel, t.BucketNoLock)).ToArray();
+            if (!tanks.SequenceEqual(lstTanks.Items.Cast<string>()))
+            {
+                int selected = lstTanks.SelectedIndex;
+                lstTanks.Items.Clear();
+                lstTanks.Items.AddRange(tanks);
+                lstTanks.SelectedIndex = selected;
+            }
         }
 
         #endregion
@@ -184,6 +220,7 @@ namespace Host
         private Label lblState;
         private ListBox lstAlarms;
         private ListBox lstSchedule;
+        private ListBox lstTanks;
         private Timer timerState;
 
         protected override void Dispose(bool disposing)
@@ -195,11 +232,11 @@ namespace Host
             base.Dispose(disposing);
         }
 
-        private Button AddButton(string name, string text, EventHandler click)
+        private Button AddButton(string name, string text, EventHandler click, FlowLayoutPanel panel = null)
         {
             Button button = new Button() { Name = name, Text = text, AutoSize = true };
             button.Click += click;
-            pnlButtons.Controls.Add(button);
+            (panel ?? pnlButtons).Controls.Add(button);
             return button;
         }
 
@@ -249,8 +286,18 @@ namespace Host
             this.lstAlarms = new ListBox() { Name = "lstAlarms", Dock = DockStyle.Left, Width = 320 };
             this.lstSchedule = new ListBox() { Name = "lstSchedule", Dock = DockStyle.Fill };
 
-            this.ClientSize = new System.Drawing.Size(1000, 520);
+            GroupBox grpTanks = new GroupBox() { Text = "料斗", Dock = DockStyle.Right, Width = 360 };
+            this.lstTanks = new ListBox() { Name = "lstTanks", Dock = DockStyle.Fill, IntegralHeight = false };
+            FlowLayoutPanel pnlTankButtons = new FlowLayoutPanel() { Dock = DockStyle.Bottom, Height = 36 };
+            AddButton("btnTankStart", "启动", btnTankStart_Click, pnlTankButtons);
+            AddButton("btnTankStop", "停止", btnTankStop_Click, pnlTankButtons);
+            AddButton("btnTankManual", "手动", btnTankManual_Click, pnlTankButtons);
+            grpTanks.Controls.Add(this.lstTanks);
+            grpTanks.Controls.Add(pnlTankButtons);
+
+            this.ClientSize = new System.Drawing.Size(1260, 560);
             this.Controls.Add(this.lstSchedule);
+            this.Controls.Add(grpTanks);
             this.Controls.Add(this.lstAlarms);
             this.Controls.Add(this.lblState);
             this.Controls.Add(this.pnlButtons);

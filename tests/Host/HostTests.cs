@@ -199,5 +199,78 @@ namespace Tests.Host
             Line.Db(2).HashSet("HM241", "Value", "0");
             Assert.True(Line.Pump(() => Text(form, "lblState").Contains("复位完成: True")));
         }
+
+        private static dbHelper.DB Db()
+        {
+            Dictionary<string, string> settings = new Config.ConfigSetting().GetAppSettings();
+            return new dbHelper.DB(string.Format(settings["connstring"], settings["DBIP"], 15));
+        }
+
+        [Fact]
+        public void Window_BatchChangeIsWrittenToTheCurrentWorkOrder()
+        {
+            frm_Main form = OpenWindow();
+            string wo = "WO" + Guid.NewGuid().ToString("N").Substring(0, 10);
+            Db().ExecuteNonQuery("insert into t_MFG_WorkOrder(WorkOrderNo,BatchNum,OrderState) values(@w,3,2)", new SqlParameter("@w", wo));
+            try
+            {
+                // 生产中的 3 批工单是控制器的当前工单
+                form.Stations.CurrentWorkOrder.WorkOrderNo = wo;
+                form.Stations.CurrentWorkOrder.Batch = 3;
+                ((NumericUpDown)form.Controls.Find("numBatch", true).Single()).Value = 5;
+                Click(form, "btnBatch");
+                Assert.Equal(5, Convert.ToInt32(Db().ExecuteScalar("select BatchNum from t_MFG_WorkOrder where WorkOrderNo=@w", new SqlParameter("@w", wo))));
+                Assert.True(Line.Pump(() => form.Stations.CurrentWorkOrder.Batch == 5));
+            }
+            finally
+            {
+                Db().ExecuteNonQuery("update t_MFG_WorkOrder set OrderState=3 where WorkOrderNo=@w", new SqlParameter("@w", wo));
+            }
+        }
+
+        [Fact]
+        public void Window_HopperListShowsTheMaterial_ManualRunOfTheSelectedHopperRecordsItsWeight()
+        {
+            string material = "M" + Guid.NewGuid().ToString("N").Substring(0, 10);
+            dbHelper.DB db = Db();
+            db.ExecuteNonQuery("delete from BucketFrequency where TankNo=1");
+            db.ExecuteNonQuery("delete from FrequencySlope where TankNo=1");
+            db.ExecuteNonQuery("insert into BucketFrequency(TankNo,LowFrequency,HighFrequency,Interval,Length) values(1,10,20,10,1)");
+            db.ExecuteNonQuery("delete from t_BAS_Buckets where BucketNo='NO.01'");
+            db.ExecuteNonQuery("insert into t_BAS_Buckets(BucketNo,PartNo) values('NO.01',@p)", new SqlParameter("@p", material));
+            db.ExecuteNonQuery("update t_BAS_BucketStock set Validflag=0 where BucketNo='NO.01'");
+            db.ExecuteNonQuery("insert into t_BAS_BucketStock(BucketNo,MaterialNo,Qty,SignedQty,Barcode) values('NO.01',@p,5,5,@p)", new SqlParameter("@p", material));
+            frm_Main form = OpenWindow();
+            // PLC 一侧：未急停、手动模式、料斗 1 每级频率 0.2 s、称台 1 上空桶 200.0 g（下限 100.0 g）
+            Line.Db(2).HashSet("HX001", "Value", "1");
+            Line.Db(2).HashSet("HM002", "Value", "0");
+            Line.Db(2).HashSet("HB1001", "Value", "2");
+            Line.Db(1).HashSet("HT_1_12", "Value", "2000");
+            Line.Db(14).HashSet("MaterialAndBucket", "MaterialAndBucket", material);
+            Line.Db(14).HashSet("MaterialAndBucket", "BucketStock", material);
+            ListBox tanks = (ListBox)form.Controls.Find("lstTanks", true).Single();
+            BaseTank tank = form.Stations.ArrStation[0].Tanks[0];
+            Assert.True(Line.Pump(() => tanks.Items.Count == 8 && ((string)tanks.Items[0]).StartsWith("1  " + material + "  库存: 5")
+                && form.Stations.StationParameters[0].Weight == 200.0 && tank.ReadControlAddress.Duration == 0.2 && !form.Stations.SystemState.Scram && !form.Stations.SystemState.AM));
+
+            tanks.SelectedIndex = 0;
+            Click(form, "btnTankManual");
+            Assert.True(Line.Pump(() => tank.Running, 2000));
+            Line.Db(1).HashSet("HT_1_12", "Value", "4500"); // 下料 250 g
+
+            Assert.True(Line.Pump(() => db.Query("select WeighingValue from t_MFG_WeighingRecord where WorkOrderNo='ManualWeighed' and MaterialNo=@p", new SqlParameter("@p", material)).Tables[0].Rows.Count == 1, 15000));
+            Assert.Equal(0.25m, Convert.ToDecimal(db.ExecuteScalar("select WeighingValue from t_MFG_WeighingRecord where WorkOrderNo='ManualWeighed' and MaterialNo=@p", new SqlParameter("@p", material))));
+        }
+
+        [Fact]
+        public void Window_LanguageSwitchShowsTheAlarmInEnglishFromTheWordBank()
+        {
+            frm_Main form = OpenWindow();
+            Line.Db(2).HashSet("HA005", "Value", "1");
+            ListBox alarms = (ListBox)form.Controls.Find("lstAlarms", true).Single();
+            Assert.True(Line.Pump(() => alarms.Items.Contains("料桶5计量超时")));
+            Click(form, "btnLanguage");
+            Assert.True(Line.Pump(() => alarms.Items.Contains("Hopper 5 dosing timeout")));
+        }
     }
 }
