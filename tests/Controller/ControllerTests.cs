@@ -250,39 +250,6 @@ namespace Tests.Controller
         }
 
         [Fact]
-        public void ManualWeighingOfATankSavesTheDosedWeight()
-        {
-            string material = NewCode("M");
-            db.ExecuteNonQuery("delete from BucketFrequency where TankNo=1");
-            db.ExecuteNonQuery("delete from FrequencySlope where TankNo=1");
-            db.ExecuteNonQuery("insert into BucketFrequency(TankNo,LowFrequency,HighFrequency,Interval,Length) values(1,10,20,10,1)");
-            db.ExecuteNonQuery("delete from t_BAS_Buckets where BucketNo='NO.01'");
-            db.ExecuteNonQuery("insert into t_BAS_Buckets(BucketNo,PartNo) values('NO.01',@p)", new SqlParameter("@p", material));
-            db.ExecuteNonQuery("update t_BAS_BucketStock set Validflag=0 where BucketNo='NO.01'");
-            db.ExecuteNonQuery("insert into t_BAS_BucketStock(BucketNo,MaterialNo,Qty,SignedQty,Barcode) values('NO.01',@p,5,5,@b)", new SqlParameter("@p", material), new SqlParameter("@b", "BC" + material));
-            db14.UpdateHashValue("MaterialAndBucket", "MaterialAndBucket", NewCode("T"));
-            points.UpdateHashValue("HT1_Duration", "Value", "2");   // 0.2 s 一级频率
-            points.UpdateHashValue("HP_AM", "Value", "0");
-            indicators.UpdateHashValue("HT_1_12", "Value", "1000"); // 100.0 g 空桶
-            NewStations();
-            BaseTank tank = stations.ArrStation[0].Tanks[0];
-            Assert.True(WaitFor(() => stations.StationParameters[0].Weight == 100.0 && tank.ReadControlAddress.Duration == 0.2
-                && stations.TankShowAttributes[0].MaterialNo == material && tank.WriteTankFrequency.MaxFrequency == 20));
-
-            tank.ClickCommandManual.Execute(null);
-            Assert.True(WaitFor(() => tank.Running, 2));
-            indicators.UpdateHashValue("HT_1_12", "Value", "3500"); // 下料 250 g
-
-            Assert.True(WaitFor(() => Query("select count(*) from t_MFG_WeighingRecord where WorkOrderNo='ManualWeighed' and MaterialNo=@v", material).Rows[0][0].ToString() == "1"));
-            DataRow row = Query("select ChannelNo,WeighingValue from t_MFG_WeighingRecord where WorkOrderNo='ManualWeighed' and MaterialNo=@v", material).Rows[0];
-            Assert.Equal("NO.01", row["ChannelNo"]);
-            Assert.Equal(0.25m, Convert.ToDecimal(row["WeighingValue"]));
-            // 料桶库存按计量扣减，所用条码记入计量条码
-            Assert.True(WaitFor(() => stations.TankShowAttributes[0].Stock == 4.75m));
-            Assert.Equal("BC" + material, Query("select Barcode from t_MFG_WeighingRecordBarcode where MaterialNo=@v", material).Rows[0]["Barcode"]);
-        }
-
-        [Fact]
         public void PlcAlarmIsLoggedWithTheStationsOrderAndShownInTheAlarmTexts()
         {
             string wo = NewCode("WO");

@@ -260,6 +260,9 @@ namespace Tests.Host
 
             Assert.True(Line.Pump(() => db.Query("select WeighingValue from t_MFG_WeighingRecord where WorkOrderNo='ManualWeighed' and MaterialNo=@p", new SqlParameter("@p", material)).Tables[0].Rows.Count == 1, 15000));
             Assert.Equal(0.25m, Convert.ToDecimal(db.ExecuteScalar("select WeighingValue from t_MFG_WeighingRecord where WorkOrderNo='ManualWeighed' and MaterialNo=@p", new SqlParameter("@p", material))));
+            // 料桶库存按计量扣减，所用条码记入计量条码
+            Assert.True(Line.Pump(() => form.Stations.TankShowAttributes[0].Stock == 4.75m));
+            Assert.Equal(material, db.ExecuteScalar("select Barcode from t_MFG_WeighingRecordBarcode where MaterialNo=@p", new SqlParameter("@p", material)));
         }
 
         [Fact]
