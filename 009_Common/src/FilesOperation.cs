@@ -12,10 +12,7 @@ namespace Common
         /// </summary>
         public void CreateDirectory(string path)
         {
-            if (!Directory.Exists(path))
-            {
-                Directory.CreateDirectory(path);
-            }
+            Directory.CreateDirectory(path);
         }
     }
 }

@@ -35,7 +35,6 @@ namespace ControllerLib.Business.Component
         /// </summary>
         public void Zero(int number)
         {
-            if (number == 0) return;
             Write(number, "Zero", "0", () => ZeroComplete?.Invoke(number));
         }
         /// <summary>

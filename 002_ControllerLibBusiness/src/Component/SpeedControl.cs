@@ -7,10 +7,7 @@ namespace ControllerLib.Business.Component
     /// </summary>
     public class SpeedControl
     {
-        private readonly RedisDatabaseEx redisDbEx;
         public SpeedControl(RedisDatabaseEx redisDbEx)
-        {
-            this.redisDbEx = redisDbEx;
-        }
+        { }
     }
 }

@@ -1,5 +1,3 @@
-using dbHelper;
-
 namespace ControllerDAL
 {
     /// <summary>
@@ -7,14 +5,9 @@ namespace ControllerDAL
     /// </summary>
     public class D_AppConfig
     {
-        private readonly DB db;
         public D_AppConfig()
-        {
-            db = new DB();
-        }
+        { }
         public D_AppConfig(string connectionString)
-        {
-            db = new DB(connectionString);
-        }
+        { }
     }
 }

@@ -38,7 +38,7 @@ namespace ControllerLib.Business.Model
         public StationParameter(int Number, List<Group> setStationGroups)
         {
             this.Number = Number;
-            Devices = (setStationGroups ?? new List<Group>()).SelectMany(g => g.Devices).Where(d => d.ClientHandle == Number).ToList();
+            Devices = setStationGroups.SelectMany(g => g.Devices).Where(d => d.ClientHandle == Number).ToList();
             ReadStationAttribute = new StationAttributeModel();
             WriteStationAttribute = new StationAttributeModel();
             ReadStationAttribute.PropertyChanged += ReadStationAttribute_PropertyChanged;

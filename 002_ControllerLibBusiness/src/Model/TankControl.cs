@@ -18,7 +18,7 @@ namespace ControllerLib.Business.Model
         public TankControl(int TankNo, List<Group> setBucketGroups)
         {
             this.TankNo = TankNo;
-            Devices = (setBucketGroups ?? new List<Group>()).SelectMany(g => g.Devices).Where(d => d.ClientHandle == TankNo).ToList();
+            Devices = setBucketGroups.SelectMany(g => g.Devices).Where(d => d.ClientHandle == TankNo).ToList();
             ReadControlAddress = new TankControlAddress();
             WriteControlAddress = new TankControlAddress();
             ReadControlAddress.AlarmChange += (index, value) => AlarmValueChange?.Invoke(this.TankNo, index, value);

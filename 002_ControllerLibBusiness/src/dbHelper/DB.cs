@@ -71,7 +71,7 @@ namespace dbHelper
             List<KeyValuePair<string, SqlParameter[]>> list = new List<KeyValuePair<string, SqlParameter[]>>();
             foreach (string sql in SqlList)
             {
-                if (sql.Trim().Length > 1) list.Add(new KeyValuePair<string, SqlParameter[]>(sql, null));
+                list.Add(new KeyValuePair<string, SqlParameter[]>(sql, null));
             }
             ExecuteSqlTran(list);
         }
