@@ -21,29 +21,6 @@ AS
     ORDER BY r.WorkOrderNo, r.Batch, r.ChannelNo
 GO
 
--- The same for one site and machine (integrated mode).
-CREATE PROCEDURE [dbo].[p_IGetWeighingRecord]
-    @WorkOrderNo nvarchar(50),
-    @FromTime datetime,
-    @ToTime datetime,
-    @ReportType int,
-    @FormulaCode nvarchar(50),
-    @Corp nvarchar(50),
-    @MachineID int
-AS
-    SELECT r.WorkOrderNo, r.Batch, ISNULL(f.FormulaCode,'') FormulaCode, ISNULL(f.FormulaName,'') FormulaName,
-           r.ChannelNo, r.MaterialNo, CAST(r.WeighingValue*1000 AS decimal(10,1)) WeighingValue, r.IsError, r.WeighTime
-    FROM [dbo].[t_MFG_WeighingRecord] r
-    LEFT JOIN [dbo].[t_MFG_WorkOrder] w ON w.WorkOrderNo = r.WorkOrderNo
-    LEFT JOIN [dbo].[t_MFG_Formula] f ON f.GUID = w.FormulaGUID
-    WHERE @ReportType = 1 AND r.IsValid = 1 AND r.MaterialNo <> ''
-      AND r.Corp = @Corp AND r.MachineID = @MachineID
-      AND r.WorkOrderNo LIKE '%' + @WorkOrderNo + '%'
-      AND ISNULL(f.FormulaCode,'') LIKE '%' + @FormulaCode + '%'
-      AND r.WeighTime >= @FromTime AND r.WeighTime <= @ToTime
-    ORDER BY r.WorkOrderNo, r.Batch, r.ChannelNo
-GO
-
 -- Each material line of the work order's formula: what the work order has weighed of it, and the stock
 -- of it in the machine's buckets (NO.01 .. NO.<MachineNum>, not the manual platform 'MT').
 CREATE PROCEDURE [dbo].[p_GetWeighingRecordAndStock]

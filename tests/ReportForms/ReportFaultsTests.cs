@@ -21,14 +21,7 @@ namespace Tests.ReportForms
         /// </summary>
         static void Sql(string sql, params object[] values)
         {
-            Tests.Reports.ReportsDb.UseSettings();
-            using (SqlConnection conn = new SqlConnection(string.Format(Tests.Reports.ReportsDb.ConnString, "127.0.0.1", 15)))
-            using (SqlCommand cmd = new SqlCommand(sql, conn))
-            {
-                cmd.Parameters.AddRange(values.Select((v, i) => new SqlParameter("@p" + i, v ?? DBNull.Value)).ToArray());
-                conn.Open();
-                cmd.ExecuteNonQuery();
-            }
+            Exec(sql, values.Select((v, i) => new SqlParameter("@p" + i, v ?? DBNull.Value)).ToArray());
         }
 
         /// <summary>

@@ -30,10 +30,6 @@ namespace Reports.DAL
             }
             DataSet ds = new DataSet();
             ds.ReadXml(file);
-            if (!ds.Tables.Contains("WordBank"))
-            {
-                return dt;
-            }
             string column = TypeCode == 0 ? "EnglishWord" : TypeCode == 2 ? "JapaneseWord" : "ChineseWord";
             foreach (DataRow dr in ds.Tables["WordBank"].Rows)
             {

@@ -31,9 +31,7 @@ namespace Reports.Forms
             {
                 //报警组，空行为全部
                 DataTable dt = new B_Rpt_ErrorLog().GetAlarmGroup();
-                DataRow dr = dt.NewRow();
-                dr["AlarmGroup"] = "";
-                dt.Rows.InsertAt(dr, 0);
+                dt.Rows.InsertAt(dt.NewRow(), 0);
                 cbAlarmGroup.DisplayMember = "AlarmGroup";
                 cbAlarmGroup.ValueMember = "AlarmGroup";
                 cbAlarmGroup.DataSource = dt;
