@@ -9,6 +9,7 @@ using ControllerLib.Business.Component;
 using ControllerLib.Business.Model.CommonEnum;
 using RedisService.DeviceItem;
 using RedisService.Redis;
+using Tests.ControllerSetting;
 using Xunit;
 
 namespace Tests.Controller
@@ -42,15 +43,21 @@ namespace Tests.Controller
         {
             if (stations != null)
             {
-                foreach (string name in new[] { "thread", "threadWorkOrder", "threadStationTank", "threadSystemState" })
-                {
-                    ((Thread)typeof(Stations).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(stations)).Abort();
-                }
+                foreach (Thread thread in Threads(stations)) thread.Abort();
             }
             foreach (string wo in orders)
             {
                 db.ExecuteNonQuery("update t_MFG_WorkOrder set OrderState=3,IsJump=0 where WorkOrderNo=@v", new SqlParameter("@v", wo));
             }
+        }
+
+        /// <summary>
+        /// Stations 的四个线程
+        /// </summary>
+        internal static IEnumerable<Thread> Threads(Stations stations)
+        {
+            return new[] { "thread", "threadWorkOrder", "threadStationTank", "threadSystemState" }
+                .Select(name => (Thread)typeof(Stations).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(stations));
         }
 
         static Device Point(string key, int clientHandle, string name = null, int decimalDigit = 0, string languageCode = null)
@@ -85,10 +92,7 @@ namespace Tests.Controller
         {
             stations = new Stations(Number, Each, points, indicators, Service(), systemConfig, new Dictionary<string, string> { { "UserNo", "T001" }, { "UserName", "Tester" } },
                 db14, null, alarmLanguage ?? new Dictionary<string, string>());
-            foreach (string name in new[] { "thread", "threadWorkOrder", "threadStationTank", "threadSystemState" })
-            {
-                ((Thread)typeof(Stations).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(stations)).IsBackground = true;
-            }
+            foreach (Thread thread in Threads(stations)) thread.IsBackground = true;
             return stations;
         }
 
@@ -124,7 +128,7 @@ namespace Tests.Controller
             return stop;
         }
 
-        static string NewCode(string prefix)
+        internal static string NewCode(string prefix)
         {
             return prefix + Guid.NewGuid().ToString("N").Substring(0, 10);
         }
@@ -146,16 +150,6 @@ namespace Tests.Controller
                 new SqlParameter("@w", wo), new SqlParameter("@g", guid), new SqlParameter("@b", batchNum), new SqlParameter("@s", orderState));
             orders.Add(wo);
             return wo;
-        }
-
-        static bool WaitFor(Func<bool> condition, int seconds = 10)
-        {
-            for (int i = 0; i < seconds * 20; i++)
-            {
-                if (condition()) return true;
-                Thread.Sleep(50);
-            }
-            return condition();
         }
 
         DataTable Query(string sql, string value)
@@ -192,7 +186,7 @@ namespace Tests.Controller
             // 进桶：第一称位拿到本批配方，工单转为生产中，不再被取为下一个工单
             stations.AddBatch(order, StationEnum.MeasuringTank);
             Assert.Equal(wo, stations.ArrStation[0].Parameter.WorkOrderNo);
-            Assert.True(WaitFor(() => Query("select OrderState from t_MFG_WorkOrder where WorkOrderNo=@v", wo).Rows[0][0].ToString() == "2"));
+            Assert.True(Line.Pump(() => Query("select OrderState from t_MFG_WorkOrder where WorkOrderNo=@v", wo).Rows[0][0].ToString() == "2"));
             Assert.Equal(wo, db14.GetHashValue("RealTimeWorkOrder", "WorkOrderNo"));
 
             // 移转：第二称位拿到配方的副本，第一称位清空
@@ -233,7 +227,7 @@ namespace Tests.Controller
             try
             {
                 stations.Restart();
-                Assert.True(WaitFor(() => Query("select OrderState from t_MFG_WorkOrder where WorkOrderNo=@v", running).Rows[0][0].ToString() == "1"));
+                Assert.True(Line.Pump(() => Query("select OrderState from t_MFG_WorkOrder where WorkOrderNo=@v", running).Rows[0][0].ToString() == "1"));
             }
             finally
             {
@@ -259,7 +253,7 @@ namespace Tests.Controller
 
             points.UpdateHashValue("HA_TimeOut5", "Value", "1");
 
-            Assert.True(WaitFor(() => Query("select count(*) from t_SYS_AlarmLog where WorkOrderNo=@v", wo).Rows[0][0].ToString() == "1"));
+            Assert.True(Line.Pump(() => Query("select count(*) from t_SYS_AlarmLog where WorkOrderNo=@v", wo).Rows[0][0].ToString() == "1"));
             DataRow row = Query("select AlarmGroup,AlarmCode,AlarmMsg,Batch from t_SYS_AlarmLog where WorkOrderNo=@v", wo).Rows[0];
             Assert.Equal("E1", row["AlarmGroup"]);
             Assert.Equal(((int)AlarmEnum.TimeOut).ToString(), row["AlarmCode"]);
@@ -270,7 +264,7 @@ namespace Tests.Controller
 
             // 报警解除：不再记录，文字移除
             points.UpdateHashValue("HA_TimeOut5", "Value", "0");
-            Assert.True(WaitFor(() => !stations.StationParameters[1].StationAlarm && stations.AlarmMsg.Messages.Count == 0));
+            Assert.True(Line.Pump(() => !stations.StationParameters[1].StationAlarm && stations.AlarmMsg.Messages.Count == 0));
             Assert.Equal("1", Query("select count(*) from t_SYS_AlarmLog where WorkOrderNo=@v", wo).Rows[0][0].ToString());
         }
 
@@ -285,19 +279,19 @@ namespace Tests.Controller
             {
                 NewStations();
                 stations.UpdateJumpState(wo, "");
-                Assert.True(WaitFor(() => stations.SystemState.AM && InputState.UnderPressure && !stations.SystemState.Scram));
+                Assert.True(Line.Pump(() => stations.SystemState.AM && InputState.UnderPressure && !stations.SystemState.Scram));
 
                 stations.SystemRun();
 
                 // 启动旗标 → 第一称位进桶 → 首次进桶交握 → 零点判断 → 归零 2.5 s → 取消归零 → 链条停止 → 称位上升（等上升到位）
-                Assert.True(WaitFor(() => stations.SystemState.CurrentStep == ActionSteps.ScaleUp, 15));
+                Assert.True(Line.Pump(() => stations.SystemState.CurrentStep == ActionSteps.ScaleUp, 15000));
                 Assert.True(stations.SystemState.Running);
                 Assert.Equal(wo, stations.ArrStation[0].Parameter.WorkOrderNo);
                 Assert.Equal(StationEnum.MeasuringTank, stations.ArrStation[0].StationTank);
                 Assert.Equal("0", points.GetHashValue("HFirstIntoBarrel_Req", "Value"));
                 Assert.Equal("0", points.GetHashValue("HS1_Zero", "WriteValue"));
-                Assert.True(WaitFor(() => points.GetHashValue("HO_UpDown", "Value") == "1"));
-                Assert.True(WaitFor(() => Query("select OrderState from t_MFG_WorkOrder where WorkOrderNo=@v", wo).Rows[0][0].ToString() == "2"));
+                Assert.True(Line.Pump(() => points.GetHashValue("HO_UpDown", "Value") == "1"));
+                Assert.True(Line.Pump(() => Query("select OrderState from t_MFG_WorkOrder where WorkOrderNo=@v", wo).Rows[0][0].ToString() == "2"));
             }
             finally
             {
@@ -316,7 +310,7 @@ namespace Tests.Controller
 
             db14.UpdateHashValue("RefreshWorkOrderList", "RefreshWorkOrderList", NewCode("R"));
 
-            Assert.True(WaitFor(() => stations.ScheduleModels[0].WorkOrderNo == producing && stations.ScheduleModels[1].WorkOrderNo == queued));
+            Assert.True(Line.Pump(() => stations.ScheduleModels[0].WorkOrderNo == producing && stations.ScheduleModels[1].WorkOrderNo == queued));
             Assert.Equal("2", stations.ScheduleModels[0].OrderState);
             Assert.Equal("7", stations.ScheduleModels[0].Batch);
             Assert.Equal("0", stations.ScheduleModels[1].OrderState);

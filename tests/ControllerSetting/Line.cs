@@ -90,11 +90,11 @@ namespace Tests.ControllerSetting
         /// <summary>
         /// 像主程序那样由 MEF 创建窗体（导入 SystemConfig、LoginUser、Languages）
         /// </summary>
-        public static IFormManageCompose CreateForm(Assembly assembly, string name, Dictionary<string, string> systemConfig)
+        public static IFormManageCompose CreateForm(Assembly assembly, string name, Dictionary<string, string> systemConfig, Dictionary<string, string> loginUser = null)
         {
             CompositionContainer container = new CompositionContainer(new AssemblyCatalog(assembly));
             container.ComposeExportedValue("SystemConfig", systemConfig);
-            container.ComposeExportedValue("LoginUser", new Dictionary<string, string> { { "UserNo", "T01" }, { "UserName", "tester" } });
+            container.ComposeExportedValue("LoginUser", loginUser ?? new Dictionary<string, string> { { "UserNo", "T01" }, { "UserName", "tester" } });
             container.ComposeExportedValue("Languages", new Dictionary<string, Hashtable>());
             Parts parts = new Parts();
             container.ComposeParts(parts);

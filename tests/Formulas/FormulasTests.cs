@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Formulas;
 using Formulas.Model;
@@ -39,11 +38,6 @@ namespace Tests.Formulas
             return "T" + Guid.NewGuid().ToString("N").Substring(0, 12);
         }
 
-        static T Field<T>(object form, string name)
-        {
-            return (T)form.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
-        }
-
         /// <summary>
         /// 点“保存”；期间弹出的提示框由 Line.MessageBoxCloser 关闭并记下其文字
         /// </summary>
@@ -51,7 +45,7 @@ namespace Tests.Formulas
         {
             using (Line.MessageBoxCloser closer = new Line.MessageBoxCloser())
             {
-                form.GetType().GetMethod("btnSave_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { form, EventArgs.Empty });
+                Line.Invoke(form, "btnSave_Click");
                 return closer.Messages;
             }
         }
@@ -73,9 +67,9 @@ namespace Tests.Formulas
             frm_FormulaAdd form = new frm_FormulaAdd(group);
             form.EndAddFormula += c => raised.Add(c);
             form.Show();
-            Field<TextBox>(form, "txtFormulaCode").Text = code;
-            Field<TextBox>(form, "txtFormulaName").Text = name;
-            Field<CheckBox>(form, "cbClose").Checked = true;
+            Line.Field<TextBox>(form, "txtFormulaCode").Text = code;
+            Line.Field<TextBox>(form, "txtFormulaName").Text = name;
+            Line.Field<CheckBox>(form, "cbClose").Checked = true;
             List<string> messages = ClickSave(form);
             if (messages.Count == 0)
             {
@@ -139,10 +133,10 @@ namespace Tests.Formulas
             frm_FormulaCopy form = new frm_FormulaCopy(new FormulaModel { GUID = guid, FormulaCode = source, FormulaName = "src", FormulaGroupNo = "" });
             form.EndCopyFormula += c => raised.Add(c);
             form.Show();
-            Field<ComboBox>(form, "cmbFormulaGroup").SelectedValue = group;
-            Field<TextBox>(form, "txtFormulaCode").Text = copyCode;
-            Field<TextBox>(form, "txtFormulaName").Text = "copy";
-            Field<CheckBox>(form, "cbClose").Checked = true;
+            Line.Field<ComboBox>(form, "cmbFormulaGroup").SelectedValue = group;
+            Line.Field<TextBox>(form, "txtFormulaCode").Text = copyCode;
+            Line.Field<TextBox>(form, "txtFormulaName").Text = "copy";
+            Line.Field<CheckBox>(form, "cbClose").Checked = true;
             Assert.Empty(ClickSave(form));
             Assert.Equal(DialogResult.OK, form.DialogResult);
             form.Dispose();

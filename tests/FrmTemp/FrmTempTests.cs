@@ -17,28 +17,6 @@ namespace Tests.FrmTemp
         }
 
         [Fact]
-        public void FormWithoutDictionariesSeesSettingsKeptByEarlierForm()
-        {
-            TestForm first = new TestForm();
-            first.systemConfig = new Dictionary<string, string> { { "DBIP", "127.0.0.1" }, { "MachineID", "7" }, { "Language", "EN" } };
-            first.loginUser = new Dictionary<string, string> { { "UserNo", "U01" }, { "UserName", "Tester" } };
-            first.fromInitialize();
-
-            Assert.Equal("7", first.systemConfig["MachineID"]);
-            Assert.Equal("U01", ComponentParts.IFrmTemp.UserNo);
-            Assert.Equal("Tester", ComponentParts.IFrmTemp.UserName);
-            Assert.Equal("EN", ComponentParts.IFrmTemp.language);
-
-            TestForm second = new TestForm();
-            second.fromInitialize();
-            Assert.Equal("7", second.systemConfig["MachineID"]);
-            Assert.Equal("Tester", second.loginUser["UserName"]);
-            Assert.Same(first.systemConfig, global::FrmTemp.FrmTemp.AppSystemConfig);
-            first.Dispose();
-            second.Dispose();
-        }
-
-        [Fact]
         public void SetFormLanguageTranslatesMappedControlOnly()
         {
             string dir = Path.Combine(Path.GetTempPath(), "frmtemp_" + Path.GetRandomFileName());

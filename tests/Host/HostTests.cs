@@ -1,17 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
-using ComponentParts;
 using ControllerLib.Business.Component;
 using ControllerSetting.Forms;
 using Host;
+using Tests.Controller;
 using Tests.ControllerSetting;
 using Xunit;
+using static Tests.ReportForms.ReportFormsHelper;
 
 namespace Tests.Host
 {
@@ -29,57 +28,19 @@ namespace Tests.Host
             if (window.Stations != null)
             {
                 // Stations 的四个线程是永不结束的前台线程：测试结束时中止
-                foreach (string name in new[] { "thread", "threadWorkOrder", "threadStationTank", "threadSystemState" })
-                {
-                    ((Thread)typeof(Stations).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(window.Stations)).Abort();
-                }
+                foreach (Thread thread in ControllerTests.Threads(window.Stations)) thread.Abort();
             }
             window.Dispose();
         }
 
-        private static void Sql(HostStart start, string sql, params SqlParameter[] parameters)
-        {
-            using (SqlConnection connection = new SqlConnection(string.Format(start.SystemConfig["connstring"], start.SystemConfig["DBIP"], 15)))
-            using (SqlCommand command = new SqlCommand(sql, connection))
-            {
-                connection.Open();
-                command.Parameters.AddRange(parameters);
-                command.ExecuteNonQuery();
-            }
-        }
-
         /// <summary>
-        /// 登录对话框出现后输入密码并登录（测试不等对话框：3 秒后仍开着就关掉）
+        /// 登录对话框出现后输入密码并登录（测试不等对话框：之后仍开着就关掉）
         /// </summary>
         private static bool Login(HostStart start, string userNo, string password)
         {
-            string dir = Path.Combine(Line.RunDirectory, "MenuAuth");
-            Directory.CreateDirectory(dir);
-            File.Copy(Path.Combine(Line.Directory, "MenuAuthority.exe"), Path.Combine(dir, "MenuAuthority.exe"), true);
-            int ticks = 0;
-            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
-            timer.Tick += delegate
-            {
-                Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f is IFormManageCompose && f.Visible);
-                if (form == null) return;
-                if (ticks++ == 0)
-                {
-                    Func<string, object> control = name => form.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
-                    ((ComboBox)control("cboUser")).SelectedValue = userNo;
-                    ((TextBox)control("txtPassword")).Text = password;
-                    ((Button)control("btnLogin")).PerformClick();
-                }
-                else if (ticks > 30) form.Close();
-            };
-            timer.Start();
-            try
-            {
-                return start.Login();
-            }
-            finally
-            {
-                timer.Dispose();
-            }
+            bool loggedIn = false;
+            WhileDialogs(LoginAs(userNo, password), () => loggedIn = start.Login());
+            return loggedIn;
         }
 
         [Fact]
@@ -90,13 +51,13 @@ namespace Tests.Host
             Assert.StartsWith("Data Source=", start.SystemConfig["connstring"]);
             Assert.Equal("2", start.SystemConfig["ScaleNum"]);
 
-            Sql(start, "delete from org_usermenu where UserNo='T14U1'");
-            Sql(start, "delete from org_user where UserNo='T14U1'");
-            Sql(start, "insert into org_user(UserNo,UserName,Password) values(@no,@name,@pw)",
+            Db().ExecuteNonQuery("delete from org_usermenu where UserNo='T14U1'");
+            Db().ExecuteNonQuery("delete from org_user where UserNo='T14U1'");
+            Db().ExecuteNonQuery("insert into org_user(UserNo,UserName,Password) values(@no,@name,@pw)",
                 new SqlParameter("@no", "T14U1"), new SqlParameter("@name", "主程序测试"), new SqlParameter("@pw", "pw14"));
             foreach (string menu in new[] { "M070", "M013" })
             {
-                Sql(start, "insert into org_usermenu(UserNo,MenuNo) values(@no,@menu)", new SqlParameter("@no", "T14U1"), new SqlParameter("@menu", menu));
+                Db().ExecuteNonQuery("insert into org_usermenu(UserNo,MenuNo) values(@no,@menu)", new SqlParameter("@no", "T14U1"), new SqlParameter("@menu", menu));
             }
 
             try
@@ -105,8 +66,8 @@ namespace Tests.Host
             }
             finally
             {
-                Sql(start, "delete from org_usermenu where UserNo='T14U1'");
-                Sql(start, "delete from org_user where UserNo='T14U1'");
+                Db().ExecuteNonQuery("delete from org_usermenu where UserNo='T14U1'");
+                Db().ExecuteNonQuery("delete from org_user where UserNo='T14U1'");
             }
         }
 
@@ -140,27 +101,23 @@ namespace Tests.Host
             window = new frm_Main(start);
             window.Show();
             Assert.NotNull(window.Stations);
-            foreach (string name in new[] { "thread", "threadWorkOrder", "threadStationTank", "threadSystemState" })
-            {
-                ((Thread)typeof(Stations).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(window.Stations)).IsBackground = true;
-            }
+            foreach (Thread thread in ControllerTests.Threads(window.Stations)) thread.IsBackground = true;
             return window;
         }
 
         private static void Click(Form form, string button)
         {
-            ((Button)form.Controls.Find(button, true).Single()).PerformClick();
+            Ctl<Button>(form, button).PerformClick();
         }
 
         private static string Text(Form form, string control)
         {
-            return form.Controls.Find(control, true).Single().Text;
+            return Ctl<Control>(form, control).Text;
         }
 
         [Fact]
-        public void Window_StartRefusedWithoutPressure_PauseAndAutoManualWritten_AlarmsShownLive()
+        public void Window_StartRefusedWithoutPressure_PauseAndAutoManualWritten()
         {
-            Line.Db(2).HashSet("HX001", "Value", "1");
             frm_Main form = OpenWindow();
             Line.Db(2).HashSet("HX001", "Value", "1");
             Line.Db(2).HashSet("HX022", "Value", "0");
@@ -180,11 +137,6 @@ namespace Tests.Host
             Click(form, "btnAM");
             Assert.True(Line.Pump(() => Text(form, "lblState").Contains("自动: True")));
             Assert.Equal("1", (string)Line.Db(2).HashGet("HM002", "Value"));
-
-            // PLC 报警：报警文字取自设备配置中报警点位的说明
-            Line.Db(2).HashSet("HA005", "Value", "1");
-            ListBox alarms = (ListBox)form.Controls.Find("lstAlarms", true).Single();
-            Assert.True(Line.Pump(() => alarms.Items.Contains("料桶5计量超时")));
         }
 
         [Fact]
@@ -210,14 +162,14 @@ namespace Tests.Host
         public void Window_BatchChangeIsWrittenToTheCurrentWorkOrder()
         {
             frm_Main form = OpenWindow();
-            string wo = "WO" + Guid.NewGuid().ToString("N").Substring(0, 10);
+            string wo = ControllerTests.NewCode("WO");
             Db().ExecuteNonQuery("insert into t_MFG_WorkOrder(WorkOrderNo,BatchNum,OrderState) values(@w,3,2)", new SqlParameter("@w", wo));
             try
             {
                 // 生产中的 3 批工单是控制器的当前工单
                 form.Stations.CurrentWorkOrder.WorkOrderNo = wo;
                 form.Stations.CurrentWorkOrder.Batch = 3;
-                ((NumericUpDown)form.Controls.Find("numBatch", true).Single()).Value = 5;
+                Ctl<NumericUpDown>(form, "numBatch").Value = 5;
                 Click(form, "btnBatch");
                 Assert.Equal(5, Convert.ToInt32(Db().ExecuteScalar("select BatchNum from t_MFG_WorkOrder where WorkOrderNo=@w", new SqlParameter("@w", wo))));
                 Assert.True(Line.Pump(() => form.Stations.CurrentWorkOrder.Batch == 5));
@@ -231,7 +183,7 @@ namespace Tests.Host
         [Fact]
         public void Window_HopperListShowsTheMaterial_ManualRunOfTheSelectedHopperRecordsItsWeight()
         {
-            string material = "M" + Guid.NewGuid().ToString("N").Substring(0, 10);
+            string material = ControllerTests.NewCode("M");
             dbHelper.DB db = Db();
             db.ExecuteNonQuery("delete from BucketFrequency where TankNo=1");
             db.ExecuteNonQuery("delete from FrequencySlope where TankNo=1");
@@ -248,7 +200,7 @@ namespace Tests.Host
             Line.Db(1).HashSet("HT_1_12", "Value", "2000");
             Line.Db(14).HashSet("MaterialAndBucket", "MaterialAndBucket", material);
             Line.Db(14).HashSet("MaterialAndBucket", "BucketStock", material);
-            ListBox tanks = (ListBox)form.Controls.Find("lstTanks", true).Single();
+            ListBox tanks = Ctl<ListBox>(form, "lstTanks");
             BaseTank tank = form.Stations.ArrStation[0].Tanks[0];
             Assert.True(Line.Pump(() => tanks.Items.Count == 8 && ((string)tanks.Items[0]).StartsWith("1  " + material + "  库存: 5")
                 && form.Stations.StationParameters[0].Weight == 200.0 && tank.ReadControlAddress.Duration == 0.2 && !form.Stations.SystemState.Scram && !form.Stations.SystemState.AM));
@@ -269,8 +221,9 @@ namespace Tests.Host
         public void Window_LanguageSwitchShowsTheAlarmInEnglishFromTheWordBank()
         {
             frm_Main form = OpenWindow();
+            // PLC 报警：报警文字取自设备配置中报警点位的说明
             Line.Db(2).HashSet("HA005", "Value", "1");
-            ListBox alarms = (ListBox)form.Controls.Find("lstAlarms", true).Single();
+            ListBox alarms = Ctl<ListBox>(form, "lstAlarms");
             Assert.True(Line.Pump(() => alarms.Items.Contains("料桶5计量超时")));
             Click(form, "btnLanguage");
             Assert.True(Line.Pump(() => alarms.Items.Contains("Hopper 5 dosing timeout")));

@@ -1,17 +1,14 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.ComponentModel.Composition;
-using System.ComponentModel.Composition.Hosting;
 using System.Data;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
-using ComponentParts;
 using Materials.Forms;
 using StackExchange.Redis;
 using Tests.ControllerSetting;
 using Xunit;
+using static Tests.ReportForms.ReportFormsHelper;
 
 namespace Tests.Materials
 {
@@ -21,45 +18,17 @@ namespace Tests.Materials
     [Collection("ProcessSettings")]
     public class TankStorageAddTests
     {
-        static T Find<T>(Form form, string name) where T : Control
-        {
-            return (T)form.Controls.Find(name, true).Single();
-        }
-
-        static readonly Lazy<ConnectionMultiplexer> redis = new Lazy<ConnectionMultiplexer>(() => ConnectionMultiplexer.Connect("127.0.0.1:6379"));
-
-        static IDatabase Db14()
-        {
-            return redis.Value.GetDatabase(14);
-        }
-
-        static string WaitCounter(IDatabase db14, string expected)
-        {
-            string value = null;
-            for (int i = 0; i < 50 && value != expected; i++)
-            {
-                Thread.Sleep(50);
-                value = db14.HashGet("MaterialAndBucket", "BucketStock");
-            }
-            return value;
-        }
-
         [Fact]
         public void M041_OkSavesStockWritesLogAndBumpsCounter()
         {
             MaterialsDb.UseSettings();
             MaterialsDb.Reset();
-            IDatabase db14 = Db14();
+            IDatabase db14 = Line.Db(14);
             db14.HashSet("MaterialAndBucket", "BucketStock", "253");
 
             // 同主程序：MEF 目录里的 M041，导入系统配置、登录用户和语言包
-            CompositionContainer container = new CompositionContainer(new TypeCatalog(typeof(frm_TankStorageAdd)));
-            container.ComposeExportedValue("SystemConfig", MaterialsDb.SystemConfig());
-            container.ComposeExportedValue("LoginUser", MaterialsDb.LoginUser());
-            container.ComposeExportedValue("Languages", new Dictionary<string, Hashtable>());
             global::FrmTemp.FrmTemp.AppSystemConfig = new Dictionary<string, string>();
-            Form form = (Form)container.GetExports<IFormManageCompose, IDictionary<string, object>>()
-                .Single(e => (string)e.Metadata["name"] == "M041").Value;
+            Form form = (Form)Line.CreateForm(typeof(frm_TankStorageAdd).Assembly, "M041", MaterialsDb.SystemConfig(), MaterialsDb.LoginUser());
             int finished = 0;
             ((frm_TankStorageAdd)form).FinishStockAdd += () => finished++;
 
@@ -68,21 +37,21 @@ namespace Tests.Materials
                 form.Show();
                 Application.DoEvents();
 
-                ComboBox cbTankNo = Find<ComboBox>(form, "cbTankNo");
-                ComboBox cbMaterialNo = Find<ComboBox>(form, "cbMaterialNo");
+                ComboBox cbTankNo = Ctl<ComboBox>(form, "cbTankNo");
+                ComboBox cbMaterialNo = Ctl<ComboBox>(form, "cbMaterialNo");
                 DataTable buckets = (DataTable)cbTankNo.DataSource;
                 Assert.Contains(buckets.Rows.Cast<DataRow>(), r => (string)r["BucketNo"] == "T6NO.01" && (string)r["PartNo"] == "T6-M01");
                 Assert.DoesNotContain(buckets.Rows.Cast<DataRow>(), r => (string)r["BucketNo"] == "T6NO.09");
 
                 cbTankNo.SelectedValue = "T6NO.02";
                 Assert.Equal("T6-M02", cbMaterialNo.SelectedValue);
-                Find<TextBox>(form, "txtWt").Text = "12.5";
-                Find<Button>(form, "btnOK").PerformClick();
-                Assert.Equal("254", WaitCounter(db14, "254"));
+                Ctl<TextBox>(form, "txtWt").Text = "12.5";
+                Ctl<Button>(form, "btnOK").PerformClick();
+                Assert.True(Line.Pump(() => db14.HashGet("MaterialAndBucket", "BucketStock") == "254"));
 
-                Find<TextBox>(form, "txtWt").Text = "3";
-                Find<Button>(form, "btnOK").PerformClick();
-                Assert.Equal("1", WaitCounter(db14, "1"));
+                Ctl<TextBox>(form, "txtWt").Text = "3";
+                Ctl<Button>(form, "btnOK").PerformClick();
+                Assert.True(Line.Pump(() => db14.HashGet("MaterialAndBucket", "BucketStock") == "1"));
                 Assert.Empty(boxes.Messages);
             }
             form.Dispose();
@@ -107,7 +76,7 @@ namespace Tests.Materials
         {
             MaterialsDb.UseSettings();
             MaterialsDb.Reset();
-            IDatabase db14 = Db14();
+            IDatabase db14 = Line.Db(14);
             db14.HashSet("MaterialAndBucket", "BucketStock", "7");
 
             frm_TankStorageAdd form = new frm_TankStorageAdd();
@@ -115,9 +84,9 @@ namespace Tests.Materials
             {
                 form.Show();
                 Application.DoEvents();
-                Find<ComboBox>(form, "cbTankNo").SelectedValue = "T6NO.01";
-                Find<TextBox>(form, "txtWt").Text = "12,5kg";
-                Find<Button>(form, "btnOK").PerformClick();
+                Ctl<ComboBox>(form, "cbTankNo").SelectedValue = "T6NO.01";
+                Ctl<TextBox>(form, "txtWt").Text = "12,5kg";
+                Ctl<Button>(form, "btnOK").PerformClick();
                 Assert.Equal(new[] { "请输入正确格式的重量" }, boxes.Messages.ToArray());
             }
             form.Dispose();

@@ -25,19 +25,7 @@ namespace Tests.ReportForms
                 Exec("insert into org_usermenu(UserNo,MenuNo) values(@u,@m)", new SqlParameter("@u", userNo), new SqlParameter("@m", m));
             }
             frm_zzzTest frm = new frm_zzzTest();
-            bool tried = false;
-            shown = WhileDialogs(login =>
-            {
-                if (tried)
-                {
-                    login.Close();
-                    return;
-                }
-                tried = true;
-                Ctl<ComboBox>(login, "cboUser").SelectedValue = userNo;
-                Ctl<TextBox>(login, "txtPassword").Text = "pw";
-                Ctl<Button>(login, "btnLogin").PerformClick();
-            }, frm.Show).ToArray();
+            shown = WhileDialogs(LoginAs(userNo, "pw"), frm.Show).ToArray();
             // 登录已读过用户，删掉测试用户，登录窗体的用户列表里不留测试用户
             DeleteUser(userNo);
             return frm;

@@ -21,14 +21,7 @@ namespace Tests.ReportForms
         /// </summary>
         static void Sql(string sql, params object[] values)
         {
-            Tests.Reports.ReportsDb.UseSettings();
-            using (SqlConnection conn = new SqlConnection(string.Format(Tests.Reports.ReportsDb.ConnString, "127.0.0.1", 15)))
-            using (SqlCommand cmd = new SqlCommand(sql, conn))
-            {
-                cmd.Parameters.AddRange(values.Select((v, i) => new SqlParameter("@p" + i, v ?? DBNull.Value)).ToArray());
-                conn.Open();
-                cmd.ExecuteNonQuery();
-            }
+            Exec(sql, values.Select((v, i) => new SqlParameter("@p" + i, v ?? DBNull.Value)).ToArray());
         }
 
         /// <summary>
@@ -66,8 +59,7 @@ namespace Tests.ReportForms
             Weighings("RFX47WO", (1, "RFX47-A", 0.1m, 1, time), (2, "RFX47-B", null, 1, time));
             using (frm_Rpt_DataAnalyse form = Open<frm_Rpt_DataAnalyse>())
             {
-                Ctl<DateTimePicker>(form, "dtpFrom").Value = time.Date;
-                Ctl<DateTimePicker>(form, "dtpTo").Value = time.Date.AddDays(1);
+                Range(form, time.Date, time.Date.AddDays(1));
                 Assert.Empty(Query(form));
                 Assert.Equal(new[] { "2002-04-07|2|100" }, Rows(form, "CropTime", "BatchQty", "Weight"));
                 Ctl<ComboBox>(form, "cbType").SelectedIndex = 2;
@@ -86,8 +78,7 @@ namespace Tests.ReportForms
             using (frm_Rpt_BatchReport form = Open<frm_Rpt_BatchReport>())
             {
                 Ctl<TextBox>(form, "txtWorkOrderNo").Text = "RFX40WO";
-                Ctl<DateTimePicker>(form, "dtpFrom").Value = valid.Date;
-                Ctl<DateTimePicker>(form, "dtpTo").Value = valid.Date.AddDays(1);
+                Range(form, valid.Date, valid.Date.AddDays(1));
                 Assert.Empty(Query(form));
                 Label head = Ctl<ReportViewer>(form, "reportViewer1").Controls[0].Controls.OfType<Label>().First();
                 Assert.Contains("WOFinishTime: " + valid.ToString(DateFormatConst.ShowLongDateTimeFormat) + " ", head.Text);

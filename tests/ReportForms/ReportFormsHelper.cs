@@ -16,15 +16,13 @@ namespace Tests.ReportForms
     /// </summary>
     static class ReportFormsHelper
     {
-        public static Dictionary<string, string> SystemConfig()
-        {
-            return Tests.Reports.ReportsDb.SystemConfig();
-        }
-
         public static void Exec(params string[] sql)
         {
             Tests.Reports.ReportsDb.UseSettings();
-            Tests.Reports.ReportsDb.Exec(sql);
+            foreach (string one in sql)
+            {
+                new DB().ExecuteNonQuery(one);
+            }
         }
 
         /// <summary>
@@ -61,7 +59,7 @@ namespace Tests.ReportForms
         /// </summary>
         public static T Open<T>() where T : Form
         {
-            T form = (T)Activator.CreateInstance(typeof(T), SystemConfig(),
+            T form = (T)Activator.CreateInstance(typeof(T), Tests.Reports.ReportsDb.SystemConfig(),
                 new Dictionary<string, string> { { "UserNo", "RF01" }, { "UserName", "RFTester" } }, new Dictionary<string, Hashtable>());
             Assert.Empty(WhileDialogs(null, form.Show));
             return form;
@@ -70,6 +68,12 @@ namespace Tests.ReportForms
         public static TC Ctl<TC>(Control form, string name) where TC : Control
         {
             return (TC)form.Controls.Find(name, true).Single();
+        }
+
+        public static void Range(Form form, DateTime from, DateTime to)
+        {
+            Ctl<DateTimePicker>(form, "dtpFrom").Value = from;
+            Ctl<DateTimePicker>(form, "dtpTo").Value = to;
         }
 
         /// <summary>
@@ -105,6 +109,26 @@ namespace Tests.ReportForms
                 return ((DateTime)value).ToString("yyyy-MM-dd HH:mm:ss");
             }
             return Convert.ToString(value);
+        }
+
+        /// <summary>
+        /// 交给 WhileDialogs 的登录窗体处理：第一次选用户、输密码、点登录，之后仍开着就关掉
+        /// </summary>
+        public static Action<Form> LoginAs(string userNo, string password)
+        {
+            bool tried = false;
+            return login =>
+            {
+                if (tried)
+                {
+                    login.Close();
+                    return;
+                }
+                tried = true;
+                Ctl<ComboBox>(login, "cboUser").SelectedValue = userNo;
+                Ctl<TextBox>(login, "txtPassword").Text = password;
+                Ctl<Button>(login, "btnLogin").PerformClick();
+            };
         }
 
         /// <summary>

@@ -12,12 +12,6 @@ namespace Tests.ReportForms
     [Collection("ProcessSettings")]
     public class ReportFormsPart1Tests
     {
-        static void Range(Form form, DateTime from, DateTime to)
-        {
-            Ctl<DateTimePicker>(form, "dtpFrom").Value = from;
-            Ctl<DateTimePicker>(form, "dtpTo").Value = to;
-        }
-
         [Fact]
         public void WeighingRecordHasOneColumnPerMaterialShowingGrams()
         {

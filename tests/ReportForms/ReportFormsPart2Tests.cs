@@ -14,17 +14,11 @@ using static Tests.ReportForms.ReportFormsHelper;
 namespace Tests.ReportForms
 {
     /// <summary>
-    /// 报表窗体 M071 M072 M040 M047 M054 M058 M055 M056：按启动窗体的方式打开，设好条件查询，表格（或报表控件）中为测试插入的行
+    /// 报表窗体 M071 M072 M040 M054 M058 M055 M056：按启动窗体的方式打开，设好条件查询，表格（或报表控件）中为测试插入的行
     /// </summary>
     [Collection("ProcessSettings")]
     public class ReportFormsPart2Tests
     {
-        static void Range(Form form, DateTime from, DateTime to)
-        {
-            Ctl<DateTimePicker>(form, "dtpFrom").Value = from;
-            Ctl<DateTimePicker>(form, "dtpTo").Value = to;
-        }
-
         /// <summary>
         /// 工单 <prefix>WO（配方 <prefix>F）：每批称量 100g 原料 <prefix>-A，errorOfBatch 为各批的 IsError
         /// </summary>
@@ -94,18 +88,6 @@ namespace Tests.ReportForms
                 LocalReport report = Ctl<ReportViewer>(form, "reportViewer1").LocalReport;
                 Assert.True(File.Exists(report.ReportPath));
                 Assert.Equal(2, report.DataSources.Single(d => d.Name == "WeighingRecord").Value.Rows.Count);
-            }
-        }
-
-        [Fact]
-        public void DataAnalyseShowsOutputPerDay()
-        {
-            WorkOrderWeighed("RF47", "2001-02-04 10:00:00", 0, 0);
-            using (frm_Rpt_DataAnalyse form = Open<frm_Rpt_DataAnalyse>())
-            {
-                Range(form, new DateTime(2001, 2, 4), new DateTime(2001, 2, 5));
-                Assert.Empty(Query(form));
-                Assert.Equal(new[] { "2001-02-04|2|200" }, Rows(form, "CropTime", "BatchQty", "Weight"));
             }
         }
 

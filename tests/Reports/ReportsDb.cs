@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Reports.BLL.Forms;
 using Reports.Common;
-using Reports.dbHelper;
 
 namespace Tests.Reports
 {
@@ -42,23 +41,6 @@ namespace Tests.Reports
             {
                 new B_AppConfig().GetAppConfigList();
             }
-        }
-
-        public static void Exec(params string[] sqls)
-        {
-            foreach (string sql in sqls)
-            {
-                new DB().ExecuteNonQuery(sql);
-            }
-        }
-
-        /// <summary>
-        /// 清掉 T8 的用户
-        /// </summary>
-        public static void Reset()
-        {
-            UseSettings();
-            Exec("delete from org_usermenu where UserNo like 'T8%'", "delete from org_user where UserNo like 'T8%'");
         }
     }
 }
