@@ -6,16 +6,14 @@
 # Usage: bash scripts/stand-ins.sh start|stop|status|fresh
 #   fresh = stop the SQL stand-in, drop its database, start again: Database/*.sql are applied anew.
 # Work folder (cluster, logs, pids): $AWS_WORK, default /tmp/aws-standins. Runs as root or as a user.
-# AWS_PG_PORT / AWS_SQL_PORT move PostgreSQL / the SQL stand-in (for an instance of one's own).
 set -u
 ROOT="$(cd "$(dirname "${BASH_SOURCE[0]}")/.." && pwd)"
 WORK="${AWS_WORK:-/tmp/aws-standins}"
-PGBIN="${PGBIN:-$(ls -d /usr/lib/postgresql/*/bin 2>/dev/null | sort -V | tail -1)}"
+PGBIN="$(ls -d /usr/lib/postgresql/*/bin 2>/dev/null | sort -V | tail -1)"
 PGDATA="$WORK/pg"
-PGPORT="${AWS_PG_PORT:-5433}"
-SQLPORT="${AWS_SQL_PORT:-1433}"
+PGPORT=5433
+SQLPORT=1433
 PGDB=aws_v5
-SQLDIR="$ROOT/stubs/SqlServer"
 SQLBIN="$WORK/sqlserver"
 mkdir -p "$WORK"
 
@@ -63,19 +61,18 @@ stop_redis() {
   return 0
 }
 
-build_sql() {
-  # Builds when the output is missing or older than a source file.
-  if [ ! -f "$SQLBIN/SqlServerStandIn.dll" ] || [ -n "$(find "$SQLDIR" -name '*.cs*' -newer "$SQLBIN/SqlServerStandIn.dll" -not -path '*/obj/*' -not -path '*/bin/*')" ]; then
-    dotnet build "$SQLDIR/SqlServer.csproj" -c Release -o "$SQLBIN" -nologo -v q >"$WORK/sqlserver-build.log" 2>&1 \
-      || { tail -30 "$WORK/sqlserver-build.log"; return 1; }
+# Builds a stand-in when its output is missing or older than a source file.
+build() { # project output-folder output-file
+  if [ ! -f "$2/$3" ] || [ -n "$(find "$(dirname "$1")" -name '*.cs*' -newer "$2/$3" -not -path '*/obj/*' -not -path '*/bin/*')" ]; then
+    dotnet build "$1" -c Release -o "$2" -nologo -v q >"$2-build.log" 2>&1 || { tail -30 "$2-build.log"; return 1; }
   fi
 }
 
 start_sql() {
   port_open $SQLPORT && return 0
-  build_sql || return 1
-  nohup dotnet "$SQLBIN/SqlServerStandIn.dll" --pg "Host=127.0.0.1;Port=$PGPORT;Username=postgres;Database=$PGDB" \
-    --scripts "$ROOT/Database" --port $SQLPORT >"$WORK/sqlserver.log" 2>&1 &
+  build "$ROOT/stubs/SqlServer/SqlServer.csproj" "$SQLBIN" SqlServerStandIn.dll || return 1
+  nohup dotnet "$SQLBIN/SqlServerStandIn.dll" "Host=127.0.0.1;Port=$PGPORT;Username=postgres;Database=$PGDB" \
+    "$ROOT/Database" >"$WORK/sqlserver.log" 2>&1 &
   echo $! >"$WORK/sqlserver.pid"
   if ! wait_port $SQLPORT 120; then tail -30 "$WORK/sqlserver.log"; return 1; fi
   grep -h 'script error' "$WORK/sqlserver.log" && echo "(see $WORK/sqlserver.log)"
@@ -89,15 +86,9 @@ stop_sql() {
   return 0
 }
 
-# ---- PLC stand-in (stubs/Plc) ------------------------------------------------------------
-# The Redis helper starts it here: build if needed, start in the background, write its pid to
-# "$WORK/plc.pid" (stop_plc kills that pid).
 start_plc() {
   [ -f "$WORK/plc.pid" ] && kill -0 "$(cat "$WORK/plc.pid")" 2>/dev/null && return 0
-  if [ ! -f "$WORK/plc/Plc.exe" ] || [ -n "$(find "$ROOT/stubs/Plc" -name '*.cs*' -newer "$WORK/plc/Plc.exe" -not -path '*/obj/*' -not -path '*/bin/*')" ]; then
-    dotnet build "$ROOT/stubs/Plc/Plc.csproj" -c Release -o "$WORK/plc" -nologo -v q >"$WORK/plc-build.log" 2>&1 \
-      || { tail -30 "$WORK/plc-build.log"; return 1; }
-  fi
+  build "$ROOT/stubs/Plc/Plc.csproj" "$WORK/plc" Plc.exe || return 1
   nohup mono "$WORK/plc/Plc.exe" 127.0.0.1:6379 >"$WORK/plc.log" 2>&1 &
   echo $! >"$WORK/plc.pid"
 }
@@ -107,7 +98,6 @@ stop_plc() {
   rm -f "$WORK/plc.pid"
   return 0
 }
-# -------------------------------------------------------------------------------------------
 
 case "${1:-}" in
   start)
@@ -121,7 +111,7 @@ case "${1:-}" in
     stop_plc; stop_sql; stop_redis; stop_pg
     echo "stand-ins stopped"
     ;;
-  fresh|reset-db)
+  fresh)
     stop_sql
     start_pg || exit 1
     as_pg "$PGBIN/psql" -h 127.0.0.1 -p $PGPORT -U postgres -d postgres -qc "DROP DATABASE IF EXISTS $PGDB WITH (FORCE)" || exit 1

@@ -3,7 +3,7 @@
 # and, without a DISPLAY, an Xvfb of its own.   Usage: bash scripts/start.sh reports|host
 set -u
 ROOT="$(cd "$(dirname "${BASH_SOURCE[0]}")/.." && pwd)"
-RUN="${AWS_RUN:-$ROOT/run}"
+RUN="$ROOT/run"
 cd "$ROOT" || exit 1
 case "${1:-}" in
   reports) dir=Reports; exe=Reports.exe ;;
@@ -22,7 +22,7 @@ lay_out() { # from to
 mkdir -p "$RUN/Reports" "$RUN/MenuAuth" "$RUN/Host"
 lay_out 008_Reports/bin/Debug/net48 "$RUN/Reports"
 cp 013_MenuAuthority/bin/Debug/net48/MenuAuthority.exe "$RUN/MenuAuth/"
-[ -d 014_Host/bin/Debug/net48 ] && lay_out 014_Host/bin/Debug/net48 "$RUN/Host"
+lay_out 014_Host/bin/Debug/net48 "$RUN/Host"
 lay_out 003_ControllerSettingForms/Device "$RUN"
 
 bash scripts/stand-ins.sh start || exit 1

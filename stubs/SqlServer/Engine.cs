@@ -38,19 +38,12 @@ sealed class Engine : IDisposable
 
     NpgsqlConnection pg;
     NpgsqlTransaction tx;
-    public bool InTransaction => tx != null;
 
     NpgsqlConnection Conn
     {
         get
         {
-            if (pg == null || pg.State != System.Data.ConnectionState.Open)
-            {
-                pg?.Dispose();
-                pg = new NpgsqlConnection(PgConnString);
-                pg.Open();
-                tx = null;
-            }
+            if (pg == null) { pg = new NpgsqlConnection(PgConnString); pg.Open(); }
             return pg;
         }
     }
@@ -173,31 +166,20 @@ CREATE OPERATOR tsql.<> (LEFTARG = numeric, RIGHTARG = text, FUNCTION = tsql.nt_
         if (!Procs.TryGetValue(key, out var text))
             throw new TsqlError($"Could not find stored procedure '{name}'.", 2812);
         var p = Rewriter.ParseProc(text);
-        if (args.Count > p.Params.Count) throw new TsqlError($"Procedure or function {p.Name} has too many arguments specified.", 8144);
         var values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
         var types = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         for (int i = 0; i < p.Params.Count; i++)
         {
             var (pn, ty) = p.Params[i];
-            if (i >= args.Count) throw new TsqlError($"Procedure or function '{p.Name}' expects parameter '{pn}', which was not supplied.", 201);
             values[pn] = args[i];
             types[pn] = ty;
         }
-        foreach (var st in Rewriter.SplitStatements(p.Body))
-        {
-            var s = Rewriter.Rewrite(st, types);
-            if (s.Kind == SK.Noop) continue;
-            if (s.Kind != SK.Sql) throw Rewriter.Unsupported("EXEC or CREATE inside a procedure");
-            Execute(s, values, sink);
-        }
+        foreach (var st in Rewriter.SplitStatements(p.Body)) // Database/60_procedures.sql: one SELECT each
+            Execute(Rewriter.Rewrite(st, types), values, sink);
     }
 
     // ---------------------------------------------------------------- transactions
-    public void Begin()
-    {
-        if (tx != null) throw new TsqlError("The stand-in does not nest transactions.", 50002);
-        tx = Conn.BeginTransaction();
-    }
+    public void Begin() => tx = Conn.BeginTransaction();
     public void Commit() { tx?.Commit(); tx = null; }
     public void Rollback() { try { tx?.Rollback(); } catch (NpgsqlException) { } tx = null; }
 
@@ -218,24 +200,19 @@ CREATE OPERATOR tsql.<> (LEFTARG = numeric, RIGHTARG = text, FUNCTION = tsql.nt_
                 throw new TsqlError($"Must declare the scalar variable \"{p}\".", 137);
             cmd.Parameters.Add(ToPg(v));
         }
-        if (tx != null) tx.Save("tsql_stmt"); // a failed statement leaves the transaction usable, as on SQL Server
         try
         {
-            using (var rd = cmd.ExecuteReader())
+            using var rd = cmd.ExecuteReader();
+            do
             {
-                do
-                {
-                    if (rd.FieldCount > 0) ReadResult(rd, s, sink);
-                    else if (s.Counted) sink.Count(rd.RecordsAffected);
-                    else sink.Done();
-                } while (rd.NextResult());
-            }
-            if (tx != null) tx.Release("tsql_stmt");
+                if (rd.FieldCount > 0) ReadResult(rd, s, sink);
+                else if (s.Counted) sink.Count(rd.RecordsAffected);
+                else sink.Done();
+            } while (rd.NextResult());
         }
         catch (PostgresException e)
         {
             Console.WriteLine("statement failed: " + e.MessageText + "\n  T-SQL rewritten: " + s.Sql);
-            if (tx != null) tx.Rollback("tsql_stmt");
             throw;
         }
         foreach (var (table, cols) in s.Created)
@@ -275,9 +252,7 @@ CREATE OPERATOR tsql.<> (LEFTARG = numeric, RIGHTARG = text, FUNCTION = tsql.nt_
             var row = new object[n];
             for (int i = 0; i < n; i++)
             {
-                if (rd.IsDBNull(i)) { row[i] = null; continue; }
-                try { row[i] = rd.GetValue(i); }
-                catch (InvalidCastException) { row[i] = rd.GetFieldValue<string>(i); }
+                row[i] = rd.IsDBNull(i) ? null : rd.GetValue(i);
             }
             rows.Add(row);
         }
@@ -288,15 +263,11 @@ CREATE OPERATOR tsql.<> (LEFTARG = numeric, RIGHTARG = text, FUNCTION = tsql.nt_
             uint oid = rd.GetDataTypeOID(i);
             switch (oid)
             {
-                case 23: c.Type = TT.Int; c.Size = 4; break;
-                case 20: // SUM of ints: int as on SQL Server
-                    c.Type = TT.Int;
-                    c.Size = rows.Any(r => r[i] is long l && (l > int.MaxValue || l < int.MinValue)) ? 8 : 4;
-                    break;
+                case 23: case 20: c.Type = TT.Int; break; // 20: SUM of ints, int as on SQL Server
                 case 1700:
                     c.Type = TT.Decimal;
                     if (sc.NumericPrecision is > 0 && sc.NumericScale != null) { c.Prec = (byte)sc.NumericPrecision; c.Scale = (byte)sc.NumericScale; }
-                    else { c.Prec = 38; c.Scale = (byte)Math.Min(28, rows.Select(r => r[i] is decimal d ? d.Scale : 0).DefaultIfEmpty(0).Max()); }
+                    else { c.Prec = 38; c.Scale = (byte)rows.Select(r => r[i] is decimal d ? d.Scale : 0).DefaultIfEmpty(0).Max(); }
                     break;
                 case 701: c.Type = TT.Float; c.Size = 8; break;
                 case 700: c.Type = TT.Float; c.Size = 4; break;
@@ -308,7 +279,7 @@ CREATE OPERATOR tsql.<> (LEFTARG = numeric, RIGHTARG = text, FUNCTION = tsql.nt_
                 if (r[i] == null) continue;
                 r[i] = c.Type switch
                 {
-                    TT.Int => c.Size == 4 ? Convert.ToInt32(r[i]) : (object)Convert.ToInt64(r[i]),
+                    TT.Int => Convert.ToInt32(r[i]),
                     TT.Float => c.Size == 8 ? Convert.ToDouble(r[i]) : (object)Convert.ToSingle(r[i]),
                     TT.NVarChar => r[i] is string ? r[i] : Convert.ToString(r[i], System.Globalization.CultureInfo.InvariantCulture),
                     _ => r[i]
@@ -325,8 +296,7 @@ CREATE OPERATOR tsql.<> (LEFTARG = numeric, RIGHTARG = text, FUNCTION = tsql.nt_
         int[] bits = decimal.GetBits(d);
         var m = new BigInteger((uint)bits[0]) | new BigInteger((uint)bits[1]) << 32 | new BigInteger((uint)bits[2]) << 64;
         int s = (bits[3] >> 16) & 0xFF;
-        if (scale >= s) m *= BigInteger.Pow(10, scale - s);
-        else m = BigInteger.Divide(m + 5 * BigInteger.Pow(10, s - scale - 1), BigInteger.Pow(10, s - scale));
+        m *= BigInteger.Pow(10, scale - s); // a value's scale is at most its column's
         var r = new byte[16];
         var b = m.ToByteArray(isUnsigned: true, isBigEndian: false);
         Array.Copy(b, r, Math.Min(16, b.Length));

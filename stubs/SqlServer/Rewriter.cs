@@ -37,7 +37,7 @@ sealed class Stmt
     public bool Counted;                     // INSERT/UPDATE/DELETE: reply with a row count
     public Dictionary<string, string> Names = new(); // lower -> as written, for result names
     public List<(string table, List<string> cols)> Created = new();
-    public string ProcName;                  // Exec/CreateProc
+    public string ProcName;                  // Exec
     public List<List<Tok>> Args;             // Exec
 }
 
@@ -191,7 +191,7 @@ static class Rewriter
             throw Unsupported("the system catalogues (sys)");
 
         if (w == "exec") return new Stmt { Kind = SK.Exec, ProcName = t[1].T, Args = SplitCommas(t, 2, t.Count) };
-        if (w == "create" && t[1].Is("procedure")) return new Stmt { Kind = SK.CreateProc, ProcName = t[2].T };
+        if (w == "create" && t[1].Is("procedure")) return new Stmt { Kind = SK.CreateProc };
 
         var ctx = new Ctx { Types = paramTypes, S = s };
         if (w == "create" && t[1].Is("table")) { s.Sql = CreateTable(t, ctx); return s; }
@@ -322,29 +322,24 @@ static class Rewriter
         return style ? "CAST(to_char(" + e + ", 'YYYY-MM-DD HH24:MI:SS') AS " + pg + ")" : "CAST(" + e + " AS " + pg + ")";
     }
 
-    /// <summary>A T-SQL type (name and optional arguments) as a PostgreSQL type.</summary>
+    /// <summary>A T-SQL type (name and optional arguments) as a PostgreSQL type: int, decimal(p,s), float
+    /// and real are PostgreSQL's too.</summary>
     public static string MapType(List<Tok> type)
     {
-        if (type.Count == 0) throw new TsqlError("Incorrect syntax: missing type.", 102);
         string name = type[0].T.ToLowerInvariant();
-        var args = type.Skip(1).Where(k => k.K == K.Num || k.Is("max")).Select(k => k.T.ToLowerInvariant()).ToList();
-        string a0 = args.Count > 0 ? args[0] : null;
+        string a0 = type.Skip(1).FirstOrDefault(k => k.K == K.Num || k.Is("max"))?.T.ToLowerInvariant();
         switch (name)
         {
             case "nvarchar": case "varchar":
                 return a0 == null ? "varchar" : a0 == "max" ? "text" : "varchar(" + a0 + ")";
             case "datetime": return "timestamp(3)";
-            case "int": return "integer";
-            case "decimal": return "numeric(" + string.Join(",", args) + ")";
-            case "float": return "double precision";
-            case "real": return "real";
             default: return string.Join(" ", type.Select(k => k.T));
         }
     }
 
     // ---------------------------------------------------------------- PIVOT
     /// <summary>
-    /// ( sub ) p PIVOT ( agg ( v ) FOR k IN ( [a], [b] ) ) [AS] pvt  ->
+    /// ( sub ) p PIVOT ( agg ( v ) FOR k IN ( [a], [b] ) ) AS pvt  ->
     /// ( SELECT g.., agg(CASE WHEN k = 'a' THEN v END) AS [a], .. FROM ( sub ) p GROUP BY g.. ) AS pvt
     /// where g.. are the columns of sub's select list other than k and v.
     /// </summary>
@@ -353,12 +348,7 @@ static class Rewriter
         int pv;
         while ((pv = t.FindIndex(k => k.Is("pivot"))) >= 0)
         {
-            if (t[pv + 1].IsOp("(") == false) throw new TsqlError("Incorrect syntax near 'PIVOT'.", 102);
-            int alias = pv - 1;
-            if (alias < 1 || !t[alias].IsName) throw Unsupported("PIVOT without an alias for its source");
-            int subClose = t[alias - 1].Is("as") ? alias - 2 : alias - 1;
-            if (!t[subClose].IsOp(")")) throw Unsupported("PIVOT over a table (only over a (subquery))");
-            int subOpen = subClose;
+            int alias = pv - 1, subClose = alias - 1, subOpen = subClose;
             for (int depth = 0; subOpen >= 0; subOpen--)
             {
                 if (t[subOpen].IsOp(")")) depth++;
@@ -369,15 +359,12 @@ static class Rewriter
             int aggOpen = pv + 3, aggClose = Close(t, aggOpen);
             var agg = t[pv + 2];
             var val = t.GetRange(aggOpen + 1, aggClose - aggOpen - 1);
-            if (!t[aggClose + 1].Is("for")) throw new TsqlError("Incorrect syntax near 'PIVOT'.", 102);
             int inAt = t.FindIndex(aggClose, k => k.Is("in"));
             var key = t.GetRange(aggClose + 2, inAt - aggClose - 2);
             int inClose = Close(t, inAt + 1);
             var items = SplitCommas(t, inAt + 2, inClose).Select(x => x[0].T).ToList();
-            int after = pClose + 1;
-            if (after < t.Count && t[after].Is("as")) after++;
-            var pvtAlias = after < t.Count && t[after].IsName ? t[after] : new Tok(K.Word, "pvt");
-            if (after < t.Count && t[after].IsName) after++;
+            var pvtAlias = t[pClose + 2];
+            int after = pClose + 3;
 
             // output names of the subquery's select list
             var sub = t.GetRange(subOpen + 1, subClose - subOpen - 1);
@@ -416,7 +403,6 @@ static class Rewriter
     static List<Tok> SelectNames(List<Tok> sel)
     {
         int st = sel.FindIndex(k => k.Is("select")) + 1;
-        if (st < sel.Count && sel[st].Is("distinct")) st++;
         int depth = 0, from = sel.Count;
         for (int i = st; i < sel.Count; i++)
         {
@@ -424,12 +410,7 @@ static class Rewriter
             if (sel[i].IsOp(")")) depth--;
             if (depth == 0 && sel[i].Is("from")) { from = i; break; }
         }
-        var r = new List<Tok>();
-        foreach (var item in SplitCommas(sel, st, from))
-        {
-            r.Add(item[^1]);
-        }
-        return r;
+        return SplitCommas(sel, st, from).Select(item => item[^1]).ToList();
     }
 
     // ---------------------------------------------------------------- tables

@@ -10,35 +10,19 @@ namespace SqlServerStandIn;
 
 static class Program
 {
+    /// <summary>Arguments: the PostgreSQL connection string, the folder of the database scripts (Database/).</summary>
     static int Main(string[] args)
     {
-        string pgcs = "Host=127.0.0.1;Port=5433;Username=postgres;Database=aws_v5", scripts = null;
-        int port = 1433;
-        for (int i = 0; i + 1 < args.Length; i += 2)
-            switch (args[i])
-            {
-                case "--pg": pgcs = args[i + 1]; break;
-                case "--scripts": scripts = args[i + 1]; break;
-                case "--port": port = int.Parse(args[i + 1]); break;
-            }
-        scripts ??= FindScripts();
-        Engine.PgConnString = pgcs + ";Search Path=public,tsql;Options=-c DateStyle=ISO,MDY;No Reset On Close=true";
-        Engine.Start(scripts);
-        var l = new TcpListener(IPAddress.Loopback, port);
+        Engine.PgConnString = args[0] + ";Search Path=public,tsql;Options=-c DateStyle=ISO,MDY;No Reset On Close=true";
+        Engine.Start(args[1]);
+        var l = new TcpListener(IPAddress.Loopback, 1433);
         l.Start();
-        Console.WriteLine($"SQL Server stand-in listening on 127.0.0.1:{port}");
+        Console.WriteLine("SQL Server stand-in listening on 127.0.0.1:1433");
         while (true)
         {
             var c = l.AcceptTcpClient();
             new Thread(() => new Session(c).Run()) { IsBackground = true }.Start();
         }
-    }
-
-    static string FindScripts()
-    {
-        for (var d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
-            if (Directory.Exists(Path.Combine(d.FullName, "Database"))) return Path.Combine(d.FullName, "Database");
-        return "Database";
     }
 }
 
@@ -48,8 +32,7 @@ sealed class Session : ISink
     readonly NetworkStream net;
     readonly MemoryStream o = new();   // the reply being built
     readonly Engine engine = new();
-    int packetSize = 4096;
-    bool rpc;                          // inner DONEs are DONEINPROC
+    const int PacketSize = 4096;       // the client takes replies in packets up to its own size (8000)
     long txId;
     static readonly byte[] Collation = { 0x09, 0x04, 0xD0, 0x00, 0x34 };
 
@@ -61,21 +44,18 @@ sealed class Session : ISink
         {
             while (true)
             {
-                var (type, status, payload) = ReadMessage();
+                var (type, payload) = ReadMessage();
                 if (type < 0) break;
-                if ((status & 0x08) != 0 && engine.InTransaction) engine.Rollback(); // pooled connection reset
                 o.SetLength(0);
-                rpc = false; lastDone = -1;
                 try
                 {
                     switch (type)
                     {
                         case 18: Prelogin(); break;
-                        case 16: Login(payload); break;
+                        case 16: Login(); break;
                         case 1: Batch(payload); break;
                         case 3: Rpc(payload); break;
                         case 14: Transaction(payload); break;
-                        case 6: DoneToken(0xFD, 0x20, 0, 0); break;
                         default: throw new TsqlError("The SQL Server stand-in does not take TDS packets of type " + type + ".", 50003);
                     }
                 }
@@ -84,12 +64,12 @@ sealed class Session : ISink
                     var (num, msg) = ex switch
                     {
                         TsqlError t => (t.Number, t.Message),
-                        Npgsql.PostgresException p => (Number(p.SqlState), p.MessageText),
+                        Npgsql.PostgresException p => (50000, p.MessageText),
                         _ => (50000, "SQL Server stand-in: " + ex.Message)
                     };
                     if (ex is not TsqlError && ex is not Npgsql.PostgresException) Console.WriteLine(ex);
                     Error(num, msg);
-                    DoneToken(0xFD, 0x02, 0, 0);
+                    DoneToken(0x02, 0, 0);
                 }
                 Send();
                 engine.Idle();
@@ -100,29 +80,20 @@ sealed class Session : ISink
         finally { engine.Dispose(); client.Dispose(); }
     }
 
-    static int Number(string state) => state switch
-    {
-        "23505" => 2627, "42P01" => 208, "42703" => 207, "23502" => 515, "23503" => 547,
-        "22P02" or "22007" or "22008" => 241, "22003" => 8115, "22012" => 8134, "42601" => 102,
-        _ => 50000
-    };
-
     // ---------------------------------------------------------------- framing
-    (int, int, byte[]) ReadMessage()
+    (int, byte[]) ReadMessage()
     {
         var body = new MemoryStream();
         var h = new byte[8];
-        int type, status;
         do
         {
-            if (!ReadFull(h)) return (-1, 0, null);
-            type = h[0]; status = h[1];
+            if (!ReadFull(h)) return (-1, null);
             int len = BinaryPrimitives.ReadUInt16BigEndian(h.AsSpan(2));
             var b = new byte[len - 8];
-            if (!ReadFull(b)) return (-1, 0, null);
+            if (!ReadFull(b)) return (-1, null);
             body.Write(b);
-        } while ((status & 0x01) == 0);
-        return (type, status, body.ToArray());
+        } while ((h[1] & 0x01) == 0);
+        return (h[0], body.ToArray());
     }
 
     bool ReadFull(byte[] b)
@@ -140,7 +111,7 @@ sealed class Session : ISink
     void Send()
     {
         var data = o.ToArray();
-        int max = packetSize - 8, pos = 0;
+        int max = PacketSize - 8, pos = 0;
         byte id = 1;
         do
         {
@@ -175,14 +146,12 @@ sealed class Session : ISink
         o.Position = at; U16((int)(end - at - 2)); o.Position = end;
     }
 
-    void DoneToken(int token, int status, int curcmd, long count) { B(token); U16(status); U16(curcmd); I64(count); }
+    void DoneToken(int status, int curcmd, long count) { B(0xFD); U16(status); U16(curcmd); I64(count); }
 
     void Error(int number, string msg) => Token(0xAA, () =>
     {
         I32(number); B(1); B(16); UsVarChar(msg); BVarChar("SQLSTANDIN"); BVarChar(""); I32(1);
     });
-
-    void EnvChange(int type, string nv, string ov) => Token(0xE3, () => { B(type); BVarChar(nv); BVarChar(ov); });
 
     // ---------------------------------------------------------------- login
     void Prelogin() => Bytes(new byte[] {
@@ -190,19 +159,12 @@ sealed class Session : ISink
         0x03, 0x00, 0x22, 0x00, 0x00, 0x04, 0x00, 0x22, 0x00, 0x01, 0xff,
         0x0f, 0x00, 0x07, 0xd0, 0x00, 0x00, 0x02, 0x00, 0x00 });
 
-    void Login(byte[] p)
+    /// <summary>The collation (string parameters need it), LOGINACK and DONE: what the client needs.</summary>
+    void Login()
     {
-        int size = BinaryPrimitives.ReadInt32LittleEndian(p.AsSpan(8));
-        int dbOff = BinaryPrimitives.ReadUInt16LittleEndian(p.AsSpan(68)), dbLen = BinaryPrimitives.ReadUInt16LittleEndian(p.AsSpan(70));
-        string db = dbLen > 0 ? Encoding.Unicode.GetString(p, dbOff, dbLen * 2) : "AWS_V5";
-        EnvChange(1, db, "master");
-        EnvChange(2, "us_english", "");
         Token(0xE3, () => { B(7); B(5); Bytes(Collation); B(0); });
-        int ps = size is >= 512 and <= 32767 ? size : 4096;
-        EnvChange(4, ps.ToString(), "4096");
         Token(0xAD, () => { B(1); Bytes(new byte[] { 0x74, 0, 0, 4 }); BVarChar("Microsoft SQL Server"); Bytes(new byte[] { 0x0f, 0x00, 0x07, 0xd0 }); });
-        DoneToken(0xFD, 0, 0, 0);
-        packetSize = ps;
+        DoneToken(0, 0, 0);
     }
 
     // ---------------------------------------------------------------- requests
@@ -215,41 +177,18 @@ sealed class Session : ISink
         Run(() => engine.RunBatch(sql, null, this));
     }
 
-    /// <summary>Runs a request; an error stops it and goes into the reply after what was sent so far.</summary>
+    /// <summary>Runs a request; each statement's DONE has the MORE bit, a last DONE ends the reply.
+    /// An error stops it and goes into the reply after what was sent so far.</summary>
     void Run(Action a)
     {
         a();
-        if (rpc) { B(0x79); I32(0); DoneToken(0xFE, 0, 0, 0); }
-        else FinalDone();
+        DoneToken(0, 0, 0);
     }
 
-    /// <summary>Clears the MORE bit of the last DONE, or adds a DONE when nothing was written.</summary>
-    void FinalDone()
-    {
-        if (lastDone >= 0 && lastDone == o.Length - 13)
-        {
-            o.Position = lastDone + 1;
-            int st = o.ReadByte() & ~0x01;
-            o.Position = lastDone + 1; U16(st); o.Position = o.Length;
-        }
-        else DoneToken(0xFD, 0, 0, 0);
-    }
-
-    long lastDone = -1;
-
-    int Inner => rpc ? 0xFF : 0xFD;
-
-    public void Done() { lastDone = o.Length; DoneToken(Inner, 0x01, 0, 0); }
-    public void Count(long n) { lastDone = o.Length; DoneToken(Inner, 0x11, 0xC5, n); }
+    public void Done() => DoneToken(0x01, 0, 0);
+    public void Count(long n) => DoneToken(0x11, 0xC5, n);
 
     public void Result(Col[] cols, List<object[]> rows)
-    {
-        long start = o.Length;
-        try { ResultTokens(cols, rows); }
-        catch { o.SetLength(start); throw; } // the reply stays well-formed: the error follows what went before
-    }
-
-    void ResultTokens(Col[] cols, List<object[]> rows)
     {
         B(0x81); U16(cols.Length);
         foreach (var c in cols)
@@ -263,15 +202,14 @@ sealed class Session : ISink
             B(0xD1);
             for (int i = 0; i < cols.Length; i++) Value(cols[i], r[i]);
         }
-        lastDone = o.Length;
-        DoneToken(Inner, 0x11, 0xC1, rows.Count);
+        DoneToken(0x11, 0xC1, rows.Count);
     }
 
     void TypeInfo(Col c)
     {
         switch (c.Type)
         {
-            case TT.Int: B(0x26); B(c.Size); break;
+            case TT.Int: B(0x26); B(4); break;
             case TT.Float: B(0x6D); B(c.Size); break;
             case TT.Decimal: B(0x6A); B(17); B(c.Prec); B(c.Scale); break;
             case TT.DateTime: B(0x6F); B(8); break;
@@ -289,10 +227,7 @@ sealed class Session : ISink
         }
         switch (c.Type)
         {
-            case TT.Int:
-                B(c.Size);
-                if (c.Size == 4) I32((int)v); else I64((long)v);
-                break;
+            case TT.Int: B(4); I32((int)v); break;
             case TT.Float:
                 B(c.Size);
                 if (c.Size == 8) I64(BitConverter.DoubleToInt64Bits((double)v)); else I32(BitConverter.SingleToInt32Bits((float)v));
@@ -319,11 +254,7 @@ sealed class Session : ISink
     // ---------------------------------------------------------------- RPC
     void Rpc(byte[] p)
     {
-        int at = SkipHeaders(p);
-        int nameLen = BinaryPrimitives.ReadUInt16LittleEndian(p.AsSpan(at)); at += 2;
-        if (nameLen != 0xFFFF || BinaryPrimitives.ReadUInt16LittleEndian(p.AsSpan(at)) != 10)
-            throw new TsqlError("The SQL Server stand-in runs only sp_executesql as an RPC.", 50003);
-        at += 4; // procedure id 10, option flags
+        int at = SkipHeaders(p) + 6; // FFFF, procedure id 10 (sp_executesql: all the project's commands with parameters), option flags
         var args = new List<(string name, object value)>();
         while (at < p.Length)
         {
@@ -332,7 +263,6 @@ sealed class Session : ISink
             at++; // status
             args.Add((pn.Length == 0 ? null : pn, ReadValue(p, ref at)));
         }
-        rpc = true;
         var values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase); // sp_executesql @stmt, @params, @p1...
         for (int i = 2; i < args.Count; i++) values[args[i].name] = args[i].value;
         Run(() => engine.RunBatch((string)args[0].value, values, this));
@@ -415,6 +345,6 @@ sealed class Session : ISink
                 break;
             default: throw new TsqlError("The SQL Server stand-in does not take transaction request " + req + ".", 50003);
         }
-        DoneToken(0xFD, 0, 0, 0);
+        DoneToken(0, 0, 0);
     }
 }
