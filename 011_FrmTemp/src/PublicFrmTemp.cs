@@ -43,7 +43,7 @@ namespace FrmTemp
         /// </summary>
         public void SetFormLanguage(Control form, string language, List<WordLangMappingModel> mapping, Dictionary<string, Hashtable> languageDic)
         {
-            if (form == null || mapping == null || languageDic == null || string.IsNullOrEmpty(language) || !languageDic.ContainsKey(language))
+            if (languageDic == null || string.IsNullOrEmpty(language) || !languageDic.ContainsKey(language))
             {
                 return;
             }

@@ -43,14 +43,8 @@ namespace Host
         [ImportMany(typeof(IFormManageCompose))]
         public IEnumerable<ExportFactory<IFormManageCompose, IDictionary<string, object>>> FormParts { get; set; }
 
-        /// <summary>
-        /// 程序目录（Host.exe 与组件所在目录）
-        /// </summary>
-        public string Directory { get; private set; }
-
         public HostStart(string directory)
         {
-            Directory = directory;
             AggregateCatalog catalog = new AggregateCatalog();
             foreach (string file in PartFiles)
             {
@@ -163,14 +157,6 @@ namespace Host
         }
 
         /// <summary>
-        /// 设备配置文件所在目录（程序目录的上层）
-        /// </summary>
-        public string RunDirectory
-        {
-            get { return Path.GetDirectoryName(Directory.TrimEnd('/', '\\')); }
-        }
-
-        /// <summary>
         /// 报警文字：报警点位的 LanguageCode → 当前语言的文字（控制器按它显示报警）
         /// </summary>
         public Dictionary<string, string> AlarmLanguage = new Dictionary<string, string>();
@@ -186,7 +172,7 @@ namespace Host
         public Stations CreateStations()
         {
             RedisServer server = new RedisServer(SystemConfig["RedisConns"], SystemConfig["RedisIP"], 6379);
-            List<DeviceService> services = XMLConvert.XMLFileConvertClass<List<DeviceService>>(Path.Combine(RunDirectory, "DeviceService.xml"));
+            List<DeviceService> services = XMLConvert.XMLFileConvertClass<List<DeviceService>>(Path.Combine(Mtd.AssemblyDirectoryPre, "DeviceService.xml"));
             PlcService = services.First(s => s.Name == "1");
             SetAlarmLanguage(SystemConfig.ContainsKey("Language") ? SystemConfig["Language"] : "");
             return new Stations(Convert.ToInt32(SystemConfig["ScaleNum"]), Convert.ToInt32(SystemConfig["EachScaleBucketNum"]),

@@ -64,15 +64,7 @@ namespace RedisService.Redis
         {
             string timeBase = RedisDatabase.Multiplexer.GetDatabase(TimeBaseDb).StringGet(TimeBaseKey);
             if (!long.TryParse(timeBase, out long ticks)) return true;
-            return NowTimeBase() - ticks > timeOut / 10;
-        }
-
-        /// <summary>
-        /// 当前时基值（10 毫秒为单位）
-        /// </summary>
-        internal static long NowTimeBase()
-        {
-            return (long)(DateTime.Now - new DateTime(1970, 1, 1, 0, 0, 0, 0)).TotalMilliseconds / 10;
+            return (long)(DateTime.Now - new DateTime(1970, 1, 1, 0, 0, 0, 0)).TotalMilliseconds / 10 - ticks > timeOut / 10;
         }
 
         /// <summary>

@@ -34,7 +34,7 @@ namespace RedisService.Redis
         internal RedisGroup(IDatabase database, List<Device> devices, int updateRate)
         {
             this.database = database;
-            this.updateRate = updateRate > 0 ? updateRate : DefaultUpdateRate;
+            this.updateRate = updateRate;
             Devices = devices == null ? new List<Device>() : devices.Select(d => d.Copy()).ToList();
         }
 
