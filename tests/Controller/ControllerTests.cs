@@ -31,12 +31,24 @@ namespace Tests.Controller
 
         public ControllerTests()
         {
-            RedisServer server = new RedisServer("", "127.0.0.1", 6379);
+            db = new dbHelper.DB(string.Format(systemConfig["connstring"], systemConfig["DBIP"], 15));
+            OwnConnections(systemConfig);
+            RedisServer server = new RedisServer(systemConfig["RedisConns"], "127.0.0.1", 6379);
             foreach (int n in new[] { 11, 12, 13 }) server.RemoveAllKey("127.0.0.1", n);
             points = server.GetDataBase(12);
             indicators = server.GetDataBase(11);
             db14 = server.GetDataBase(13);
-            db = new dbHelper.DB(string.Format(systemConfig["connstring"], systemConfig["DBIP"], 15));
+        }
+
+        /// <summary>
+        /// 这次的 Stations 用自己的 Redis 连接与 SQL 连接池：结束时中止线程可能停在写了一半的命令上，
+        /// 坏掉的只是之后没人用的连接（共用的连接会让后面的测试超时或被服务器断开）
+        /// </summary>
+        internal static void OwnConnections(Dictionary<string, string> systemConfig)
+        {
+            string name = "Stations" + Guid.NewGuid().ToString("N");
+            systemConfig["RedisConns"] += ",name=" + name;
+            systemConfig["connstring"] = systemConfig["connstring"].TrimEnd(';') + ";Application Name=" + name;
         }
 
         public void Dispose()

@@ -97,6 +97,7 @@ namespace Tests.Host
             ControllerSettingTests.InitializePoints();
             HostStart start = new HostStart(Line.Directory);
             Assert.True(start.LoadSettings());
+            ControllerTests.OwnConnections(start.SystemConfig);
             start.Grant(new List<string> { "M030" }, "T14U1", "主程序测试");
             window = new frm_Main(start);
             window.Show();
