@@ -103,7 +103,7 @@ namespace ControllerSetting.Forms
         /// </summary>
         protected List<Device> ListDeepCopy(List<Device> devices)
         {
-            return devices == null ? null : XMLConvert.DeepCopy(devices);
+            return XMLConvert.DeepCopy(devices);
         }
     }
 }

@@ -5,11 +5,5 @@ namespace FilesOperation
     /// </summary>
     public class Log : Common.Log
     {
-        public static new Log GetIns()
-        {
-            return ins ?? (ins = new Log());
-        }
-
-        private static Log ins;
     }
 }

@@ -27,7 +27,7 @@ namespace MenuAuthority
         }
 
         /// <summary>
-        /// 数据库连接串：解密后的 connstring（{0} 为 DBIP，{1} 为连接超时 15）
+        /// 执行带参数的查询：连接串为解密后的 connstring（{0} 为 DBIP，{1} 为连接超时 15）
         /// </summary>
         private DataTable Query(string sql, params SqlParameter[] parameters)
         {

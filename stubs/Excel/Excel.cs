@@ -13,7 +13,7 @@ namespace Microsoft.Office.Interop.Excel
     {
     }
 
-    /// <summary>The application's members (as in the interop assembly, Application is named after it).</summary>
+    /// <summary>The application's members: as in the interop assembly, they sit on _Application, since Application.Application could not be declared on Application itself.</summary>
     public class _Application
     {
         public _Application()

@@ -16,7 +16,6 @@ sealed class Tok
     public bool Is(string w) => K == K.Word && string.Equals(T, w, StringComparison.OrdinalIgnoreCase);
     public bool IsOp(string o) => K == K.Op && T == o;
     public bool IsName => K == K.Word || K == K.QId;
-    public override string ToString() => T;
 }
 
 /// <summary>An error the client gets as a SqlException.</summary>

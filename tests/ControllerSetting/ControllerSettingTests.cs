@@ -18,7 +18,7 @@ namespace Tests.ControllerSetting
     {
         private static Form Open(string name)
         {
-            Form form = Line.CreateForm(typeof(frm_DefaultParameter).Assembly, name, Line.SystemConfig());
+            Form form = Line.CreateForm(typeof(frm_DefaultParameter).Assembly, name, new Config.ConfigSetting().GetAppSettings());
             form.Show();
             return form;
         }

@@ -22,18 +22,6 @@ namespace Tests.ControllerSetting
         public static readonly string Directory = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\');
         public static readonly string RunDirectory = Path.GetDirectoryName(Directory);
 
-        /// <summary>
-        /// 出厂配置中产线部分的设定（与 001_Config/config.xml 相同）
-        /// </summary>
-        public static Dictionary<string, string> SystemConfig()
-        {
-            return new Dictionary<string, string>
-            {
-                { "RedisConns", "127.0.0.1:6379,allowAdmin=true,abortConnect=false" }, { "RedisIP", "127.0.0.1" },
-                { "ScaleNum", "2" }, { "EmptyScaleNum", "0" }, { "EachScaleBucketNum", "4" }, { "Language", "CN" },
-            };
-        }
-
         private static Process plc;
 
         /// <summary>
@@ -134,16 +122,16 @@ namespace Tests.ControllerSetting
 
             private void Close()
             {
-                    foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
+                foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
+                {
+                    if (f.GetType().Name == "MessageBoxForm" && f.IsHandleCreated && f.Visible && !(f.Tag is string))
                     {
-                        if (f.GetType().Name == "MessageBoxForm" && f.IsHandleCreated && f.Visible && !(f.Tag is string))
-                        {
-                            FieldInfo text = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-                            f.Tag = "closing";
-                            lock (messages) messages.Add(text != null ? (string)text.GetValue(f) : f.Text);
-                            f.BeginInvoke(new Action(f.Close));
-                        }
+                        FieldInfo text = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+                        f.Tag = "closing";
+                        lock (messages) messages.Add(text != null ? (string)text.GetValue(f) : f.Text);
+                        f.BeginInvoke(new Action(f.Close));
                     }
+                }
             }
 
             public List<string> Messages

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Formulas;
 using Formulas.Model;
+using Tests.Controller;
 using Tests.ControllerSetting;
 using Xunit;
 
@@ -33,11 +34,6 @@ namespace Tests.Formulas
             db = new global::Formulas.dbHelper.DB();
         }
 
-        static string NewCode()
-        {
-            return "T" + Guid.NewGuid().ToString("N").Substring(0, 12);
-        }
-
         /// <summary>
         /// 点“保存”；期间弹出的提示框由 Line.MessageBoxCloser 关闭并记下其文字
         /// </summary>
@@ -57,7 +53,7 @@ namespace Tests.Formulas
 
         string AddGroup()
         {
-            string group = NewCode();
+            string group = ControllerTests.NewCode("T");
             db.ExecuteNonQuery("insert into t_MFG_FormulaGroup(GroupNo) values(@v)", CommandType.Text, new SqlParameter("@v", group));
             return group;
         }
@@ -83,7 +79,7 @@ namespace Tests.Formulas
         public void AddRecipeSavesLogsAndRaisesEvent()
         {
             string group = AddGroup();
-            string code = NewCode();
+            string code = ControllerTests.NewCode("T");
             List<string> raised = new List<string>();
 
             Assert.Empty(Add(group, code, "配方A", raised));
@@ -105,7 +101,7 @@ namespace Tests.Formulas
         [Fact]
         public void UsedCodeIsRefused()
         {
-            string code = NewCode();
+            string code = ControllerTests.NewCode("T");
             List<string> raised = new List<string>();
             Assert.Empty(Add("", code, "first", raised));
 
@@ -120,14 +116,14 @@ namespace Tests.Formulas
         [Fact]
         public void CopyMakesNewHeaderWithSourceLines()
         {
-            string source = NewCode();
+            string source = ControllerTests.NewCode("T");
             string guid = Guid.NewGuid().ToString();
             db.ExecuteNonQuery("insert into t_MFG_Formula(GUID,FormulaCode,FormulaName,ProductNo) values(@g,@c,'src','P-1')", CommandType.Text,
                 new SqlParameter("@g", guid), new SqlParameter("@c", source));
             db.ExecuteNonQuery("insert into t_MFG_FormulaDetail(FormulaGUID,ChannelNo,MaterialNo,SetValue,Tolerance,[Drop]) values(@g,'NO.01','M1',1.5,0.01,0.1)", CommandType.Text, new SqlParameter("@g", guid));
             db.ExecuteNonQuery("insert into t_MFG_FormulaDetail(FormulaGUID,ChannelNo,MaterialNo,SetValue,Tolerance,[Drop]) values(@g,'NO.02','M2',2.25,0.02,0.2)", CommandType.Text, new SqlParameter("@g", guid));
             string group = AddGroup();
-            string copyCode = NewCode();
+            string copyCode = ControllerTests.NewCode("T");
             List<string> raised = new List<string>();
 
             frm_FormulaCopy form = new frm_FormulaCopy(new FormulaModel { GUID = guid, FormulaCode = source, FormulaName = "src", FormulaGroupNo = "" });

@@ -9,22 +9,6 @@ namespace Tests.Materials
     /// </summary>
     static class MaterialsDb
     {
-        public static Dictionary<string, string> SystemConfig()
-        {
-            return new Dictionary<string, string>
-            {
-                { "connstring", "Data Source={0},1433;Initial Catalog=AWS_V5;User ID=aws;Password=aws;Connect Timeout={1}" },
-                { "DBIP", "127.0.0.1" },
-                { "MachineID", "1" },
-                { "Language", "CN" },
-                { "RedisConns", "127.0.0.1:6379,allowAdmin=true,abortConnect=false" },
-                { "RedisIP", "127.0.0.1" },
-                { "ScaleNum", "2" },
-                { "EmptyScaleNum", "0" },
-                { "EachScaleBucketNum", "4" },
-            };
-        }
-
         public static Dictionary<string, string> LoginUser()
         {
             return new Dictionary<string, string> { { "UserNo", "T6U" }, { "UserName", "T6Tester" } };
@@ -35,7 +19,7 @@ namespace Tests.Materials
         /// </summary>
         public static void UseSettings(params string[] extra)
         {
-            Dictionary<string, string> config = SystemConfig();
+            Dictionary<string, string> config = new Config.ConfigSetting().GetAppSettings();
             for (int i = 0; i + 1 < extra.Length; i += 2)
                 config[extra[i]] = extra[i + 1];
             global::FrmTemp.FrmTemp.AppSystemConfig = config;

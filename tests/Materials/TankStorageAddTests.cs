@@ -28,7 +28,7 @@ namespace Tests.Materials
 
             // 同主程序：MEF 目录里的 M041，导入系统配置、登录用户和语言包
             global::FrmTemp.FrmTemp.AppSystemConfig = new Dictionary<string, string>();
-            Form form = (Form)Line.CreateForm(typeof(frm_TankStorageAdd).Assembly, "M041", MaterialsDb.SystemConfig(), MaterialsDb.LoginUser());
+            Form form = (Form)Line.CreateForm(typeof(frm_TankStorageAdd).Assembly, "M041", new Config.ConfigSetting().GetAppSettings(), MaterialsDb.LoginUser());
             int finished = 0;
             ((frm_TankStorageAdd)form).FinishStockAdd += () => finished++;
 

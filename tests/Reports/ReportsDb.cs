@@ -9,7 +9,7 @@ namespace Tests.Reports
     /// </summary>
     static class ReportsDb
     {
-        public const string ConnString = "Data Source={0},1433;Initial Catalog=AWS_V5;User ID=aws;Password=aws;Connect Timeout={1}";
+        public static readonly string ConnString = new Config.ConfigSetting().GetAppSettings()["connstring"];
 
         /// <summary>
         /// 报表启动窗体交给报表窗体的设置（App.config 的键，已解密）

@@ -55,7 +55,7 @@ namespace ControllerSetting.Common
                 return msg;
             }
             Hashtable hashtable = languageDic[Language];
-            if (hashtable == null || wordCode == null)
+            if (hashtable == null)
             {
                 return msg;
             }

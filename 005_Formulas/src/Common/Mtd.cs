@@ -79,7 +79,7 @@ namespace Formulas.Common
         /// </summary>
         public bool isRegularWords(string str)
         {
-            return str != null && Regex.IsMatch(str, @"^[A-Za-z0-9][A-Za-z0-9_-]*\z");
+            return Regex.IsMatch(str, @"^[A-Za-z0-9][A-Za-z0-9_-]*\z");
         }
 
         #endregion

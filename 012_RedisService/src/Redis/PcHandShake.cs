@@ -36,8 +36,8 @@ namespace RedisService.Redis
         {
             this.redisDbEx = redisDbEx;
             this.name = name;
-            request = group?.Devices?.FirstOrDefault(d => d.ClientHandle == 1);
-            result = group?.Devices?.FirstOrDefault(d => d.ClientHandle == 2);
+            request = group?.Devices.FirstOrDefault(d => d.ClientHandle == 1);
+            result = group?.Devices.FirstOrDefault(d => d.ClientHandle == 2);
         }
 
         /// <summary>

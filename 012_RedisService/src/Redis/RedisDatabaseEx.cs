@@ -54,7 +54,7 @@ namespace RedisService.Redis
         /// </summary>
         public void UpdateStringValue(string key, string value, int offset, int length)
         {
-            RedisDatabase.StringSetRange(key, offset, (value ?? "").PadRight(length).Substring(0, length));
+            RedisDatabase.StringSetRange(key, offset, value.PadRight(length).Substring(0, length));
         }
 
         /// <summary>

@@ -43,7 +43,6 @@ namespace Plc
         /// 在服务器端一次完成：点位记录（字符串键）offset 2 为 "1" 的点位，H&lt;Key&gt; 的 WriteValue 复制到 Value，标志改回 "0"
         /// </summary>
         private const string CompleteWritesScript = @"
-local done = 0
 local cursor = '0'
 repeat
   local page = redis.call('SCAN', cursor, 'COUNT', 1000, 'TYPE', 'string')
@@ -53,11 +52,9 @@ repeat
       local value = redis.call('HGET', 'H' .. key, 'WriteValue')
       if value then redis.call('HSET', 'H' .. key, 'Value', value) end
       redis.call('SETRANGE', key, 2, '0')
-      done = done + 1
     end
   end
-until cursor == '0'
-return done";
+until cursor == '0'";
 
         private static void CompleteWrites(IDatabase db)
         {
