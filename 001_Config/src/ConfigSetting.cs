@@ -29,8 +29,10 @@ namespace Config
                 XmlDocument config = new XmlDocument();
                 XmlReaderSettings st = new XmlReaderSettings();
                 st.IgnoreComments = true;
-                XmlReader r = XmlReader.Create(AssemblyDirectory + "\\config.xml", st);
-                config.Load(r);
+                using (XmlReader r = XmlReader.Create(AssemblyDirectory + "\\config.xml", st))
+                {
+                    config.Load(r);
+                }
                 foreach (XmlElement el in config.DocumentElement.GetElementsByTagName("appSettings"))
                 {
                     foreach (XmlNode n in el.ChildNodes)
@@ -73,8 +75,10 @@ namespace Config
                 XmlDocument config = new XmlDocument();
                 XmlReaderSettings st = new XmlReaderSettings();
                 st.IgnoreComments = true;
-                XmlReader r = XmlReader.Create(AssemblyDirectory + "\\config.xml", st);
-                config.Load(r);
+                using (XmlReader r = XmlReader.Create(AssemblyDirectory + "\\config.xml", st))
+                {
+                    config.Load(r);
+                }
                 ///获取配置文件中的清理日志设置
                 foreach (XmlElement el in config.DocumentElement.GetElementsByTagName("log"))
                 {
@@ -151,6 +155,10 @@ namespace Config
                     for (int i = 0; i < subdirs.Count; i++)
                     {
                         DeleteEmptyDir(subdirs[i], ltDirs);
+                    }
+                    if (ltDirs.Contains(path))
+                    {
+                        return;
                     }
                 }
                 Directory.Delete(path);
