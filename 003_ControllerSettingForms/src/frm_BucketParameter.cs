@@ -595,6 +595,7 @@ namespace ControllerSetting.Forms
                 // The cast assumes a text editing control. For checkbox cells the cast throws, and
                 // the exception is only logged.
                 e.CellStyle.BackColor = Color.Aquamarine; // colour for editing control   
+                e.Control.KeyPress -= cotrol_KeyPress; // the grid reuses its editing control
                 ((TextBox)((DataGridView)sender).CurrentCell.DataGridView.EditingControl).KeyPress += cotrol_KeyPress;
             }
             catch (Exception ex)

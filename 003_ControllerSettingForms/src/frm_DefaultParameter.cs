@@ -509,6 +509,7 @@ namespace ControllerSetting.Forms
                 // Marks the cell being edited and attaches the digit-only key filter to its
                 // editing control.
                 e.CellStyle.BackColor = System.Drawing.Color.Aquamarine;
+                e.Control.KeyPress -= cotrol_KeyPress; // the grid reuses its editing control
                 (sender as DataGridView).CurrentCell.DataGridView.EditingControl.KeyPress
                     += new KeyPressEventHandler(cotrol_KeyPress);
             }
