@@ -146,15 +146,11 @@ namespace Materials.Forms
                     FinishStockAdd();
                 }
                 // The shared counter runs 1..254 and wraps: 253 becomes 254, 254 becomes 1, and a
-                // missing value starts at 1.
-                string stock = Mtd.rhdb14.RedisDatabase.HashGet("MaterialAndBucket", "BucketStock");
-                if (string.IsNullOrEmpty(stock))
-                    stock = "1";
-                else
-                    stock = (Convert.ToInt32(stock) + 1 >= 255 ? "1" : (Convert.ToInt32(stock) + 1).ToString());
-                // FireAndForget means the write is not awaited or confirmed, and read-then-set is
-                // not atomic across clients.
-                Mtd.rhdb14.RedisDatabase.HashSet("MaterialAndBucket", "BucketStock", stock, When.Always, CommandFlags.FireAndForget);
+                // missing value starts at 1. Redis reads and sets it in one step, so entries saved
+                // at the same time on two stations each count; FireAndForget means the write is
+                // not awaited or confirmed.
+                Mtd.rhdb14.RedisDatabase.ScriptEvaluate("local n = (tonumber(redis.call('HGET', KEYS[1], ARGV[1])) or 0) + 1 if n >= 255 then n = 1 end redis.call('HSET', KEYS[1], ARGV[1], n)",
+                    new RedisKey[] { "MaterialAndBucket" }, new RedisValue[] { "BucketStock" }, CommandFlags.FireAndForget);
                 // With the box unchecked the dialog stays open for another entry.
                 if (cbClose.Checked)
                     DialogResult = DialogResult.OK;

@@ -171,7 +171,7 @@ namespace Materials.dbHelper
         }
         /// <summary>
         /// The caller owns the reader and must close it; CloseConnection ties the connection's
-        /// lifetime to the reader.
+        /// lifetime to the reader. When the command fails the connection is closed here.
         /// </summary>
         public SqlDataReader ExecuteReader(string sql, CommandType commandType, params SqlParameter[] parameters)
         {
@@ -184,12 +184,12 @@ namespace Materials.dbHelper
                     cmd.Parameters.Add(parameter);
             try
             {
-                // If Open or ExecuteReader throws, the connection is not closed here.
                 conn.Open();
                 return cmd.ExecuteReader(CommandBehavior.CloseConnection);
             }
             catch (SqlException ex)
             {
+                conn.Close();
                 throw ex;
             }
         }
@@ -640,7 +640,8 @@ namespace Materials.dbHelper
             Boolean flag = false;
             try
             {
-                using (SqlConnection con = new SqlConnection(String.Format("Data Source={0};Initial Catalog=master;User ID=sa;Pwd=<password>", ConfigurationManager.AppSettings["DBIP"].ToString())))
+                // The configured login, on master.
+                using (SqlConnection con = new SqlConnection(new SqlConnectionStringBuilder(connectionString) { InitialCatalog = "master" }.ConnectionString))
                 {
                     try
                     {
