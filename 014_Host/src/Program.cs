@@ -26,8 +26,6 @@ namespace Host
                 return;
             }
             Application.Run(new frm_Main(start));
-            // 产线控制器的读写线程是前台无限循环，关闭主窗体即结束整个程序
-            Environment.Exit(0);
         }
     }
 }

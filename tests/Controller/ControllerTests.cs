@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using ControllerLib.Business.Component;
+using ControllerLib.Business.Model;
 using ControllerLib.Business.Model.CommonEnum;
 using RedisService.DeviceItem;
 using RedisService.Redis;
@@ -17,7 +18,7 @@ namespace Tests.Controller
     /// <summary>
     /// 产线控制器（002）：Stations 按主程序的方式建立（config.xml 的设置、SQL Server 替身、Redis），
     /// 点位库/仪表库/DB14 用 Redis 的 12/11/13 号库，避开整套程序与 PLC 替身。
-    /// Stations 的四个线程是永不结束的前台线程：测试把它们改为后台线程，结束时中止。
+    /// Stations 的四个线程永不结束：它们是后台线程（随程序结束），测试结束时中止。
     /// </summary>
     [Collection("ProcessSettings")]
     public class ControllerTests : IDisposable
@@ -104,7 +105,7 @@ namespace Tests.Controller
         {
             stations = new Stations(Number, Each, points, indicators, Service(), systemConfig, new Dictionary<string, string> { { "UserNo", "T001" }, { "UserName", "Tester" } },
                 db14, null, alarmLanguage ?? new Dictionary<string, string>());
-            foreach (Thread thread in Threads(stations)) thread.IsBackground = true;
+            Assert.All(Threads(stations), thread => Assert.True(thread.IsBackground));
             return stations;
         }
 
@@ -214,6 +215,49 @@ namespace Tests.Controller
             Assert.NotSame(order.FormulaModels, stations.ArrStation[1].FormulaModels);
             Assert.Equal(StationEnum.Empty, stations.ArrStation[0].StationTank);
             Assert.Empty(stations.ArrStation[0].FormulaModels);
+        }
+
+        [Fact]
+        public void AStepStartedWhileAnotherStillWaitsLetsBothComplete()
+        {
+            // 称位上升等上升到位时，步骤改为默认并执行：两次调用各自报完成
+            InputState.RiseConfirm = false;
+            SystemState state = new SystemState { CurrentStep = ActionSteps.ScaleUp };
+            StationsAction action = new StationsAction(state, new OutputState(), new OutputState(), new Station[0]);
+            List<ActionSteps> completed = new List<ActionSteps>();
+            action.ActionComplete += (step, obj) => { lock (completed) completed.Add(step); };
+            action.Action(ActionSteps.ScaleUp, null);
+            Thread.Sleep(100);
+            state.CurrentStep = ActionSteps.Default;
+            action.Action(ActionSteps.Default, null);
+            Assert.True(Line.Pump(() => { lock (completed) return completed.Count == 2; }, 3000));
+            Assert.Contains(ActionSteps.ScaleUp, completed);
+        }
+
+        [Fact]
+        public void TankStartsAtTheHighestFastFrequencyThatLeavesTheReserves()
+        {
+            // 料斗 97：快投 50..10 Hz，斜率为频率的 1/10；慢投一条，频率为 0
+            db.ExecuteNonQuery("delete from BucketFrequency where TankNo=97");
+            db.ExecuteNonQuery("delete from FrequencySlope where TankNo=97");
+            db.ExecuteNonQuery("insert into BucketFrequency(TankNo,LowFrequency,HighFrequency,Interval,Length) values(97,10,50,10,4)");
+            foreach (var (frequency, speed) in new[] { (50, 1), (40, 1), (30, 1), (20, 1), (10, 1), (0, 3) })
+            {
+                db.ExecuteNonQuery("insert into FrequencySlope(Frequency,TankNo,Slope,IsRun,SlopePercent,Time,Speed) values(@f,97,@s,0,0,0,@v)",
+                    new SqlParameter("@f", frequency), new SqlParameter("@s", frequency == 0 ? 0.2m : frequency / 10m), new SqlParameter("@v", speed));
+            }
+            TankControl control = new TankControl(97, new List<Group>());
+            control.ReadControlAddress.Duration = 10;
+            control.ReadControlAddress.TimeInch = 5;
+            StationParameter parameter = new StationParameter(1, new List<Group>()) { SetValue = 40 };
+            BaseTank tank = new BaseTank(parameter, 97, new[] { control }, null, new Group(), new SystemState(), systemConfig);
+
+            tank.Start(out double tare);
+            tank.BStop();
+
+            // 剩余 40 − 点投预留（最低斜率 1 × 5 s）= 35，10 s 内每秒 3.5：30 Hz；最低频率仍为 10
+            Assert.Equal(30, parameter.WriteStationAttribute.Frequency);
+            Assert.Equal(10, tank.ReadTankFrequency.MinFrequency);
         }
 
         [Fact]

@@ -102,7 +102,6 @@ namespace Tests.Host
             window = new frm_Main(start);
             window.Show();
             Assert.NotNull(window.Stations);
-            foreach (Thread thread in ControllerTests.Threads(window.Stations)) thread.IsBackground = true;
             return window;
         }
 

@@ -1101,10 +1101,10 @@ namespace ControllerLib.Business.Component
                         cFrequency = cFrequency - ReadTankFrequency.FrequencyInterval;
                     }
                 }
-                // MinFrequency is taken from the working table, so it always matches an existing
-                // entry.
-                if (TempFrequencySlopes[1].Count > 0)
-                    ReadTankFrequency.MinFrequency = TempFrequencySlopes[1].Min(minfre => minfre.Frequency);
+                // MinFrequency is taken from the working table's fast-feed entries, so it always
+                // matches an existing entry; the slow-feed entry has frequency 0.
+                if (TempFrequencySlopes[1].Any(minfre => minfre.Speed == SpeedFrequency))
+                    ReadTankFrequency.MinFrequency = TempFrequencySlopes[1].Where(minfre => minfre.Speed == SpeedFrequency).Min(minfre => minfre.Frequency);
                 if (ReadControlAddress.VibrateEnable)
                 {
                     // With vibration enabled, a usable frequency starts feeding at once. Otherwise
@@ -1233,7 +1233,7 @@ namespace ControllerLib.Business.Component
             else
             {
                 double minSlope = TempFrequencySlopes[1].Where(tfs => tfs.Speed == SpeedFrequency).Min(tfs => tfs.Slope);
-                remainValue = remainValue - minSlope * ReadControlAddress.TimeSpeed3 + minSlope * ReadControlAddress.TimeInch;
+                remainValue = remainValue - minSlope * ReadControlAddress.TimeSpeed3 - minSlope * ReadControlAddress.TimeInch;
             }
             return remainValue;
         }
@@ -2227,6 +2227,10 @@ namespace ControllerLib.Business.Component
         {
             try
             {
+                // The condition and the working table are taken now: TempFrequencySlopes1_0 and
+                // the next Start change both while the worker runs.
+                bool save = !SystemState.AM || (SystemState.AM && TempFrequencySlopes[0].Count != 0);
+                List<FrequencySlope> slopes = TempFrequencySlopes[1].ToList();
                 using (BackgroundWorker BW = new BackgroundWorker())
                 {
                     BW.DoWork += (send, args) =>
@@ -2236,9 +2240,9 @@ namespace ControllerLib.Business.Component
                             // Stored rows for this tank are deleted and reinserted from the
                             // working table, with a history row per entry. Under SystemState.AM
                             // the frequency settings are not written.
-                            if (!SystemState.AM || (SystemState.AM && TempFrequencySlopes[0].Count != 0))
+                            if (save)
                             {
-                                if (TempFrequencySlopes[1].Where(al => al.Anomaly).Count() == 0)
+                                if (slopes.Where(al => al.Anomaly).Count() == 0)
                                 {
                                     List<string> SqlCommandText = new List<string>();
                                     StringBuilder Sql = new StringBuilder();
@@ -2277,7 +2281,7 @@ namespace ControllerLib.Business.Component
                                         Sql.AppendLine(" COMMIT TRAN ");
                                         SqlCommandText.Add(Sql.ToString());
                                     }
-                                    foreach (FrequencySlope tempFrequencySlope in TempFrequencySlopes[1])
+                                    foreach (FrequencySlope tempFrequencySlope in slopes)
                                     {
                                         Sql = new StringBuilder();
                                         Sql.AppendLine(" INSERT INTO [dbo].[FrequencySlope] ");
@@ -2351,6 +2355,8 @@ namespace ControllerLib.Business.Component
         {
             try
             {
+                // The samples are taken now: the next Start clears the list while the worker runs.
+                List<WeightTimeValues> values = ListTankTimeValues.ToList();
                 using (BackgroundWorker BW = new BackgroundWorker())
                 {
                     BW.DoWork += (send, args) =>
@@ -2363,7 +2369,7 @@ namespace ControllerLib.Business.Component
                             if (!string.IsNullOrWhiteSpace(FlowrecordDBName))
                             {
                                 List<string> SqlCommandText = new List<string>();
-                                foreach (var item in ListTankTimeValues)
+                                foreach (var item in values)
                                 {
                                     StringBuilder Sql = new StringBuilder();
                                     Sql.AppendLine($" INSERT INTO {FlowrecordDBName}.[dbo].[flowrecord] ");

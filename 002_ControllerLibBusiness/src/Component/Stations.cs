@@ -63,7 +63,9 @@ namespace ControllerLib.Business.Component
         MaterialAndBucket MaterialAndBucket;
         SysAlarmLog dboSysAlarmLog;
         D_AppConfig dbAppConfig;//参数配置表
-        ArrayList arrLog;//存储日志集合
+        // Each thread builds its own log lines: the polling threads, workers and events log at once.
+        [ThreadStatic]
+        static ArrayList arrLog;//存储日志集合
         Thread thread;
         Thread threadStationTank;
         Thread threadSystemState;
@@ -279,13 +281,14 @@ namespace ControllerLib.Business.Component
                 calibratingModels = new AsyncObservableCollection<Model.CalibratingModel>();//校准保存
                 calibrationModels = new AsyncObservableCollection<Model.CalibratingModel>();//校秤保存
 
-                thread = new Thread(WriteThread);
+                // The four loops never end: as background threads they end with the program.
+                thread = new Thread(WriteThread) { IsBackground = true };
                 thread.Start();
-                threadWorkOrder = new Thread(WorkThread);
+                threadWorkOrder = new Thread(WorkThread) { IsBackground = true };
                 threadWorkOrder.Start();
-                threadStationTank = new Thread(ReadStationTankState);
+                threadStationTank = new Thread(ReadStationTankState) { IsBackground = true };
                 threadStationTank.Start();
-                threadSystemState = new Thread(ReadSystemState);
+                threadSystemState = new Thread(ReadSystemState) { IsBackground = true };
                 threadSystemState.Start();
                 StationAction = new StationsAction(SystemState, WriteOutputState, OutputState, ArrStation);
                 StationAction.ActionComplete += StationAction_ActionComplete;
@@ -1879,7 +1882,7 @@ namespace ControllerLib.Business.Component
         {
             try
             {
-                if (GAlarms != null)
+                if (GAlarms != null && GScanBarcodes != null)
                 {
                     List<Device> Temp = new List<Device>();
                     foreach (var item in GScanBarcodes.Devices)

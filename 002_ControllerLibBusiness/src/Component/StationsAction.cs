@@ -45,14 +45,10 @@ namespace ControllerLib.Business.Component
         public event ActionCompleteEventArgs ActionComplete;
 
         /// <summary>
-        /// 任务取消令牌源
+        /// 日志内容（每个线程一份：重叠的 Action 各写各的）
         /// </summary>
-        private CancellationTokenSource cts;
-
-        /// <summary>
-        /// 日志内容
-        /// </summary>
-        private ArrayList arrLog;
+        [ThreadStatic]
+        private static ArrayList arrLog;
 
         /// <param name="systemState">系统状态</param>
         /// <param name="WriteOutputState">写入PLC的状态</param>
@@ -99,8 +95,8 @@ namespace ControllerLib.Business.Component
                 }
       
 
-                //创建任务令牌源
-                cts =new CancellationTokenSource();
+                //创建任务令牌源（每次调用一个：先结束的调用不会取消后来调用的令牌）
+                CancellationTokenSource cts = new CancellationTokenSource();
                 //创建任务令牌
                 CancellationToken ct =cts.Token;
             

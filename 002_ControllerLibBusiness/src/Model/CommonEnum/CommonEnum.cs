@@ -269,7 +269,7 @@ namespace ControllerLib.Business.Model.CommonEnum
         /// <summary>
         /// 交握完成
         /// </summary>
-        HandshakeComplete = 5,
+        HandshakeComplete = 6,
 
     }
     /// <summary>
