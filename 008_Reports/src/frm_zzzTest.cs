@@ -119,66 +119,77 @@ namespace Reports
             // at a time. All report forms share the same dictionary instances.
             frm_Rpt_WeighingRecord frm = new frm_Rpt_WeighingRecord(_systemConfig, _loginUser, languageDic);
             frm.ShowDialog();
+            frm.Dispose();
         }
 
         private void 批次条码追溯ToolStripMenuItem_Click(object sender, EventArgs e)
         {
             frm_WeighingBarcode frm = new frm_WeighingBarcode(_systemConfig, _loginUser, languageDic);
             frm.ShowDialog();
+            frm.Dispose();
         }
 
         private void 异常记录查询ToolStripMenuItem_Click(object sender, EventArgs e)
         {
             frm_Rpt_ErrorLog frm = new frm_Rpt_ErrorLog(_systemConfig, _loginUser, languageDic);
             frm.ShowDialog();
+            frm.Dispose();
         }
 
         private void 料桶存量调整记录ToolStripMenuItem_Click(object sender, EventArgs e)
         {
             frm_Rpt_BucketStockAdjust frm = new frm_Rpt_BucketStockAdjust(_systemConfig, _loginUser, languageDic);
             frm.ShowDialog();
+            frm.Dispose();
         }
 
         private void 工单耗用统计ToolStripMenuItem_Click(object sender, EventArgs e)
         {
             frm_Rpt_WorkOrderCostAnalysis frm = new frm_Rpt_WorkOrderCostAnalysis(_systemConfig, _loginUser, languageDic);
             frm.ShowDialog();
+            frm.Dispose();
         }
 
         private void 料桶入料记录ToolStripMenuItem_Click(object sender, EventArgs e)
         {
             frm_Rpt_BucketStockInRecord frm = new frm_Rpt_BucketStockInRecord(_systemConfig, _loginUser, languageDic);
             frm.ShowDialog();
+            frm.Dispose();
         }
 
         private void 原料耗用查询ToolStripMenuItem_Click(object sender, EventArgs e)
         {
             frm_Rpt_MaterialConsumption frm = new frm_Rpt_MaterialConsumption(_systemConfig, _loginUser, languageDic);
             frm.ShowDialog();
+            frm.Dispose();
         }
 
         private void 手动称量查询ToolStripMenuItem_Click(object sender, EventArgs e)
         {
             frm_Rpt_ManualWeighingInquiry frm = new frm_Rpt_ManualWeighingInquiry(_systemConfig, _loginUser, languageDic);
             frm.ShowDialog();
+            frm.Dispose();
         }
 
         private void 产量统计功能ToolStripMenuItem_Click(object sender, EventArgs e)
         {
             frm_Rpt_ProductionStatistics frm = new frm_Rpt_ProductionStatistics(_systemConfig, _loginUser, languageDic);
             frm.ShowDialog();
+            frm.Dispose();
         }
 
         private void 操作日志功能ToolStripMenuItem_Click(object sender, EventArgs e)
         {
             frm_Rpt_OperationLog frm = new frm_Rpt_OperationLog(_systemConfig, _loginUser, languageDic);
             frm.ShowDialog();
+            frm.Dispose();
         }
 
         private void frmRptBatchReportToolStripMenuItem_Click(object sender, EventArgs e)
         {
             frm_Rpt_BatchReport frm = new frm_Rpt_BatchReport(_systemConfig, _loginUser, languageDic);
             frm.ShowDialog();
+            frm.Dispose();
         }
 
         private void 料桶手工入料ToolStripMenuItem_Click(object sender, EventArgs e)
@@ -187,30 +198,35 @@ namespace Reports
             // form opened here is the one for the data analysis report.
             frm_Rpt_DataAnalyse frm = new frm_Rpt_DataAnalyse(_systemConfig, _loginUser, languageDic);
             frm.ShowDialog();
+            frm.Dispose();
         }
 
         private void 空桶复秤记录ToolStripMenuItem_Click(object sender, EventArgs e)
         {
             frm_Rpt_EmptyBucketCheckScaleRecord frm = new frm_Rpt_EmptyBucketCheckScaleRecord(_systemConfig, _loginUser, languageDic);
             frm.ShowDialog();
+            frm.Dispose();
         }
 
         private void frmRptAutoCheckScaleRecordToolStripMenuItem_Click(object sender, EventArgs e)
         {
             frm_Rpt_AutoCheckScaleRecord frm = new frm_Rpt_AutoCheckScaleRecord(_systemConfig, _loginUser, languageDic);
             frm.ShowDialog();
+            frm.Dispose();
         }
 
         private void 报表视图ToolStripMenuItem_Click(object sender, EventArgs e)
         {
             frm_ReportView frm = new frm_ReportView(_systemConfig, _loginUser, languageDic);
             frm.ShowDialog();
+            frm.Dispose();
         }
 
         private void 条码打印ToolStripMenuItem_Click(object sender, EventArgs e)
         {
             frm_PrintBarcode frm = new frm_PrintBarcode(_systemConfig, _loginUser, languageDic);
             frm.ShowDialog();
+            frm.Dispose();
         }
     }
 }

@@ -28,6 +28,14 @@ namespace Microsoft.Office.Interop.Excel
 
         public bool Visible { get; set; }
 
+        public bool DisplayAlerts { get; set; }
+
+        /// <summary>Ends the application: its workbook is closed, and what was written stays in the CSV file.</summary>
+        public void Quit()
+        {
+            ActiveWorkbook = null;
+        }
+
         /// <summary>Cells of the active workbook, 1-based.</summary>
         public Range Cells { get; private set; }
 

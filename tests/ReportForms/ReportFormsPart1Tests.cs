@@ -18,12 +18,14 @@ namespace Tests.ReportForms
             Exec("delete from t_MFG_WeighingRecord where WorkOrderNo like 'RF13%'");
             Weighing("RF13WO", 1, "RF13-A", "NO.01", "0.123", 0, "2001-01-13 10:00:00");
             Weighing("RF13WO", 1, "RF13-B", "NO.02", "0.05", 1, "2001-01-13 10:01:00");
+            // 同一原料在另一个通道上也称过：仍是一列
+            Weighing("RF13WO", 2, "RF13-A", "NO.03", "0.1", 0, "2001-01-13 10:02:00");
             using (frm_Rpt_WeighingRecord form = Open<frm_Rpt_WeighingRecord>())
             {
                 Ctl<TextBox>(form, "txtWorkOrderNo").Text = "RF13WO";
                 Assert.Empty(Query(form));
                 DataGridView dgv = Ctl<DataGridView>(form, "dgv1");
-                Assert.Equal(new[] { "RF13WO|1|123.0|0|50.0|1" }, Rows(dgv, "WorkOrderNo", "Batch", "RF13-A", "RF13-B"));
+                Assert.Equal(new[] { "RF13WO|1|123.0|0|50.0|1", "RF13WO|2|100.0|0|" }, Rows(dgv, "WorkOrderNo", "Batch", "RF13-A", "RF13-B"));
                 Assert.Equal("RF13-B(NO.02)", dgv.Columns["RF13-B"].HeaderText);
                 Assert.Equal("50.0", dgv.Rows[0].Cells["RF13-B"].FormattedValue);
             }

@@ -34,6 +34,7 @@ namespace Tests.Reports
                 Assert.Equal(6, lines.Count(l => l.StartsWith("WINDOWSFONT ")));
                 Assert.Contains(lines, l => l.StartsWith("WINDOWSFONT 20,10,28,0,0,0,\"Arial\",\"") && l.EndsWith("T8WO1\""));
                 Assert.Contains(lines, l => l.StartsWith("WINDOWSFONT 20,115,") && l.EndsWith("150.0 g\""));
+                Assert.Contains(lines, l => l.StartsWith("WINDOWSFONT 20,80,") && l.EndsWith("配方一\""));
                 Assert.Equal(new[] { "BARCODE 20,220,\"128\",60,1,0,2,2,\"T8WO10001\"", "PRINT 1,1", "CLOSEPORT" }, lines.Skip(12).ToArray());
             }
             finally
@@ -52,13 +53,14 @@ namespace Tests.Reports
             dgv.Columns[0].ValueType = typeof(string);
             dgv.Rows.Add("007", 1.5);
             dgv.Rows.Add("T8-B", 2);
+            dgv.Rows.Add("T8-C", null);
             string dir = Path.Combine(Path.GetTempPath(), "ExcelStandIn");
             Directory.CreateDirectory(dir);
             string[] before = Directory.GetFiles(dir);
 
             Assert.True(new B_Common().DataGridviewShowToExcel(dgv, false));
             string file = Directory.GetFiles(dir).Except(before).Single();
-            Assert.Equal(new[] { "原料,重量", "007,1.5", "T8-B,2" }, File.ReadAllLines(file));
+            Assert.Equal(new[] { "原料,重量", "007,1.5", "T8-B,2", "T8-C," }, File.ReadAllLines(file));
             File.Delete(file);
         }
 

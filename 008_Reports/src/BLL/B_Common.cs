@@ -39,13 +39,19 @@ namespace Reports.BLL
                     // 007 or long digit codes are not turned into numbers.
                     if (dgv[j, i].ValueType == typeof(string))
                     {
-                        excel.Cells[i + 2, j + 1] = "'" + dgv[j, i].Value.ToString();
+                        excel.Cells[i + 2, j + 1] = "'" + Convert.ToString(dgv[j, i].Value);
                     }
                     else
                     {
-                        excel.Cells[i + 2, j + 1] = dgv[j, i].Value.ToString();
+                        excel.Cells[i + 2, j + 1] = Convert.ToString(dgv[j, i].Value);
                     }
                 }
+            }
+            // A hidden Excel is nobody's to close: it is ended here, without asking to save.
+            if (!isShowExcle)
+            {
+                excel.DisplayAlerts = false;
+                excel.Quit();
             }
             return true;
 

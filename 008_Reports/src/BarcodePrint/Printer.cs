@@ -197,7 +197,7 @@ namespace Reports.BarcodePrint
                                         lt.Add(new CSLabelVariables("Batch", "批次", p1.Content));
                                         break;
                                     case "FormulaName":
-                                        p1.Content = strmessage + FormulaNo;
+                                        p1.Content = strmessage + FormulaName;
                                         lt.Add(new CSLabelVariables("FormulaName", "配方", p1.Content));
                                         break;
                                     case "MaterialPackageWeight":

@@ -112,7 +112,8 @@ namespace Reports.BarcodePrint.SystemClass
                     foreach (var p in print2DCodes)
                     {
                         //设置二维码打印
-                        BaseTSCPrint.sendcommand(string.Format("QRCODE {0},{1},L,{2},A,0,M2,S3,\"{3}\"", p.X, p.Y, p.Height, p.Code));
+                        // A double quote inside the text is written as \["], the printer's escape.
+                        BaseTSCPrint.sendcommand(string.Format("QRCODE {0},{1},L,{2},A,0,M2,S3,\"{3}\"", p.X, p.Y, p.Height, p.Code.Replace("\"", "\\[\"]")));
                     }
                 }
                 else
@@ -127,14 +128,17 @@ namespace Reports.BarcodePrint.SystemClass
                     }
                 }                
 
-                // One label set is printed, PrintQty copies; if an exception is thrown, closeport
-                // is never reached.
+                // One label set is printed, PrintQty copies; the port is closed even when a step
+                // throws.
                 BaseTSCPrint.printlabel("1", PrintQty.ToString());
-                BaseTSCPrint.closeport();
             }
             catch
             {
                 throw;
+            }
+            finally
+            {
+                BaseTSCPrint.closeport();
             }
         }
     }

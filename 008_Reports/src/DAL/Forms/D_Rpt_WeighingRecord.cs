@@ -65,8 +65,10 @@ namespace Reports.DAL.Forms
                 {
                     string name = item["MaterialNo"].ToString();
                     // Removes the wrapping brackets added in the first query, then re-quotes the
-                    // name as an identifier for the pivot.
-                    list.Add(SqlName(name.Substring(1, name.Length - 2)));
+                    // name as an identifier for the pivot. A material weighed on several channels
+                    // is one column.
+                    string column = SqlName(name.Substring(1, name.Length - 2));
+                    if (!list.Contains(column)) list.Add(column);
                 }
                 // No material matches: an empty pivot list would be a syntax error, so only the fixed columns come back.
                 if (list.Count == 0) return new DataTable { Columns = { "WorkOrderNo", "Batch" } };
@@ -503,7 +505,7 @@ namespace Reports.DAL.Forms
                     // The ranking is by site and machine first, so numbering follows that order
                     // before time.
                     sb.AppendLine(" (select DENSE_RANK() OVER (ORDER BY [Corp],[MachineID],[EndTime]) AS RecordNo,[Corp],[MachineID],[ScaleNo],[Tolerance],[StandardValue],[RealValue],[StartTime],[EndTime] ");
-                    sb.AppendLine(string.Format(" FROM [AWS_V5].[dbo].[t_MFG_EmptyBucketCheckScale] where [Corp]='{0}' and [MachineID]={1} and [EndTime]>'{2}' and [EndTime]<'{3}') tb ",Mtd.BU_Code,Mtd.MachineID, DBFrom.ToString(), DBTo.ToString()));
+                    sb.AppendLine(string.Format(" FROM [PMS].[dbo].[t_MFG_EmptyBucketCheckScale] where [Corp]='{0}' and [MachineID]={1} and [EndTime]>'{2}' and [EndTime]<'{3}') tb ",Mtd.BU_Code,Mtd.MachineID, DBFrom.ToString(), DBTo.ToString()));
                 }
                 return db.ExecuteDataTable(sb.ToString());
             }
