@@ -23,7 +23,7 @@ mkdir -p "$RUN/Reports" "$RUN/MenuAuth" "$RUN/Host"
 lay_out 008_Reports/bin/Debug/net48 "$RUN/Reports"
 cp 013_MenuAuthority/bin/Debug/net48/MenuAuthority.exe "$RUN/MenuAuth/"
 lay_out 014_Host/bin/Debug/net48 "$RUN/Host"
-lay_out 003_ControllerSettingForms/Device "$RUN"
+lay_out ControllerSetting/Device "$RUN"
 
 bash scripts/stand-ins.sh start || exit 1
 export MONO_IOMAP=all
