@@ -20,7 +20,7 @@ lay_out() { # from to
   done
 }
 mkdir -p "$RUN/Reports" "$RUN/MenuAuth" "$RUN/Host"
-lay_out 008_Reports/bin/Debug/net48 "$RUN/Reports"
+lay_out Reports/bin/Debug/net48 "$RUN/Reports"
 cp 013_MenuAuthority/bin/Debug/net48/MenuAuthority.exe "$RUN/MenuAuth/"
 lay_out 014_Host/bin/Debug/net48 "$RUN/Host"
 lay_out ControllerSetting/Device "$RUN"
