@@ -22,7 +22,7 @@ lay_out() { # from to
 mkdir -p "$RUN/Reports" "$RUN/MenuAuth" "$RUN/Host"
 lay_out Reports/bin/Debug/net48 "$RUN/Reports"
 cp MenuAuthority/bin/Debug/net48/MenuAuthority.exe "$RUN/MenuAuth/"
-lay_out 014_Host/bin/Debug/net48 "$RUN/Host"
+lay_out Host/bin/Debug/net48 "$RUN/Host"
 lay_out ControllerSetting/Device "$RUN"
 
 bash scripts/stand-ins.sh start || exit 1

@@ -15,7 +15,7 @@ using static Tests.ReportForms.ReportFormsHelper;
 namespace Tests.Host
 {
     /// <summary>
-    /// 主程序（014_Host）：配置、登录、MEF 窗体清单，以及主窗体里的产线控制器（Redis 6379 与 PLC 替身，SQL Server 替身）
+    /// 主程序（Host）：配置、登录、MEF 窗体清单，以及主窗体里的产线控制器（Redis 6379 与 PLC 替身，SQL Server 替身）
     /// </summary>
     [Collection("ProcessSettings")]
     public class HostTests : IDisposable
