@@ -1,4 +1,4 @@
--- 006 Materials: material master, buckets, bucket stock, barcodes, stock adjustments, operation log.
+-- Materials: material master, buckets, bucket stock, barcodes, stock adjustments, operation log.
 -- Shared tables (t_BAS_Buckets, t_BAS_BucketStock, t_BAS_MaterialBarcode, t_BAS_Parts, t_SYS_OperationLog)
 -- hold the columns every part uses. LineInventory.dbo.* names the same tables (one database);
 -- AreaNo/Corp/MachineID are filled only in integrated mode.

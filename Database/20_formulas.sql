@@ -1,7 +1,7 @@
--- 005 Formulas: recipe header, recipe groups, recipe lines.
--- t_MFG_Formula holds the columns every part uses: 005 saves GUID/FormulaCode/FormulaName/FormulaGroupNo/MachineCode,
--- 008 reads GUID/FormulaCode/FormulaName/ProductNo/CreateTime (t_MFG_WorkOrder.FormulaGUID = t_MFG_Formula.GUID).
--- t_MFG_FormulaDetail holds one recipe line per channel (002's recipe rows: ChannelNo 'NO.nn', MaterialNo, SetValue, Tolerance, Drop).
+-- Formulas: recipe header, recipe groups, recipe lines.
+-- t_MFG_Formula holds the columns every part uses: Formulas saves GUID/FormulaCode/FormulaName/FormulaGroupNo/MachineCode,
+-- Reports reads GUID/FormulaCode/FormulaName/ProductNo/CreateTime (t_MFG_WorkOrder.FormulaGUID = t_MFG_Formula.GUID).
+-- t_MFG_FormulaDetail holds one recipe line per channel (the line controller's recipe rows: ChannelNo 'NO.nn', MaterialNo, SetValue, Tolerance, Drop).
 
 CREATE TABLE [dbo].[t_MFG_FormulaGroup](
     [id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,

@@ -1,4 +1,4 @@
--- 007 BucketFrequency: per-tank frequency range, interval and segment count (002's BaseTank reads it by TankNo).
+-- BucketFrequency: per-tank frequency range, interval and segment count (the line controller's BaseTank reads it by TankNo).
 
 CREATE TABLE [dbo].[BucketFrequency](
     [id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,

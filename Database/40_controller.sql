@@ -1,5 +1,5 @@
--- 002 ControllerLibBusiness: work orders, weighing records, batch/material barcodes, scale checks,
--- alarms, and the frequency-slope tables of the dosing controller. 008's reports read the same tables.
+-- ControllerLib.Business: work orders, weighing records, batch/material barcodes, scale checks,
+-- alarms, and the frequency-slope tables of the dosing controller. The reports read the same tables.
 -- Flags are int (0/1). Weights are kg. ChannelNo is the bucket label 'NO.nn' (t_BAS_Buckets.BucketNo).
 -- t_MFG_WorkOrder.OrderState: 0 waiting, 1 interrupted (remaining batches can run later), 2 in production, 3 finished.
 

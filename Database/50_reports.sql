@@ -1,4 +1,4 @@
--- 008 Reports and the login part (013 MenuAuthority): users, the menu numbers granted to each, shifts.
+-- Reports and the login part (MenuAuthority): users, the menu numbers granted to each, shifts.
 -- The seeded user admin (password admin) is granted the report launcher's 16 menus and the host's M030, M041, M070.
 
 CREATE TABLE [dbo].[org_user](

@@ -1,4 +1,4 @@
--- Stored procedures the 008 reports run (D_Rpt_WeighingRecord). Weights come back in grams.
+-- Stored procedures the reports run (D_Rpt_WeighingRecord). Weights come back in grams.
 
 -- Weighing rows of the work orders and formulas whose codes contain the given text, weighed between the
 -- two times (inclusive); report type 1 is the only one: the rows of every other type are none.

@@ -1,5 +1,5 @@
-// Stand-in for WPF's PresentationCore (not available under Mono): only the type part 002 uses.
-// 002's SystemState.FactoryDog is a System.Windows.Visibility; a SystemState could not load without it.
+// Stand-in for WPF's PresentationCore (not available under Mono): only the type the line controller uses.
+// ControllerLib.Business's SystemState.FactoryDog is a System.Windows.Visibility; a SystemState could not load without it.
 namespace System.Windows
 {
     /// <summary>

@@ -16,7 +16,7 @@ using Xunit;
 namespace Tests.Controller
 {
     /// <summary>
-    /// 产线控制器（002）：Stations 按主程序的方式建立（config.xml 的设置、SQL Server 替身、Redis），
+    /// 产线控制器（ControllerLib.Business）：Stations 按主程序的方式建立（config.xml 的设置、SQL Server 替身、Redis），
     /// 点位库/仪表库/DB14 用 Redis 的 12/11/13 号库，避开整套程序与 PLC 替身。
     /// Stations 的四个线程永不结束：它们是后台线程（随程序结束），测试结束时中止。
     /// </summary>
