@@ -468,7 +468,7 @@ namespace ControllerSetting.Forms
                 // ending any active edit.
                 dgvBucket.ClearSelection();
                 this.GetTableValue();
-                string iEmpty = string.Empty;
+                string errorMessages = string.Empty;
                 string TankNo = Mtd.GetWordByCode("W0206", "桶号");
                 string Duration = Mtd.GetWordByCode("W1274", "变频运行时间");
                 string FrequencyInchStartTime = Mtd.GetWordByCode("W1275", "低速寸动时间");
@@ -477,15 +477,15 @@ namespace ControllerSetting.Forms
                 string TimeInch = Mtd.GetWordByCode("W1278", "寸动执行时间");
                 for (int g = 0; g < paramDt.Rows.Count; g++)
                 {
-                    foreach (var iFo in deviceList)
+                    foreach (var item in deviceList)
                     {
                         //1 变频运行时间
-                        if (iFo.ClientHandle == Convert.ToInt32(paramDt.Rows[g]["TankNo"]) && paramDt.Rows[g]["Duration"] != DBNull.Value)
+                        if (item.ClientHandle == Convert.ToInt32(paramDt.Rows[g]["TankNo"]) && paramDt.Rows[g]["Duration"] != DBNull.Value)
                         {
                             if (Convert.ToDecimal(paramDt.Rows[g]["Duration"]) < 4)
                             {
                                 dgvBucket.Rows[g].Cells["Duration"].Style.BackColor = Color.Red;
-                                iEmpty += string.Format("桶号[{0}]的[{1}]必须>=4, ", paramDt.Rows[g]["TankNo"], Duration);
+                                errorMessages += string.Format("桶号[{0}]的[{1}]必须>=4, ", paramDt.Rows[g]["TankNo"], Duration);
                             }
                             else
                             {
@@ -494,14 +494,14 @@ namespace ControllerSetting.Forms
                             }
                         }
                         //2 低速寸动时间
-                        else if (iFo.ClientHandle - 30 == Convert.ToInt32(paramDt.Rows[g]["TankNo"]) && paramDt.Rows[g]["FrequencyInchStartTime"] != DBNull.Value)
+                        else if (item.ClientHandle - 30 == Convert.ToInt32(paramDt.Rows[g]["TankNo"]) && paramDt.Rows[g]["FrequencyInchStartTime"] != DBNull.Value)
                         {
                             // The other four times must each be at least 1. The two checkbox
                             // columns are not range-checked.
                             if (Convert.ToDecimal(paramDt.Rows[g]["FrequencyInchStartTime"]) < 1)
                             {
                                 dgvBucket.Rows[g].Cells["FrequencyInchStartTime"].Style.BackColor = Color.Red;
-                                iEmpty += string.Format("桶号{0}的{1}必须>=1, ", paramDt.Rows[g]["TankNo"], FrequencyInchStartTime);
+                                errorMessages += string.Format("桶号{0}的{1}必须>=1, ", paramDt.Rows[g]["TankNo"], FrequencyInchStartTime);
                             }
                             else
                             {
@@ -510,12 +510,12 @@ namespace ControllerSetting.Forms
                             }
                         }
                         //3 惯性时间
-                        else if (iFo.ClientHandle - 60 == Convert.ToInt32(paramDt.Rows[g]["TankNo"]) && paramDt.Rows[g]["TimeInertia"] != DBNull.Value)
+                        else if (item.ClientHandle - 60 == Convert.ToInt32(paramDt.Rows[g]["TankNo"]) && paramDt.Rows[g]["TimeInertia"] != DBNull.Value)
                         {
                             if (Convert.ToDecimal(paramDt.Rows[g]["TimeInertia"]) < 1)
                             {
                                 dgvBucket.Rows[g].Cells["TimeInertia"].Style.BackColor = Color.Red;
-                                iEmpty += string.Format("桶号{0}的{1}必须>=1, ", paramDt.Rows[g]["TankNo"], TimeInertia);
+                                errorMessages += string.Format("桶号{0}的{1}必须>=1, ", paramDt.Rows[g]["TankNo"], TimeInertia);
                             }
                             else
                             {
@@ -524,12 +524,12 @@ namespace ControllerSetting.Forms
                             }
                         }
                         //4 三段速时间
-                        else if (iFo.ClientHandle - 90 == Convert.ToInt32(paramDt.Rows[g]["TankNo"]) && paramDt.Rows[g]["TimeSpeed3"] != DBNull.Value)
+                        else if (item.ClientHandle - 90 == Convert.ToInt32(paramDt.Rows[g]["TankNo"]) && paramDt.Rows[g]["TimeSpeed3"] != DBNull.Value)
                         {
                             if (Convert.ToDecimal(paramDt.Rows[g]["TimeSpeed3"]) < 1)
                             {
                                 dgvBucket.Rows[g].Cells["TimeSpeed3"].Style.BackColor = Color.Red;
-                                iEmpty += string.Format("桶号{0}的{1}必须>=1, ", paramDt.Rows[g]["TankNo"], TimeSpeed3);
+                                errorMessages += string.Format("桶号{0}的{1}必须>=1, ", paramDt.Rows[g]["TankNo"], TimeSpeed3);
                             }
                             else
                             {
@@ -538,12 +538,12 @@ namespace ControllerSetting.Forms
                             }
                         }
                         //5 寸动执行时间
-                        else if (iFo.ClientHandle - 120 == Convert.ToInt32(paramDt.Rows[g]["TankNo"]) && paramDt.Rows[g]["TimeInch"] != DBNull.Value)
+                        else if (item.ClientHandle - 120 == Convert.ToInt32(paramDt.Rows[g]["TankNo"]) && paramDt.Rows[g]["TimeInch"] != DBNull.Value)
                         {
                             if (Convert.ToDecimal(paramDt.Rows[g]["TimeInch"]) < 1)
                             {
                                 dgvBucket.Rows[g].Cells["TimeInch"].Style.BackColor = Color.Red;
-                                iEmpty += string.Format("桶号{0}的{1}必须>=1, ", paramDt.Rows[g]["TankNo"], TimeInch);
+                                errorMessages += string.Format("桶号{0}的{1}必须>=1, ", paramDt.Rows[g]["TankNo"], TimeInch);
                             }
                             else
                             {
@@ -555,10 +555,10 @@ namespace ControllerSetting.Forms
                 }
                 // All violations are collected first, so every bad cell is marked red in one pass.
                 // Nothing is written if any check fails.
-                if (!string.IsNullOrEmpty(iEmpty))
+                if (!string.IsNullOrEmpty(errorMessages))
                 {
                     // Removes the trailing ", " left after the last message.
-                    MessageBox.Show(iEmpty.Trim().TrimEnd(','));
+                    MessageBox.Show(errorMessages.Trim().TrimEnd(','));
                     return;
                 }
                 // The write happens only after every row passes the checks, because
