@@ -61,9 +61,9 @@ namespace ControllerSetting.Forms
                 if (deviceServices.Count > 0 && redisDbEx != null)
                 {
                     #region 获取点位信息
-                    var firstGroup = deviceServices.Select(s => { return s.Groups; }).FirstOrDefault();
+                    var groups = deviceServices.Select(s => { return s.Groups; }).FirstOrDefault();
                     // Only the first service's groups are used.
-                    if (firstGroup == null || firstGroup.Count <= 0)
+                    if (groups == null || groups.Count <= 0)
                     {
                         MessageBox.Show("获取不到配置文件信息");
                         return;
@@ -83,7 +83,7 @@ namespace ControllerSetting.Forms
                     paramDt.Columns.Add("FrequencyInchEnable", Type.GetType("System.Boolean"));
 
                     //1 变频运行时间
-                    var SetDurationDevice = firstGroup.Where(w => w.Name == "SetBucket" && w.Num == 10).Select(s => { return s.Devices; }).FirstOrDefault();
+                    var SetDurationDevice = groups.Where(w => w.Name == "SetBucket" && w.Num == 10).Select(s => { return s.Devices; }).FirstOrDefault();
                     // Each of the seven parameter groups must exist, otherwise loading stops here
                     // before a Redis group is created, and saving is not possible.
                     if (SetDurationDevice == null)
@@ -109,7 +109,7 @@ namespace ControllerSetting.Forms
                     }
 
                     //2 低速寸动时间
-                    var SetFrequencyInchStartTimeDevice = firstGroup.Where(w => w.Name == "SetBucket" && w.Num == 11).Select(s => { return s.Devices; }).FirstOrDefault();
+                    var SetFrequencyInchStartTimeDevice = groups.Where(w => w.Name == "SetBucket" && w.Num == 11).Select(s => { return s.Devices; }).FirstOrDefault();
                     if (SetFrequencyInchStartTimeDevice == null)
                     {
                         MessageBox.Show("获取不到低速寸动时间点位信息");
@@ -127,7 +127,7 @@ namespace ControllerSetting.Forms
                     }
 
                     //3 惯性时间
-                    var SetTimeInertiaDevice = firstGroup.Where(w => w.Name == "SetBucket" && w.Num == 12).Select(s => { return s.Devices; }).FirstOrDefault();
+                    var SetTimeInertiaDevice = groups.Where(w => w.Name == "SetBucket" && w.Num == 12).Select(s => { return s.Devices; }).FirstOrDefault();
                     if (SetTimeInertiaDevice == null)
                     {
                         MessageBox.Show("获取不到惯性时间点位信息");
@@ -141,7 +141,7 @@ namespace ControllerSetting.Forms
                     }
 
                     //4 三段速时间
-                    var SetTimeSpeed3Device = firstGroup.Where(w => w.Name == "SetBucket" && w.Num == 13).Select(s => { return s.Devices; }).FirstOrDefault();
+                    var SetTimeSpeed3Device = groups.Where(w => w.Name == "SetBucket" && w.Num == 13).Select(s => { return s.Devices; }).FirstOrDefault();
                     if (SetTimeSpeed3Device == null)
                     {
                         MessageBox.Show("获取不到三段速时间点位信息");
@@ -155,7 +155,7 @@ namespace ControllerSetting.Forms
                     }
 
                     //5 寸动执行时间
-                    var SetTimeInchDevice = firstGroup.Where(w => w.Name == "SetBucket" && w.Num == 14).Select(s => { return s.Devices; }).FirstOrDefault();
+                    var SetTimeInchDevice = groups.Where(w => w.Name == "SetBucket" && w.Num == 14).Select(s => { return s.Devices; }).FirstOrDefault();
                     if (SetTimeInchDevice == null)
                     {
                         MessageBox.Show("获取不到寸动执行时间点位信息");
@@ -169,7 +169,7 @@ namespace ControllerSetting.Forms
                     }
 
                     //6 三段速持续计量
-                    var SetSpeed3ContinueDevice = firstGroup.Where(w => w.Name == "SetBucket" && w.Num == 16).Select(s => { return s.Devices; }).FirstOrDefault();
+                    var SetSpeed3ContinueDevice = groups.Where(w => w.Name == "SetBucket" && w.Num == 16).Select(s => { return s.Devices; }).FirstOrDefault();
                     if (SetSpeed3ContinueDevice == null)
                     {
                         MessageBox.Show("获取不到三段速持续计量点位信息");
@@ -185,7 +185,7 @@ namespace ControllerSetting.Forms
                     }
 
                     //7 启用螺旋寸动
-                    var SetFrequencyInchEnableDevice = firstGroup.Where(w => w.Name == "SetBucket" && w.Num == 17).Select(s => { return s.Devices; }).FirstOrDefault();
+                    var SetFrequencyInchEnableDevice = groups.Where(w => w.Name == "SetBucket" && w.Num == 17).Select(s => { return s.Devices; }).FirstOrDefault();
                     if (SetFrequencyInchEnableDevice == null)
                     {
                         MessageBox.Show("获取不到启用螺旋寸动点位信息");
