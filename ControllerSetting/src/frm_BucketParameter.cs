@@ -406,13 +406,12 @@ namespace ControllerSetting.Forms
                 {
                     if (item != null && !string.IsNullOrEmpty(item.Value))
                     {
-                        double multiple = item.DecimalDigit;
                         // Inverse of the read scaling. For example, "12.5" with DecimalDigit 1
                         // becomes 125. Convert.ToInt32 rounds a fractional product to the nearest
                         // integer, with ties going to the even number. The values are overwritten
                         // in place, so deviceList holds raw integers until the next read restores
                         // the display values.
-                        item.Value = Convert.ToString(Convert.ToInt32(Convert.ToDouble(item.Value) * Math.Pow(10, multiple)));
+                        item.Value = Convert.ToString(Convert.ToInt32(Convert.ToDouble(item.Value) * Math.Pow(10, item.DecimalDigit)));
                     }
                 }
                 // All points are written, including those with empty values, which are sent

@@ -371,13 +371,12 @@ namespace ControllerSetting.Forms
                         {
                             if (itemDevice != null && !string.IsNullOrEmpty(itemDevice.Value))
                             {
-                                double decimalDigit = itemDevice.DecimalDigit;
                                 // Inverse of the read scaling: the typed decimal times
                                 // 10^DecimalDigit, stored as an integer string, so "12.34" with
                                 // DecimalDigit 2 is stored as "1234". Convert.ToInt32(double)
                                 // rounds to the nearest integer with ties to even, so 2.5 becomes
                                 // 2, and a result outside the Int32 range throws.
-                                itemDevice.Value = Convert.ToString(Convert.ToInt32(Convert.ToDouble(itemDevice.Value) * Math.Pow(10, decimalDigit)));
+                                itemDevice.Value = Convert.ToString(Convert.ToInt32(Convert.ToDouble(itemDevice.Value) * Math.Pow(10, itemDevice.DecimalDigit)));
                             }
                         }
                         redisGroupP.AsyncWrite(listP);
