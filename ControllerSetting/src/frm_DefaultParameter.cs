@@ -9,6 +9,7 @@ using Common;
 using System.ComponentModel.Composition;
 using ComponentParts;
 using ControllerLib.Business.Convert;
+using ControllerLib.Business.Model.CommonEnum;
 using ControllerSetting.Common;
 
 namespace ControllerSetting.Forms
@@ -115,7 +116,7 @@ namespace ControllerSetting.Forms
                 //空车试机
                 List<Device> device = groups.Where(w => w.Name == "PropertyParameter" && w.Num == 0).Select(s => s.Devices).FirstOrDefault();
                 // ClientHandle 3 in the PropertyParameter group is the empty-run switch.
-                deviceEmpty = device.Where(w => w.ClientHandle == 3).ToList();
+                deviceEmpty = device.Where(w => w.ClientHandle == (int)PropertyParameterEnum.EmptyRun).ToList();
                 redisEmptyRun = redisDbEx.CreateGroup(deviceEmpty);
                 redisEmptyRun.AsyncReadComplete += new RedisGroup.AsyncReadCompleteEventHandler(RedisEmptyRun_AsyncReadComplete);
                 redisEmptyRun.AsyncWriteComplete += new RedisGroup.AsyncWriteCompleteEventHandler(RedisEmptyRun_AsyncWriteComplete);
