@@ -114,9 +114,9 @@ namespace ControllerSetting.Forms
                 SetLanguage(listP);
 
                 //空车试机
-                List<Device> device = groups.Where(w => w.Name == "PropertyParameter" && w.Num == 0).Select(s => s.Devices).FirstOrDefault();
+                List<Device> devices = groups.Where(w => w.Name == "PropertyParameter" && w.Num == 0).Select(s => s.Devices).FirstOrDefault();
                 // ClientHandle 3 in the PropertyParameter group is the empty-run switch.
-                deviceEmpty = device.Where(w => w.ClientHandle == (int)PropertyParameterEnum.EmptyRun).ToList();
+                deviceEmpty = devices.Where(w => w.ClientHandle == (int)PropertyParameterEnum.EmptyRun).ToList();
                 redisEmptyRun = redisDbEx.CreateGroup(deviceEmpty);
                 redisEmptyRun.AsyncReadComplete += new RedisGroup.AsyncReadCompleteEventHandler(RedisEmptyRun_AsyncReadComplete);
                 redisEmptyRun.AsyncWriteComplete += new RedisGroup.AsyncWriteCompleteEventHandler(RedisEmptyRun_AsyncWriteComplete);
@@ -644,7 +644,7 @@ namespace ControllerSetting.Forms
                 // Clears the store at the service's own IP and DBIndex; the records are then
                 // written to database 2.
                 RServer.RemoveAllKey(deviceServicePLC.IP, deviceServicePLC.DBIndex);
-                RedisDatabaseEx RedisPicDb = RServer.GetDataBase(2);
+                RedisDatabaseEx pointDb = RServer.GetDataBase(2);
 
                 // Milliseconds since the Unix epoch, taken from local time rather than UTC. One
                 // value is shared by every record written in this pass.
@@ -663,13 +663,13 @@ namespace ControllerSetting.Forms
                             0, 1, 0, deviceItem.SystemFlag ? 1 : 0, deviceItem.DataType,
                             "", deviceItem.Address, deviceItem.ComCode, deviceItem.ComAddr, deviceItem.PLCAddr,
                             Milliseconds, deviceItem.ReadMillisecond, Milliseconds, Milliseconds);
-                        RedisPicDb.UpdateStringValue(deviceItem.Key, propertyValue);
+                        pointDb.UpdateStringValue(deviceItem.Key, propertyValue);
 
                         // Points with SystemFlag set also get their configured Value in a hash
                         // named "H" plus the key.
                         if (deviceItem.SystemFlag)
                         {
-                            RedisPicDb.UpdateHashValue("H" + deviceItem.Key, "Value", deviceItem.Value);
+                            pointDb.UpdateHashValue("H" + deviceItem.Key, "Value", deviceItem.Value);
                         }
                     }
                 }
