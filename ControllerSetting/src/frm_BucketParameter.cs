@@ -61,9 +61,9 @@ namespace ControllerSetting.Forms
                 if (deviceServices.Count > 0 && redisDbEx != null)
                 {
                     #region 获取点位信息
-                    var firstGroup = deviceServices.Select(s => { return s.Groups; }).FirstOrDefault();
+                    var groups = deviceServices.Select(s => { return s.Groups; }).FirstOrDefault();
                     // Only the first service's groups are used.
-                    if (firstGroup == null || firstGroup.Count <= 0)
+                    if (groups == null || groups.Count <= 0)
                     {
                         MessageBox.Show("获取不到配置文件信息");
                         return;
@@ -83,7 +83,7 @@ namespace ControllerSetting.Forms
                     paramDt.Columns.Add("FrequencyInchEnable", Type.GetType("System.Boolean"));
 
                     //1 变频运行时间
-                    var SetDurationDevice = firstGroup.Where(w => w.Name == "SetBucket" && w.Num == 10).Select(s => { return s.Devices; }).FirstOrDefault();
+                    var SetDurationDevice = groups.Where(w => w.Name == "SetBucket" && w.Num == 10).Select(s => { return s.Devices; }).FirstOrDefault();
                     // Each of the seven parameter groups must exist, otherwise loading stops here
                     // before a Redis group is created, and saving is not possible.
                     if (SetDurationDevice == null)
@@ -109,7 +109,7 @@ namespace ControllerSetting.Forms
                     }
 
                     //2 低速寸动时间
-                    var SetFrequencyInchStartTimeDevice = firstGroup.Where(w => w.Name == "SetBucket" && w.Num == 11).Select(s => { return s.Devices; }).FirstOrDefault();
+                    var SetFrequencyInchStartTimeDevice = groups.Where(w => w.Name == "SetBucket" && w.Num == 11).Select(s => { return s.Devices; }).FirstOrDefault();
                     if (SetFrequencyInchStartTimeDevice == null)
                     {
                         MessageBox.Show("获取不到低速寸动时间点位信息");
@@ -127,7 +127,7 @@ namespace ControllerSetting.Forms
                     }
 
                     //3 惯性时间
-                    var SetTimeInertiaDevice = firstGroup.Where(w => w.Name == "SetBucket" && w.Num == 12).Select(s => { return s.Devices; }).FirstOrDefault();
+                    var SetTimeInertiaDevice = groups.Where(w => w.Name == "SetBucket" && w.Num == 12).Select(s => { return s.Devices; }).FirstOrDefault();
                     if (SetTimeInertiaDevice == null)
                     {
                         MessageBox.Show("获取不到惯性时间点位信息");
@@ -141,7 +141,7 @@ namespace ControllerSetting.Forms
                     }
 
                     //4 三段速时间
-                    var SetTimeSpeed3Device = firstGroup.Where(w => w.Name == "SetBucket" && w.Num == 13).Select(s => { return s.Devices; }).FirstOrDefault();
+                    var SetTimeSpeed3Device = groups.Where(w => w.Name == "SetBucket" && w.Num == 13).Select(s => { return s.Devices; }).FirstOrDefault();
                     if (SetTimeSpeed3Device == null)
                     {
                         MessageBox.Show("获取不到三段速时间点位信息");
@@ -155,7 +155,7 @@ namespace ControllerSetting.Forms
                     }
 
                     //5 寸动执行时间
-                    var SetTimeInchDevice = firstGroup.Where(w => w.Name == "SetBucket" && w.Num == 14).Select(s => { return s.Devices; }).FirstOrDefault();
+                    var SetTimeInchDevice = groups.Where(w => w.Name == "SetBucket" && w.Num == 14).Select(s => { return s.Devices; }).FirstOrDefault();
                     if (SetTimeInchDevice == null)
                     {
                         MessageBox.Show("获取不到寸动执行时间点位信息");
@@ -169,7 +169,7 @@ namespace ControllerSetting.Forms
                     }
 
                     //6 三段速持续计量
-                    var SetSpeed3ContinueDevice = firstGroup.Where(w => w.Name == "SetBucket" && w.Num == 16).Select(s => { return s.Devices; }).FirstOrDefault();
+                    var SetSpeed3ContinueDevice = groups.Where(w => w.Name == "SetBucket" && w.Num == 16).Select(s => { return s.Devices; }).FirstOrDefault();
                     if (SetSpeed3ContinueDevice == null)
                     {
                         MessageBox.Show("获取不到三段速持续计量点位信息");
@@ -185,7 +185,7 @@ namespace ControllerSetting.Forms
                     }
 
                     //7 启用螺旋寸动
-                    var SetFrequencyInchEnableDevice = firstGroup.Where(w => w.Name == "SetBucket" && w.Num == 17).Select(s => { return s.Devices; }).FirstOrDefault();
+                    var SetFrequencyInchEnableDevice = groups.Where(w => w.Name == "SetBucket" && w.Num == 17).Select(s => { return s.Devices; }).FirstOrDefault();
                     if (SetFrequencyInchEnableDevice == null)
                     {
                         MessageBox.Show("获取不到启用螺旋寸动点位信息");
@@ -406,13 +406,12 @@ namespace ControllerSetting.Forms
                 {
                     if (item != null && !string.IsNullOrEmpty(item.Value))
                     {
-                        double multiple = item.DecimalDigit;
                         // Inverse of the read scaling. For example, "12.5" with DecimalDigit 1
                         // becomes 125. Convert.ToInt32 rounds a fractional product to the nearest
                         // integer, with ties going to the even number. The values are overwritten
                         // in place, so deviceList holds raw integers until the next read restores
                         // the display values.
-                        item.Value = Convert.ToString(Convert.ToInt32(Convert.ToDouble(item.Value) * Math.Pow(10, multiple)));
+                        item.Value = Convert.ToString(Convert.ToInt32(Convert.ToDouble(item.Value) * Math.Pow(10, item.DecimalDigit)));
                     }
                 }
                 // All points are written, including those with empty values, which are sent
@@ -468,7 +467,7 @@ namespace ControllerSetting.Forms
                 // ending any active edit.
                 dgvBucket.ClearSelection();
                 this.GetTableValue();
-                string iEmpty = string.Empty;
+                string errorMessages = string.Empty;
                 string TankNo = Mtd.GetWordByCode("W0206", "桶号");
                 string Duration = Mtd.GetWordByCode("W1274", "变频运行时间");
                 string FrequencyInchStartTime = Mtd.GetWordByCode("W1275", "低速寸动时间");
@@ -477,15 +476,15 @@ namespace ControllerSetting.Forms
                 string TimeInch = Mtd.GetWordByCode("W1278", "寸动执行时间");
                 for (int g = 0; g < paramDt.Rows.Count; g++)
                 {
-                    foreach (var iFo in deviceList)
+                    foreach (var item in deviceList)
                     {
                         //1 变频运行时间
-                        if (iFo.ClientHandle == Convert.ToInt32(paramDt.Rows[g]["TankNo"]) && paramDt.Rows[g]["Duration"] != DBNull.Value)
+                        if (item.ClientHandle == Convert.ToInt32(paramDt.Rows[g]["TankNo"]) && paramDt.Rows[g]["Duration"] != DBNull.Value)
                         {
                             if (Convert.ToDecimal(paramDt.Rows[g]["Duration"]) < 4)
                             {
                                 dgvBucket.Rows[g].Cells["Duration"].Style.BackColor = Color.Red;
-                                iEmpty += string.Format("桶号[{0}]的[{1}]必须>=4, ", paramDt.Rows[g]["TankNo"], Duration);
+                                errorMessages += string.Format("桶号[{0}]的[{1}]必须>=4, ", paramDt.Rows[g]["TankNo"], Duration);
                             }
                             else
                             {
@@ -494,14 +493,14 @@ namespace ControllerSetting.Forms
                             }
                         }
                         //2 低速寸动时间
-                        else if (iFo.ClientHandle - 30 == Convert.ToInt32(paramDt.Rows[g]["TankNo"]) && paramDt.Rows[g]["FrequencyInchStartTime"] != DBNull.Value)
+                        else if (item.ClientHandle - 30 == Convert.ToInt32(paramDt.Rows[g]["TankNo"]) && paramDt.Rows[g]["FrequencyInchStartTime"] != DBNull.Value)
                         {
                             // The other four times must each be at least 1. The two checkbox
                             // columns are not range-checked.
                             if (Convert.ToDecimal(paramDt.Rows[g]["FrequencyInchStartTime"]) < 1)
                             {
                                 dgvBucket.Rows[g].Cells["FrequencyInchStartTime"].Style.BackColor = Color.Red;
-                                iEmpty += string.Format("桶号{0}的{1}必须>=1, ", paramDt.Rows[g]["TankNo"], FrequencyInchStartTime);
+                                errorMessages += string.Format("桶号{0}的{1}必须>=1, ", paramDt.Rows[g]["TankNo"], FrequencyInchStartTime);
                             }
                             else
                             {
@@ -510,12 +509,12 @@ namespace ControllerSetting.Forms
                             }
                         }
                         //3 惯性时间
-                        else if (iFo.ClientHandle - 60 == Convert.ToInt32(paramDt.Rows[g]["TankNo"]) && paramDt.Rows[g]["TimeInertia"] != DBNull.Value)
+                        else if (item.ClientHandle - 60 == Convert.ToInt32(paramDt.Rows[g]["TankNo"]) && paramDt.Rows[g]["TimeInertia"] != DBNull.Value)
                         {
                             if (Convert.ToDecimal(paramDt.Rows[g]["TimeInertia"]) < 1)
                             {
                                 dgvBucket.Rows[g].Cells["TimeInertia"].Style.BackColor = Color.Red;
-                                iEmpty += string.Format("桶号{0}的{1}必须>=1, ", paramDt.Rows[g]["TankNo"], TimeInertia);
+                                errorMessages += string.Format("桶号{0}的{1}必须>=1, ", paramDt.Rows[g]["TankNo"], TimeInertia);
                             }
                             else
                             {
@@ -524,12 +523,12 @@ namespace ControllerSetting.Forms
                             }
                         }
                         //4 三段速时间
-                        else if (iFo.ClientHandle - 90 == Convert.ToInt32(paramDt.Rows[g]["TankNo"]) && paramDt.Rows[g]["TimeSpeed3"] != DBNull.Value)
+                        else if (item.ClientHandle - 90 == Convert.ToInt32(paramDt.Rows[g]["TankNo"]) && paramDt.Rows[g]["TimeSpeed3"] != DBNull.Value)
                         {
                             if (Convert.ToDecimal(paramDt.Rows[g]["TimeSpeed3"]) < 1)
                             {
                                 dgvBucket.Rows[g].Cells["TimeSpeed3"].Style.BackColor = Color.Red;
-                                iEmpty += string.Format("桶号{0}的{1}必须>=1, ", paramDt.Rows[g]["TankNo"], TimeSpeed3);
+                                errorMessages += string.Format("桶号{0}的{1}必须>=1, ", paramDt.Rows[g]["TankNo"], TimeSpeed3);
                             }
                             else
                             {
@@ -538,12 +537,12 @@ namespace ControllerSetting.Forms
                             }
                         }
                         //5 寸动执行时间
-                        else if (iFo.ClientHandle - 120 == Convert.ToInt32(paramDt.Rows[g]["TankNo"]) && paramDt.Rows[g]["TimeInch"] != DBNull.Value)
+                        else if (item.ClientHandle - 120 == Convert.ToInt32(paramDt.Rows[g]["TankNo"]) && paramDt.Rows[g]["TimeInch"] != DBNull.Value)
                         {
                             if (Convert.ToDecimal(paramDt.Rows[g]["TimeInch"]) < 1)
                             {
                                 dgvBucket.Rows[g].Cells["TimeInch"].Style.BackColor = Color.Red;
-                                iEmpty += string.Format("桶号{0}的{1}必须>=1, ", paramDt.Rows[g]["TankNo"], TimeInch);
+                                errorMessages += string.Format("桶号{0}的{1}必须>=1, ", paramDt.Rows[g]["TankNo"], TimeInch);
                             }
                             else
                             {
@@ -555,10 +554,10 @@ namespace ControllerSetting.Forms
                 }
                 // All violations are collected first, so every bad cell is marked red in one pass.
                 // Nothing is written if any check fails.
-                if (!string.IsNullOrEmpty(iEmpty))
+                if (!string.IsNullOrEmpty(errorMessages))
                 {
                     // Removes the trailing ", " left after the last message.
-                    MessageBox.Show(iEmpty.Trim().TrimEnd(','));
+                    MessageBox.Show(errorMessages.Trim().TrimEnd(','));
                     return;
                 }
                 // The write happens only after every row passes the checks, because
