@@ -43,7 +43,7 @@ namespace Reports.DAL
         }
 
         /// <summary>
-        /// 报警记录（002 的 SysAlarmLog.AddAlarmLog 写入），AlarmGroup 为空则不限；AlarmMsg 为单词编码，按当前语言翻译
+        /// 报警记录（ControllerLib.Business 的 SysAlarmLog.AddAlarmLog 写入），AlarmGroup 为空则不限；AlarmMsg 为单词编码，按当前语言翻译
         /// </summary>
         public DataTable GetAlarmLog(DateTime DateFrom, DateTime DateTo, string AlarmGroup)
         {

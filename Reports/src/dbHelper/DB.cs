@@ -6,7 +6,7 @@ using Reports.Common;
 namespace Reports.dbHelper
 {
     /// <summary>
-    /// 数据库访问取方法（同 006 的 DB，只含本部分用到的成员）
+    /// 数据库访问取方法（同 Materials 的 DB，只含本部分用到的成员）
     ///</summary>
     public class DB
     {

@@ -8,7 +8,7 @@ namespace Reports.DAL.Forms
     public class D_BucketStockAdjust
     {
         /// <summary>
-        /// 获取调整记录（同 006 的查询；Qty 为带符号的克数）
+        /// 获取调整记录（同 Materials 的查询；Qty 为带符号的克数）
         /// </summary>
         public DataTable GetAdjustmentRecord(DateTime dtFrom, DateTime dtTo)
         {
