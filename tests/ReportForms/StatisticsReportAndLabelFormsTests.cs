@@ -17,7 +17,7 @@ namespace Tests.ReportForms
     /// 报表窗体 M071 M072 M040 M054 M058 M055 M056：按启动窗体的方式打开，设好条件查询，表格（或报表控件）中为测试插入的行
     /// </summary>
     [Collection("ProcessSettings")]
-    public class ReportFormsPart2Tests
+    public class StatisticsReportAndLabelFormsTests
     {
         /// <summary>
         /// 工单 <prefix>WO（配方 <prefix>F）：每批称量 100g 原料 <prefix>-A，errorOfBatch 为各批的 IsError

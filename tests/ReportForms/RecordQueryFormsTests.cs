@@ -10,7 +10,7 @@ namespace Tests.ReportForms
     /// 报表窗体 M013-M020：按启动窗体的方式打开，设好条件查询，表格中为测试插入的行
     /// </summary>
     [Collection("ProcessSettings")]
-    public class ReportFormsPart1Tests
+    public class RecordQueryFormsTests
     {
         [Fact]
         public void WeighingRecordHasOneColumnPerMaterialShowingGrams()
