@@ -10,7 +10,7 @@ namespace Tests.Reports
     /// 批次称量报表的导出
     /// </summary>
     [Collection("ProcessSettings")]
-    public class ReportQueryTests
+    public class BatchReportExportTests
     {
         [Fact]
         public void BatchReportExportWritesTheTableAsCsv()
