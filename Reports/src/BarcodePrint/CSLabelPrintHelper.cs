@@ -12,8 +12,8 @@ namespace Reports.BarcodePrint
     public class CSLabelPrintHelper
     {
         List<CSLabelVariables> ltLabelVariables = new List<CSLabelVariables>();
-        string Path1 = AppDomain.CurrentDomain.BaseDirectory + @"label\aws_ok.lab";
-        string Path2 = AppDomain.CurrentDomain.BaseDirectory + @"label\aws_ng.lab";
+        string OkLabelPath = AppDomain.CurrentDomain.BaseDirectory + @"label\aws_ok.lab";
+        string NgLabelPath = AppDomain.CurrentDomain.BaseDirectory + @"label\aws_ng.lab";
         /// <summary>
         /// Both templates are checked at construction, so a missing file fails here rather than at
         /// print time.
@@ -22,11 +22,11 @@ namespace Reports.BarcodePrint
         {
             try
             {
-                if (!System.IO.File.Exists(Path1))
+                if (!System.IO.File.Exists(OkLabelPath))
                 {
                     throw new Exception("Label file named aws_ok does not exist");
                 }
-                if (!System.IO.File.Exists(Path2))
+                if (!System.IO.File.Exists(NgLabelPath))
                 {
                     throw new Exception("Label file named aws_ng does not exist");
                 }
@@ -48,7 +48,7 @@ namespace Reports.BarcodePrint
             var app = new ApplicationClass();
             try
             {
-                app.Documents.Open(IsOkBatch ? Path1 : Path2, false);
+                app.Documents.Open(IsOkBatch ? OkLabelPath : NgLabelPath, false);
                 Document doc = app.ActiveDocument;
                 List<string> lt = new List<string>();
                 // Missing variables are collected rather than failing on the first one, so a
