@@ -73,14 +73,14 @@ namespace Reports.Common
                         if (f.Metadata["name"] as string == "LoginComboBox")
                         {
                             //创建窗体
-                            ExportFactory<IFormManageCompose> formPartLists = f;
-                            if (formPartLists != null)
+                            ExportFactory<IFormManageCompose> factory = f;
+                            if (factory != null)
                             {
-                                ExportLifetimeContext<IFormManageCompose> tFrm = formPartLists.CreateExport();
+                                ExportLifetimeContext<IFormManageCompose> export = factory.CreateExport();
 
                                 // The part must derive from Form. Otherwise the cast below throws
                                 // and the error is logged.
-                                LoginFrm = tFrm.Value;
+                                LoginFrm = export.Value;
                                 ((Form)LoginFrm).ShowDialog();
 
                                 //不能调用Disposed方法，会导致键盘鼠标钩子消失
