@@ -498,14 +498,14 @@ namespace Reports.DAL.Forms
                     // check run stay together.
                     sb.AppendLine(" (select DENSE_RANK() OVER (ORDER BY [EndTime]) AS RecordNo,[ScaleNo],[Tolerance],[StandardValue],[RealValue],[StartTime],[EndTime] ");
                     // Both ends of the time range are exclusive.
-                    sb.AppendLine(string.Format(" FROM [AWS_V5].[dbo].[t_MFG_EmptyBucketCheckScale] where [EndTime]>'{0}' and [EndTime]<'{1}') tb ",DBFrom.ToString(), DBTo.ToString()));
+                    sb.AppendLine(string.Format(" FROM [AWS_V5].[dbo].[t_MFG_EmptyBucketCheckScale] where [EndTime]>'{0}' and [EndTime]<'{1}') tb ",DBFrom, DBTo));
                 }
                 else {
                     sb.AppendLine(" select*,(case when [RealValue]<[StandardValue]-[Tolerance] or  [RealValue]>[StandardValue]+[Tolerance] then 'Y' else 'N' end) IsError from ");
                     // The ranking is by site and machine first, so numbering follows that order
                     // before time.
                     sb.AppendLine(" (select DENSE_RANK() OVER (ORDER BY [Corp],[MachineID],[EndTime]) AS RecordNo,[Corp],[MachineID],[ScaleNo],[Tolerance],[StandardValue],[RealValue],[StartTime],[EndTime] ");
-                    sb.AppendLine(string.Format(" FROM [PMS].[dbo].[t_MFG_EmptyBucketCheckScale] where [Corp]='{0}' and [MachineID]={1} and [EndTime]>'{2}' and [EndTime]<'{3}') tb ",Mtd.BU_Code,Mtd.MachineID, DBFrom.ToString(), DBTo.ToString()));
+                    sb.AppendLine(string.Format(" FROM [PMS].[dbo].[t_MFG_EmptyBucketCheckScale] where [Corp]='{0}' and [MachineID]={1} and [EndTime]>'{2}' and [EndTime]<'{3}') tb ",Mtd.BU_Code,Mtd.MachineID, DBFrom, DBTo));
                 }
                 return db.ExecuteDataTable(sb.ToString());
             }
@@ -536,7 +536,7 @@ namespace Reports.DAL.Forms
                     // minus tolerance gives Y.
                     sb.AppendLine(" select*,(case when [RealValue]<[StandardValue]-[Tolerance] or  [RealValue]>[StandardValue]+[Tolerance] then 'Y' else 'N' end) IsError from ");
                     sb.AppendLine(" (select DENSE_RANK() OVER (ORDER BY [EndTime]) AS RecordNo,[ScaleNo],[Tolerance],[StandardValue],[RealValue],[StartTime],[EndTime] ");
-                    sb.AppendLine(string.Format(" FROM [AWS_V5].[dbo].[t_MFG_AutoCheckScaleRecord] where [EndTime]>'{0}' and [EndTime]<'{1}') tb ", DBFrom.ToString(), DBTo.ToString()));
+                    sb.AppendLine(string.Format(" FROM [AWS_V5].[dbo].[t_MFG_AutoCheckScaleRecord] where [EndTime]>'{0}' and [EndTime]<'{1}') tb ", DBFrom, DBTo));
                 }
                 else
                 {
@@ -544,7 +544,7 @@ namespace Reports.DAL.Forms
                     // The ranking is by site and machine first, then end time. Equal end times
                     // share a number.
                     sb.AppendLine(" (select DENSE_RANK() OVER (ORDER BY [Corp],[MachineID],[EndTime]) AS RecordNo,[Corp],[MachineID],[ScaleNo],[Tolerance],[StandardValue],[RealValue],[StartTime],[EndTime] ");
-                    sb.AppendLine(string.Format(" FROM [PMS].[dbo].[t_MFG_AutoCheckScaleRecord] where [Corp]='{0}' and [MachineID]={1} and [EndTime]>'{2}' and [EndTime]<'{3}') tb ",Mtd.BU_Code,Mtd.MachineID, DBFrom.ToString(), DBTo.ToString()));
+                    sb.AppendLine(string.Format(" FROM [PMS].[dbo].[t_MFG_AutoCheckScaleRecord] where [Corp]='{0}' and [MachineID]={1} and [EndTime]>'{2}' and [EndTime]<'{3}') tb ",Mtd.BU_Code,Mtd.MachineID, DBFrom, DBTo));
                 }
 
                 return db.ExecuteDataTable(sb.ToString());
