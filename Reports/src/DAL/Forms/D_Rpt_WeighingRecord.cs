@@ -566,9 +566,9 @@ namespace Reports.DAL.Forms
                 DB db = new DB();
 
                 StringBuilder sb = new StringBuilder();
-                // Convert.ToDateTime on a null date gives DateTime.MinValue. A missing From
-                // therefore means no lower limit, and a missing To leaves only the earliest date
-                // as the upper limit.
+                // Convert.ToDateTime on a null date gives DateTime.MinValue, the year 1, which a
+                // SQL Server datetime cannot hold: a missing From or To makes the query fail
+                // instead of leaving that end of the range open.
                 string DBFrom= Convert.ToDateTime(From).ToString(DateFormatConst.DBDateTimeFormat);
                 string DBTo = Convert.ToDateTime(To).ToString(DateFormatConst.DBDateTimeFormat);
                 if (!Mtd.IntegratedDbMode)
