@@ -116,7 +116,7 @@ namespace Formulas
                     logsDetail.Field = "W0030";
                     // The old code comes from the read-only box, because fm.FormulaCode already
                     // holds the new code.
-                    logsDetail.OldValve = this.txtFormulaCodeO.Text.ToString();
+                    logsDetail.OldValve = this.txtFormulaCodeO.Text;
                     logsDetail.NewValue = fm.FormulaCode;
                     logsDetailList.Add(logsDetail);
 

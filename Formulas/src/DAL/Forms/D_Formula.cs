@@ -78,9 +78,9 @@ namespace Formulas.DAL.Forms
             {
                 new SqlParameter("@GUID", guid),
                 new SqlParameter("@FormulaCode", fm.FormulaCode),
-                new SqlParameter("@FormulaName", (object)fm.FormulaName ?? ""),
-                new SqlParameter("@FormulaGroupNo", (object)fm.FormulaGroupNo ?? ""),
-                new SqlParameter("@MachineCode", (object)fm.MachineCode ?? ""),
+                new SqlParameter("@FormulaName", fm.FormulaName ?? ""),
+                new SqlParameter("@FormulaGroupNo", fm.FormulaGroupNo ?? ""),
+                new SqlParameter("@MachineCode", fm.MachineCode ?? ""),
             };
         }
     }
