@@ -8,11 +8,11 @@ namespace Formulas.BLL
 {
     public class B_OperationLog
     {
-        public void AddOperationLogs(List<OperationLogModel> listopear, OperationLogModel operationLog)
+        public void AddOperationLogs(List<OperationLogModel> listOper, OperationLogModel operationLog)
         {
             try
             {
-                new D_OperationLog().AddOperationLogs(listopear, operationLog);
+                new D_OperationLog().AddOperationLogs(listOper, operationLog);
             }
             catch (Exception ex)
             {

@@ -36,8 +36,8 @@ namespace Formulas.dbHelper
                     {
                         cmd.Parameters.AddRange(parameters);
                     }
-                    SqlDataAdapter dal = new SqlDataAdapter(cmd);
-                    dal.Fill(dt);
+                    SqlDataAdapter da = new SqlDataAdapter(cmd);
+                    da.Fill(dt);
                 }
             }
             return dt;
