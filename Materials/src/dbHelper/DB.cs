@@ -94,8 +94,8 @@ namespace Materials.dbHelper
                         }
                         // A null parameter array, as passed by the overloads above, adds no
                         // parameters.
-                        SqlDataAdapter dal = new SqlDataAdapter(cmd);
-                        dal.Fill(dt);
+                        SqlDataAdapter da = new SqlDataAdapter(cmd);
+                        da.Fill(dt);
                     }
                     catch (SqlException ex)
                     {
@@ -124,8 +124,8 @@ namespace Materials.dbHelper
                 try
                 {
                     connection.Open();
-                    SqlDataAdapter command = new SqlDataAdapter(SQLString, connection);
-                    command.Fill(ds, "ds");
+                    SqlDataAdapter da = new SqlDataAdapter(SQLString, connection);
+                    da.Fill(ds, "ds");
                 }
                 catch (System.Data.SqlClient.SqlException ex)
                 {
@@ -226,7 +226,7 @@ namespace Materials.dbHelper
         /// </summary>
         public object ExecuteScalar(string sql, CommandType commandType, params SqlParameter[] parameters)
         {
-            object obj = null;
+            object result = null;
             SqlConnection conn = new SqlConnection(connectionString);
             SqlCommand cmd = new SqlCommand(sql, conn);
             cmd.CommandType = commandType; 
@@ -238,7 +238,7 @@ namespace Materials.dbHelper
             try
             {
                 conn.Open();
-                obj = cmd.ExecuteScalar();
+                result = cmd.ExecuteScalar();
             }
             catch (SqlException ex)
             {
@@ -249,7 +249,7 @@ namespace Materials.dbHelper
                 conn.Close();
                 cmd.Connection.Close();
             }
-            return obj;
+            return result;
         }
         /// <summary>
         /// Throws whatever Open throws; returns normally only when a connection could be opened.
@@ -637,7 +637,7 @@ namespace Materials.dbHelper
         /// <returns></returns>
         public Boolean DataBaseRestore(string strSQL)
         {
-            Boolean flag = false;
+            Boolean succeeded = false;
             try
             {
                 // The configured login, on master.
@@ -648,19 +648,19 @@ namespace Materials.dbHelper
                         con.Open();
                         SqlCommand cmd = new SqlCommand(strSQL, con);
                         cmd.ExecuteNonQuery();
-                        flag = true;
+                        succeeded = true;
                     }
                     catch (SqlException)
                     {
-                        flag = false;
+                        succeeded = false;
                     }
                 }
             }
             catch(Exception)
             {
-                flag = false;
+                succeeded = false;
             }
-            return flag;
+            return succeeded;
             
 
         }
