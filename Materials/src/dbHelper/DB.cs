@@ -603,7 +603,6 @@ namespace Materials.dbHelper
             string strDataSource = "";
             string strExtension = Path.GetExtension(ExcelPath);
 
-            Mtd Mtd=new Mtd();
             strDataSource =
                 @"Provider=Microsoft.Jet.OLEDB.4.0; Data Source ="
                 + ExcelPath + @";Extended Properties='Excel 8.0;HDR=Yes;IMEX=1'";
