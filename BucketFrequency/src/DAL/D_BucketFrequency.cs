@@ -9,7 +9,7 @@ using BucketFrequency.Model;
 namespace BucketFrequency.DAL
 {
     /// <summary>
-    /// 料桶频率（[dbo].[BucketFrequency]，002 的 BaseTank 按 TankNo 读取）
+    /// 料桶频率（[dbo].[BucketFrequency]，ControllerLib.Business 的 BaseTank 按 TankNo 读取）
     /// </summary>
     public class D_BucketFrequency
     {
