@@ -8,12 +8,12 @@ namespace BucketFrequency.BLL
 {
     public class B_OperationLog
     {
-        public void AddOperationLogs(List<OperationLogModel> listopear, OperationLogModel operationLog)
+        public void AddOperationLogs(List<OperationLogModel> listOper, OperationLogModel operationLog)
         {
             try
             {
-                D_OperationLog dopear = new D_OperationLog();
-                dopear.AddOperationLogs(listopear, operationLog);
+                D_OperationLog dal = new D_OperationLog();
+                dal.AddOperationLogs(listOper, operationLog);
             }
             catch (Exception ex)
             {
@@ -21,12 +21,12 @@ namespace BucketFrequency.BLL
             }
         }
 
-        public void AddOperationLog(OperationLogModel olg)
+        public void AddOperationLog(OperationLogModel operationLog)
         {
             try
             {
-                D_OperationLog doperl = new D_OperationLog();
-                doperl.AddOperationLog(olg);
+                D_OperationLog dal = new D_OperationLog();
+                dal.AddOperationLog(operationLog);
             }
             catch (Exception ex)
             {
