@@ -15,20 +15,20 @@ namespace BucketFrequency.DAL
         {
             try
             {
-                StringBuilder option = new StringBuilder();
+                StringBuilder strBuild = new StringBuilder();
                 List<string> listStr = new List<string>();
                 foreach (var item in listOper)
                 {
                     // The builder is reused, so it is cleared before each statement; otherwise
                     // every entry would repeat the earlier inserts.
-                    option.Clear();
-                    option.AppendLine("INSERT INTO [dbo].[t_SYS_OperationLog]([OperatingForm],[OperatingType] ,[Operator] ,[OperatingObject],[Field] ,[OldValve] ,[NewValue],[OperatingTime]) VALUES(");
+                    strBuild.Clear();
+                    strBuild.AppendLine("INSERT INTO [dbo].[t_SYS_OperationLog]([OperatingForm],[OperatingType] ,[Operator] ,[OperatingObject],[Field] ,[OldValve] ,[NewValue],[OperatingTime]) VALUES(");
                     // Form, type, operator, object and time come from operationlog for every row;
                     // only Field, OldValve and NewValue come from each item. The time is written
                     // as text in a fixed 24-hour format, for example 2024-03-05 14:07:09.
-                    option.AppendLine(string.Format(" '{0}','{1}','{2}','{3}','{4}','{5}','{6}','{7}')", SqlText(operationlog.OperatingForm), SqlText(operationlog.OperatingType)
+                    strBuild.AppendLine(string.Format(" '{0}','{1}','{2}','{3}','{4}','{5}','{6}','{7}')", SqlText(operationlog.OperatingForm), SqlText(operationlog.OperatingType)
                         , SqlText(operationlog.Operator), SqlText(operationlog.OperatingObject), SqlText(item.Field), SqlText(item.OldValve), SqlText(item.NewValue), operationlog.OperatingTime.ToString("yyyy-MM-dd HH:mm:ss")));
-                    listStr.Add(option.ToString());
+                    listStr.Add(strBuild.ToString());
                 }
                 // All inserts go to ExecuteSqlTran as one batch. An empty list still reaches this
                 // call.
@@ -45,11 +45,11 @@ namespace BucketFrequency.DAL
         {
             try
             {
-                StringBuilder option = new StringBuilder();
-                option.AppendLine("INSERT INTO [dbo].[t_SYS_OperationLog]([OperatingForm],[OperatingType] ,[Operator] ,[OperatingObject],[Field] ,[OldValve] ,[NewValue],[OperatingTime]) VALUES(");
-                option.AppendLine(string.Format(" '{0}','{1}','{2}','{3}','{4}','{5}','{6}','{7}')", SqlText(operationlog.OperatingForm), SqlText(operationlog.OperatingType)
+                StringBuilder strBuild = new StringBuilder();
+                strBuild.AppendLine("INSERT INTO [dbo].[t_SYS_OperationLog]([OperatingForm],[OperatingType] ,[Operator] ,[OperatingObject],[Field] ,[OldValve] ,[NewValue],[OperatingTime]) VALUES(");
+                strBuild.AppendLine(string.Format(" '{0}','{1}','{2}','{3}','{4}','{5}','{6}','{7}')", SqlText(operationlog.OperatingForm), SqlText(operationlog.OperatingType)
                     , SqlText(operationlog.Operator), SqlText(operationlog.OperatingObject), SqlText(operationlog.Field), SqlText(operationlog.OldValve), SqlText(operationlog.NewValue), operationlog.OperatingTime.ToString("yyyy-MM-dd HH:mm:ss")));
-                db.ExecuteNonQuery(option.ToString());
+                db.ExecuteNonQuery(strBuild.ToString());
             }
             catch (Exception ex)
             {
