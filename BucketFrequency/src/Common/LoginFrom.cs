@@ -26,7 +26,7 @@ namespace BucketFrequency.Common
                 {
                     if (Directory.Exists(Mtd.AssemblyDirectoryPre + cat))
                     {
-                        aggregateCatalog.Catalogs.Add(new DirectoryCatalog(string.Concat(Mtd.AssemblyDirectoryPre + cat), "MenuAuthority.exe"));
+                        aggregateCatalog.Catalogs.Add(new DirectoryCatalog(Mtd.AssemblyDirectoryPre + cat, "MenuAuthority.exe"));
                     }
 
                 }
@@ -57,7 +57,7 @@ namespace BucketFrequency.Common
                     {
                         if (lazy.Metadata["name"] as string == "LoginComboBox")
                         {
-                            ExportFactory<IFormManageCompose> factory = lazy as ExportFactory<IFormManageCompose>;
+                            ExportFactory<IFormManageCompose> factory = lazy;
                             if (factory != null)
                             {
                                 ExportLifetimeContext<IFormManageCompose> meta = factory.CreateExport();
