@@ -32,8 +32,8 @@ namespace BucketFrequency.dbHelper
                 using (SqlCommand cmd = new SqlCommand(sql, conn))
                 {
                     cmd.Parameters.AddRange(parameters);
-                    SqlDataAdapter dal = new SqlDataAdapter(cmd);
-                    dal.Fill(dt);
+                    SqlDataAdapter da = new SqlDataAdapter(cmd);
+                    da.Fill(dt);
                 }
             }
             return dt;
