@@ -60,8 +60,8 @@ namespace BucketFrequency.Common
                             ExportFactory<IFormManageCompose> factory = lazy;
                             if (factory != null)
                             {
-                                ExportLifetimeContext<IFormManageCompose> meta = factory.CreateExport();
-                                LoginFrm = meta.Value;
+                                ExportLifetimeContext<IFormManageCompose> export = factory.CreateExport();
+                                LoginFrm = export.Value;
                                 ((Form)LoginFrm).ShowDialog();
                                 return;
                             }
