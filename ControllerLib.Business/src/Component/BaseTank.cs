@@ -384,10 +384,10 @@ namespace ControllerLib.Business.Component
             {
                 if (ListTankTimeValues.Where((aa, index) => aa.Speed == SpeedSmall && aa.SpeedGUID == FrequencySpeedGUID).Count() > 0)
                 {
-                    double dblNum = ListTankTimeValues.Where((aa, index) => aa.Speed == SpeedSmall && aa.SpeedGUID == FrequencySpeedGUID).LastOrDefault().RealTimeValue;
+                    double lastValue = ListTankTimeValues.Where((aa, index) => aa.Speed == SpeedSmall && aa.SpeedGUID == FrequencySpeedGUID).LastOrDefault().RealTimeValue;
                     // A sample is stored only when the weight rose above the last stored sample of
                     // this segment. Flat or falling readings never enter the fit.
-                    if (Parameter.ActualWeight > dblNum)
+                    if (Parameter.ActualWeight > lastValue)
                     {
                         Speed3SlopeRealValue = 0;
                         WeightTimeValues WTV = new WeightTimeValues();
@@ -494,8 +494,8 @@ namespace ControllerLib.Business.Component
                 LastFrequency = Parameter.Frequency;
                 if (ListTankTimeValues.Where((aa, index) => aa.Speed == SpeedFrequency && aa.Frequency == LastFrequency && aa.SpeedGUID == FrequencySpeedGUID).Count() > 0)
                 {
-                    double dblNum = ListTankTimeValues.Where((aa, index) => aa.Speed == SpeedFrequency && aa.Frequency == LastFrequency && aa.SpeedGUID == FrequencySpeedGUID).LastOrDefault().RealTimeValue;
-                    if (Parameter.ActualWeight > dblNum)
+                    double lastValue = ListTankTimeValues.Where((aa, index) => aa.Speed == SpeedFrequency && aa.Frequency == LastFrequency && aa.SpeedGUID == FrequencySpeedGUID).LastOrDefault().RealTimeValue;
+                    if (Parameter.ActualWeight > lastValue)
                     {
                         WeightTimeValues WTV = new WeightTimeValues();
                         WTV.SpeedGUID = FrequencySpeedGUID;
@@ -1170,7 +1170,7 @@ namespace ControllerLib.Business.Component
         //      启动震动时该程序用于控制控制器震动
         private bool StartSpeedFrequency(bool VibrateEnableRun)
         {
-            bool bl = false;
+            bool result = false;
             try
             {
                 // With VibrateEnableRun set, this only checks whether a frequency qualifies and
@@ -1202,7 +1202,7 @@ namespace ControllerLib.Business.Component
                 Log.GetIns().WriteErrorLog(ex, Log.LogType.Error);
             }
 
-            return bl;
+            return result;
         }
         // 摘要:
         //      扣除慢投、点投及落差预留量后的剩余称量值
@@ -2437,10 +2437,10 @@ namespace ControllerLib.Business.Component
                 string Time = DT.AddDays(1 - DT.Day).ToString("yyyyMMdd");
                 string DBName = string.Format("Flowrecord_{0}", Time);
                 string SqlCommandText = string.Format("select COUNT(*) from sys.sysdatabases where name='{0}'", DBName);
-                int Nums = (int)dbo.ExecuteScalar(SqlCommandText);
+                int count = (int)dbo.ExecuteScalar(SqlCommandText);
                 // The database is created only when absent. CreateTableflowrecord then adds the
                 // table if it is missing.
-                if (!(Nums > 0))
+                if (!(count > 0))
                 {
                     StringBuilder Sql = new StringBuilder();
                     FilesOperation FilesOp = new FilesOperation();
