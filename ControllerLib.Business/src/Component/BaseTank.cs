@@ -596,13 +596,12 @@ namespace ControllerLib.Business.Component
                     FrequencySlope PositionFrequencySlope = TempFrequencySlopes[0].Where(tfs => tfs.Speed == Speed && tfs.Frequency == Frequency).FirstOrDefault();
                     if (RealFrequency != null)
                     {
-                        double percent = 0;
                         RealFrequency.WorkOrderNo = Parameter.WorkOrderNo;
                         RealFrequency.Batch = Parameter.CurrentBatch;
                         RealFrequency.TankNo = TankNo;
                         RealFrequency.IsRun = true;
                         RealFrequency.Slope = Slope;
-                        RealFrequency.Percent = percent;
+                        RealFrequency.Percent = 0;
                         // Time is one more than the stored Time for this frequency, or 1 when none
                         // is stored. CalculateFrequencySlope prefers the highest Time when picking
                         // its anchor.
@@ -1177,8 +1176,7 @@ namespace ControllerLib.Business.Component
                 // writes no outputs.
                 if (VibrateEnableRun)
                 {
-                    bool success = LookingFrequency(out int newFrequency);
-                    return success;
+                    return LookingFrequency(out int newFrequency);
                 }
                 else
                 {
