@@ -435,10 +435,10 @@ namespace ControllerLib.Business.Component
                                         worker.RunWorkerCompleted += (send, args) =>
                                         {
                                             if (!SystemState.Running) return;
-                                            // EmptyRunStart hands back the weight read at start,
-                                            // which is kept as the recipe's tare.
-                                            BaseTankItem.EmptyRunStart(out double emptyWeight);
-                                            TankFormula.TareWeight = emptyWeight;
+                                            // EmptyRunStart hands back the tare it held before
+                                            // this start, which is kept as the recipe's tare.
+                                            BaseTankItem.EmptyRunStart(out double tareWeight);
+                                            TankFormula.TareWeight = tareWeight;
                                             worker.Dispose();
                                         };
                                         worker.RunWorkerAsync();
