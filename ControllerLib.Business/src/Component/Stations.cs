@@ -1776,7 +1776,7 @@ namespace ControllerLib.Business.Component
             }
             catch (Exception ex)
             {
-                Common.Log.GetIns().WriteErrorLog(ex, default(Common.Log.LogType));
+                Common.Log.GetIns().WriteErrorLog(ex, Common.Log.LogType.E_DEFAULT);
             }
         }
         /// <summary>
@@ -1907,7 +1907,7 @@ namespace ControllerLib.Business.Component
             }
             catch (Exception ex)
             {
-                Common.Log.GetIns().WriteErrorLog(ex, default(Common.Log.LogType));
+                Common.Log.GetIns().WriteErrorLog(ex, Common.Log.LogType.E_DEFAULT);
             }
         }
         /// <summary>
