@@ -852,7 +852,7 @@ namespace ControllerLib.Business.Component
                     {
                         try
                         {
-                            bool Type = dboWeighingRecord.AddWeighingRecord(workOrderCompletionBarcodeModel);                            
+                            dboWeighingRecord.AddWeighingRecord(workOrderCompletionBarcodeModel);                            
                             WorkOrderCompletionPrinter(workOrderCompletionBarcodeModel);//工单收尾打印
                             if (workOrderCompletionBarcodeModel.CurrentBatch >= workOrderCompletionBarcodeModel.FinishBatch)
                             {
@@ -890,7 +890,7 @@ namespace ControllerLib.Business.Component
                     {
                         try
                         {
-                            bool Type = dboWeighingRecord.AddWeighingRecord(workOrderCompletionBarcodeModel);                            
+                            dboWeighingRecord.AddWeighingRecord(workOrderCompletionBarcodeModel);                            
                         }
                         catch (Exception ex)
                         {
@@ -1761,7 +1761,6 @@ namespace ControllerLib.Business.Component
             {
                 if (GAlarms != null)
                 {
-                    List<Device> Temp = new List<Device>();
                     foreach (var item in GAlarms.Devices)
                     {
                         var value = redisDbEx.GetHashValue("H" + item.Key, "Value");
@@ -1884,7 +1883,6 @@ namespace ControllerLib.Business.Component
             {
                 if (GAlarms != null && GScanBarcodes != null)
                 {
-                    List<Device> Temp = new List<Device>();
                     foreach (var item in GScanBarcodes.Devices)
                     {
                         if (item.ClientHandle == 1)
@@ -2974,8 +2972,6 @@ namespace ControllerLib.Business.Component
             {
                 if (TankControls != null)
                 {
-                    TimeSpan ts = DateTime.Now - new DateTime(1970, 1, 1, 0, 0, 0, 0);
-                    long strId = (long)ts.TotalMilliseconds;
                     foreach (var did in GPCAlarms.Devices)
                     {
                         switch (did.Name)
