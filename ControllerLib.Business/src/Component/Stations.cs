@@ -2197,9 +2197,8 @@ namespace ControllerLib.Business.Component
                 {
                     station.Reset();
                 }
-                var Temp = GroupAM.Devices;
-                Temp.ForEach(v => v.Value = SystemState.AM ? "0" : "1");
-                GroupAM.AsyncWrite(Temp);
+                GroupAM.Devices.ForEach(v => v.Value = SystemState.AM ? "0" : "1");
+                GroupAM.AsyncWrite(GroupAM.Devices);
             }
             catch (Exception ex)
             {
@@ -2889,7 +2888,7 @@ namespace ControllerLib.Business.Component
                             item.ReadStationAttribute.Frequency = item.Frequency;
                             item.ReadStationAttribute.WriteFlag = (redisTIEx.GetHashValue($"HI_{item.Number}_HZ", "WriteFlag") ?? "0") == "1";
                             // The raw weight is in tenths, so 1234 reads as 123.4.
-                            item.Weight = double.Parse((int.Parse(redisTIEx.GetHashValue($"HT_{item.Number}_12", "Value") ?? "0") / 10.0).ToString());
+                            item.Weight = int.Parse(redisTIEx.GetHashValue($"HT_{item.Number}_12", "Value") ?? "0") / 10.0;
                             // A station counts as having lost frequency communication when its
                             // TimeBase is more than 400 behind HT001.
                             item.WriteStationAttribute.FrequencyCommunicationAnomaly = GetFrequencyCommunicationAbnormal(item.Number, 400);//默认4S
