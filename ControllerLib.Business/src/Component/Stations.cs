@@ -2330,7 +2330,7 @@ namespace ControllerLib.Business.Component
                     try
                     {
                         TimeSpan ts = DateTime.Now - new DateTime(1970, 1, 1, 0, 0, 0, 0);
-                        long strId = (long)ts.TotalMilliseconds;
+                        long timestamp = (long)ts.TotalMilliseconds;
                         if (GOutputStates != null)
                         {
                             foreach (var item in GOutputStates.Devices)
@@ -2346,7 +2346,7 @@ namespace ControllerLib.Business.Component
                                             //更新点位值
                                             redisDbEx.UpdateHashValue($"H{item.Key}", "WriteValue", WriteOutputState.UpDown ? "1" : "0");
                                             //更新点位的交握时间，和标识
-                                            redisDbEx.UpdateStringValue(item.Key, strId.ToString(), 90, 13);
+                                            redisDbEx.UpdateStringValue(item.Key, timestamp.ToString(), 90, 13);
                                             redisDbEx.UpdateStringValue(item.Key, "1", 2, 1);
                                         }
                                         break;
@@ -2356,7 +2356,7 @@ namespace ControllerLib.Business.Component
                                             //更新点位值
                                             redisDbEx.UpdateHashValue($"H{item.Key}", "WriteValue", WriteOutputState.DebugLockingValve ? "1" : "0");
                                             //更新点位的交握时间，和标识
-                                            redisDbEx.UpdateStringValue(item.Key, strId.ToString(), 90, 13);
+                                            redisDbEx.UpdateStringValue(item.Key, timestamp.ToString(), 90, 13);
                                             redisDbEx.UpdateStringValue(item.Key, "1", 2, 1);
                                         }
                                         break;
@@ -2366,7 +2366,7 @@ namespace ControllerLib.Business.Component
                                             //更新点位值
                                             redisDbEx.UpdateHashValue($"H{item.Key}", "WriteValue", WriteOutputState.ConveyerValve ? "1" : "0");
                                             //更新点位的交握时间，和标识
-                                            redisDbEx.UpdateStringValue(item.Key, strId.ToString(), 90, 13);
+                                            redisDbEx.UpdateStringValue(item.Key, timestamp.ToString(), 90, 13);
                                             redisDbEx.UpdateStringValue(item.Key, "1", 2, 1);
                                         }
                                         break;
@@ -2376,7 +2376,7 @@ namespace ControllerLib.Business.Component
                                             //更新点位值
                                             redisDbEx.UpdateHashValue($"H{item.Key}", "WriteValue", WriteOutputState.BucketDetection ? "1" : "0");
                                             //更新点位的交握时间，和标识
-                                            redisDbEx.UpdateStringValue(item.Key, strId.ToString(), 90, 13);
+                                            redisDbEx.UpdateStringValue(item.Key, timestamp.ToString(), 90, 13);
                                             redisDbEx.UpdateStringValue(item.Key, "1", 2, 1);
                                         }
                                         break;
@@ -2435,7 +2435,7 @@ namespace ControllerLib.Business.Component
                 if (TankControls != null)
                 {
                     TimeSpan ts = DateTime.Now - new DateTime(1970, 1, 1, 0, 0, 0, 0);
-                    long strId = (long)ts.TotalMilliseconds;
+                    long timestamp = (long)ts.TotalMilliseconds;
                     foreach (Business.Model.TankControl item in TankControls)
                     {
                         foreach (var did in item.Devices)
@@ -2448,7 +2448,7 @@ namespace ControllerLib.Business.Component
                                         //更新点位值
                                         redisDbEx.UpdateHashValue($"H{did.Key}", "WriteValue", item.WriteControlAddress.Run ? "1" : "0");
                                         //更新点位的交握时间，和标识
-                                        redisDbEx.UpdateStringValue(did.Key, strId.ToString(), 90, 13);
+                                        redisDbEx.UpdateStringValue(did.Key, timestamp.ToString(), 90, 13);
                                         redisDbEx.UpdateStringValue(did.Key, "1", 2, 1);
                                     }
                                     break;
@@ -2460,7 +2460,7 @@ namespace ControllerLib.Business.Component
                                         //更新点位值
                                         redisDbEx.UpdateHashValue($"H{did.Key}", "WriteValue", item.WriteControlAddress.SmallRun ? "1" : "0");
                                         //更新点位的交握时间，和标识
-                                        redisDbEx.UpdateStringValue(did.Key, strId.ToString(), 90, 13);
+                                        redisDbEx.UpdateStringValue(did.Key, timestamp.ToString(), 90, 13);
                                         redisDbEx.UpdateStringValue(did.Key, "1", 2, 1);
                                     }
                                     break;
@@ -2470,7 +2470,7 @@ namespace ControllerLib.Business.Component
                                         //更新点位值
                                         redisDbEx.UpdateHashValue($"H{did.Key}", "WriteValue", item.WriteControlAddress.Leakproof ? "1" : "0");
                                         //更新点位的交握时间，和标识
-                                        redisDbEx.UpdateStringValue(did.Key, strId.ToString(), 90, 13);
+                                        redisDbEx.UpdateStringValue(did.Key, timestamp.ToString(), 90, 13);
                                         redisDbEx.UpdateStringValue(did.Key, "1", 2, 1);
                                     }
                                     break;
@@ -2480,7 +2480,7 @@ namespace ControllerLib.Business.Component
                                         //更新点位值
                                         redisDbEx.UpdateHashValue($"H{did.Key}", "WriteValue", item.WriteControlAddress.InchRun ? "1" : "0");
                                         //更新点位的交握时间，和标识
-                                        redisDbEx.UpdateStringValue(did.Key, strId.ToString(), 90, 13);
+                                        redisDbEx.UpdateStringValue(did.Key, timestamp.ToString(), 90, 13);
                                         redisDbEx.UpdateStringValue(did.Key, "1", 2, 1);
                                     }
                                     break;
@@ -2490,7 +2490,7 @@ namespace ControllerLib.Business.Component
                                         //更新点位值
                                         redisDbEx.UpdateHashValue($"H{did.Key}", "WriteValue", item.WriteControlAddress.Vibrate ? "1" : "0");
                                         //更新点位的交握时间，和标识
-                                        redisDbEx.UpdateStringValue(did.Key, strId.ToString(), 90, 13);
+                                        redisDbEx.UpdateStringValue(did.Key, timestamp.ToString(), 90, 13);
                                         redisDbEx.UpdateStringValue(did.Key, "1", 2, 1);
                                     }
                                     break;
@@ -2500,7 +2500,7 @@ namespace ControllerLib.Business.Component
                                         //更新点位值
                                         redisDbEx.UpdateHashValue($"H{did.Key}", "WriteValue", item.WriteControlAddress.FrequencyInchRun ? "1" : "0");
                                         //更新点位的交握时间，和标识
-                                        redisDbEx.UpdateStringValue(did.Key, strId.ToString(), 90, 13);
+                                        redisDbEx.UpdateStringValue(did.Key, timestamp.ToString(), 90, 13);
                                         redisDbEx.UpdateStringValue(did.Key, "1", 2, 1);
                                     }
                                     break;
@@ -2510,7 +2510,7 @@ namespace ControllerLib.Business.Component
                                         //更新点位值
                                         redisDbEx.UpdateHashValue($"H{did.Key}", "WriteValue", Math.Floor(item.WriteControlAddress.VibrateON * Math.Pow(10, did.DecimalDigit)).ToString());
                                         //更新点位的交握时间，和标识
-                                        redisDbEx.UpdateStringValue(did.Key, strId.ToString(), 90, 13);
+                                        redisDbEx.UpdateStringValue(did.Key, timestamp.ToString(), 90, 13);
                                         redisDbEx.UpdateStringValue(did.Key, "1", 2, 1);
                                     }
                                     break;
@@ -2520,7 +2520,7 @@ namespace ControllerLib.Business.Component
                                         //更新点位值
                                         redisDbEx.UpdateHashValue($"H{did.Key}", "WriteValue", Math.Floor(item.WriteControlAddress.VibrateOFF * Math.Pow(10, did.DecimalDigit)).ToString());
                                         //更新点位的交握时间，和标识
-                                        redisDbEx.UpdateStringValue(did.Key, strId.ToString(), 90, 13);
+                                        redisDbEx.UpdateStringValue(did.Key, timestamp.ToString(), 90, 13);
                                         redisDbEx.UpdateStringValue(did.Key, "1", 2, 1);
                                     }
                                     break;
@@ -2530,7 +2530,7 @@ namespace ControllerLib.Business.Component
                                         //更新点位值
                                         redisDbEx.UpdateHashValue($"H{did.Key}", "WriteValue", Math.Floor(item.WriteControlAddress.InchON * Math.Pow(10, did.DecimalDigit)).ToString());
                                         //更新点位的交握时间，和标识
-                                        redisDbEx.UpdateStringValue(did.Key, strId.ToString(), 90, 13);
+                                        redisDbEx.UpdateStringValue(did.Key, timestamp.ToString(), 90, 13);
                                         redisDbEx.UpdateStringValue(did.Key, "1", 2, 1);
                                     }
                                     break;
@@ -2540,7 +2540,7 @@ namespace ControllerLib.Business.Component
                                         //更新点位值
                                         redisDbEx.UpdateHashValue($"H{did.Key}", "WriteValue", Math.Floor(item.WriteControlAddress.InchOFF * Math.Pow(10, did.DecimalDigit)).ToString());
                                         //更新点位的交握时间，和标识
-                                        redisDbEx.UpdateStringValue(did.Key, strId.ToString(), 90, 13);
+                                        redisDbEx.UpdateStringValue(did.Key, timestamp.ToString(), 90, 13);
                                         redisDbEx.UpdateStringValue(did.Key, "1", 2, 1);
                                     }
                                     break;
@@ -2550,7 +2550,7 @@ namespace ControllerLib.Business.Component
                                         //更新点位值
                                         redisDbEx.UpdateHashValue($"H{did.Key}", "WriteValue", Math.Floor(item.WriteControlAddress.FrequencyON * Math.Pow(10, did.DecimalDigit)).ToString());
                                         //更新点位的交握时间，和标识
-                                        redisDbEx.UpdateStringValue(did.Key, strId.ToString(), 90, 13);
+                                        redisDbEx.UpdateStringValue(did.Key, timestamp.ToString(), 90, 13);
                                         redisDbEx.UpdateStringValue(did.Key, "1", 2, 1);
                                     }
                                     break;
@@ -2560,7 +2560,7 @@ namespace ControllerLib.Business.Component
                                         //更新点位值
                                         redisDbEx.UpdateHashValue($"H{did.Key}", "WriteValue", Math.Floor(item.WriteControlAddress.FrequencyOFF * Math.Pow(10, did.DecimalDigit)).ToString());
                                         //更新点位的交握时间，和标识
-                                        redisDbEx.UpdateStringValue(did.Key, strId.ToString(), 90, 13);
+                                        redisDbEx.UpdateStringValue(did.Key, timestamp.ToString(), 90, 13);
                                         redisDbEx.UpdateStringValue(did.Key, "1", 2, 1);
                                     }
                                     break;
@@ -2570,7 +2570,7 @@ namespace ControllerLib.Business.Component
                                         //更新点位值
                                         redisDbEx.UpdateHashValue($"H{did.Key}", "WriteValue", item.WriteControlAddress.AlarmTimeOut ? "1" : "0");
                                         //更新点位的交握时间，和标识
-                                        redisDbEx.UpdateStringValue(did.Key, strId.ToString(), 90, 13);
+                                        redisDbEx.UpdateStringValue(did.Key, timestamp.ToString(), 90, 13);
                                         redisDbEx.UpdateStringValue(did.Key, "1", 2, 1);
                                     }
                                     break;
@@ -2580,7 +2580,7 @@ namespace ControllerLib.Business.Component
                                         //更新点位值
                                         redisDbEx.UpdateHashValue($"H{did.Key}", "WriteValue", item.WriteControlAddress.AlarmOverproof ? "1" : "0");
                                         //更新点位的交握时间，和标识
-                                        redisDbEx.UpdateStringValue(did.Key, strId.ToString(), 90, 13);
+                                        redisDbEx.UpdateStringValue(did.Key, timestamp.ToString(), 90, 13);
                                         redisDbEx.UpdateStringValue(did.Key, "1", 2, 1);
                                     }
                                     break;
@@ -2616,7 +2616,7 @@ namespace ControllerLib.Business.Component
                 if (StationParameters != null)
                 {
                     TimeSpan ts = DateTime.Now - new DateTime(1970, 1, 1, 0, 0, 0, 0);
-                    long strId = (long)ts.TotalMilliseconds;
+                    long timestamp = (long)ts.TotalMilliseconds;
                     foreach (Business.Model.StationParameter item in StationParameters)
                     {
                         if (!item.EmptyScale)
@@ -2638,7 +2638,7 @@ namespace ControllerLib.Business.Component
                                             //更新点位值
                                             redisDbEx.UpdateHashValue($"H{did.Key}", "WriteValue", item.WriteStationAttribute.ReweighingOverproof ? "1" : "0");
                                             //更新点位的交握时间，和标识
-                                            redisDbEx.UpdateStringValue(did.Key, strId.ToString(), 90, 13);
+                                            redisDbEx.UpdateStringValue(did.Key, timestamp.ToString(), 90, 13);
                                             redisDbEx.UpdateStringValue(did.Key, "1", 2, 1);
                                         }
                                         break;
@@ -2674,7 +2674,7 @@ namespace ControllerLib.Business.Component
                 if (TankControls != null)
                 {
                     TimeSpan ts = DateTime.Now - new DateTime(1970, 1, 1, 0, 0, 0, 0);
-                    long strId = (long)ts.TotalMilliseconds;
+                    long timestamp = (long)ts.TotalMilliseconds;
                     foreach (var did in GPCAlarms.Devices)
                     {
                         switch (did.Name)
@@ -2685,7 +2685,7 @@ namespace ControllerLib.Business.Component
                                     //更新点位值
                                         redisDbEx.UpdateHashValue($"H{did.Key}", "WriteValue", AlarmMsg.PCWriteLight ? "1" : "0");
                                     //更新点位的交握时间，和标识
-                                    redisDbEx.UpdateStringValue(did.Key, strId.ToString(), 90, 13);
+                                    redisDbEx.UpdateStringValue(did.Key, timestamp.ToString(), 90, 13);
                                     redisDbEx.UpdateStringValue(did.Key, "1", 2, 1);
                                 }
                                 break;
