@@ -2933,17 +2933,17 @@ namespace ControllerLib.Business.Component
             try
             {
                 Regex r = new Regex("^[0-9]+$");
-                string c0 = redisTIEx.GetHashValue($"HI_{Number}_HZ", "TimeBase");
-                string c1 = redisTIEx.GetStringValue("HT001");
+                string timeBase = redisTIEx.GetHashValue($"HI_{Number}_HZ", "TimeBase");
+                string referenceTime = redisTIEx.GetStringValue("HT001");
                 // A missing or non-numeric value on either side counts as abnormal (true), as does
                 // any exception.
-                if (!string.IsNullOrWhiteSpace(c0) && !string.IsNullOrWhiteSpace(c1))
+                if (!string.IsNullOrWhiteSpace(timeBase) && !string.IsNullOrWhiteSpace(referenceTime))
                 {
-                    if (r.Match(c0.Trim()).Success && r.Match(c1.Trim()).Success)
+                    if (r.Match(timeBase.Trim()).Success && r.Match(referenceTime.Trim()).Success)
                     {
-                        // The difference is taken as c1 − c0. If TimeBase is ahead of the
-                        // reference, the result is negative and reads as normal.
-                        if (long.Parse(c1) - long.Parse(c0) > TimeOut) { return true; }
+                        // The difference is taken as referenceTime − timeBase. If TimeBase is ahead
+                        // of the reference, the result is negative and reads as normal.
+                        if (long.Parse(referenceTime) - long.Parse(timeBase) > TimeOut) { return true; }
                         else { return false; }
                     }
                     else
@@ -3045,21 +3045,21 @@ namespace ControllerLib.Business.Component
             {
                 DataTable dt = dboWorkOrder.GetWorkOrderList(2, 6);
                 // The schedule always has 6 rows. Rows beyond the returned data are blanked.
-                for (int i2 = 0; i2 < ScheduleModels.Length; i2++)
+                for (int i = 0; i < ScheduleModels.Length; i++)
                 {
-                    ScheduleModels[i2].OrderState = "0";
-                    ScheduleModels[i2].FormulaNo = "";
-                    ScheduleModels[i2].WorkOrderNo = "";
-                    ScheduleModels[i2].Batch = "";
-                    if (dt.Rows.Count > i2)
+                    ScheduleModels[i].OrderState = "0";
+                    ScheduleModels[i].FormulaNo = "";
+                    ScheduleModels[i].WorkOrderNo = "";
+                    ScheduleModels[i].Batch = "";
+                    if (dt.Rows.Count > i)
                     {
-                        ScheduleModels[i2].OrderState = dt.Rows[i2]["OrderState"].ToString();
+                        ScheduleModels[i].OrderState = dt.Rows[i]["OrderState"].ToString();
                         if (ShowFormulaName)
-                            ScheduleModels[i2].FormulaNo = dt.Rows[i2]["FormulaName"].ToString();
+                            ScheduleModels[i].FormulaNo = dt.Rows[i]["FormulaName"].ToString();
                         else
-                            ScheduleModels[i2].FormulaNo = dt.Rows[i2]["FormulaCode"].ToString();
-                        ScheduleModels[i2].WorkOrderNo = dt.Rows[i2]["WorkOrderNo"].ToString();
-                        ScheduleModels[i2].Batch = dt.Rows[i2]["BatchNum"].ToString();
+                            ScheduleModels[i].FormulaNo = dt.Rows[i]["FormulaCode"].ToString();
+                        ScheduleModels[i].WorkOrderNo = dt.Rows[i]["WorkOrderNo"].ToString();
+                        ScheduleModels[i].Batch = dt.Rows[i]["BatchNum"].ToString();
                     }
                 }
             }
@@ -3447,10 +3447,10 @@ namespace ControllerLib.Business.Component
                         {
                             if (SystemState.CalibratingScale)
                             {
-                                List<AutoCalibrateScaleModel> m = new List<AutoCalibrateScaleModel>();
+                                List<AutoCalibrateScaleModel> models = new List<AutoCalibrateScaleModel>();
                                 foreach (var item in calibratingModels)
                                 {
-                                    m.Add(new AutoCalibrateScaleModel()
+                                    models.Add(new AutoCalibrateScaleModel()
                                     {
                                         BU_Code = "A1",
                                         MachineID = 1,
@@ -3464,7 +3464,7 @@ namespace ControllerLib.Business.Component
                                         IsCalibrate = true
                                     });
                                 }
-                                dboWeighingRecord.AddAutoCheckScaleRecord(m);
+                                dboWeighingRecord.AddAutoCheckScaleRecord(models);
                             }
                             else
                             {
@@ -3534,15 +3534,15 @@ namespace ControllerLib.Business.Component
             {
                 if (PrintBarcode && IsPrint())
                 {
-                    List<WorkOrderCompletionBarcodeModel> l = new List<WorkOrderCompletionBarcodeModel>();
-                    l.Add(model);
+                    List<WorkOrderCompletionBarcodeModel> models = new List<WorkOrderCompletionBarcodeModel>();
+                    models.Add(model);
                     string num = redisDb14.GetHashValue("PrintBarCode", "num");//num默认为1
                     if (string.IsNullOrEmpty(num))
                         num = "1";
                     else
                         num = System.Convert.ToInt32(num) + 1 > 255 ? "1" : (System.Convert.ToInt32(num) + 1).ToString();
                     //写入
-                    redisDb14.UpdateHashValue("PrintBarCode", "content", JsonConvert.SerializeObject(l));
+                    redisDb14.UpdateHashValue("PrintBarCode", "content", JsonConvert.SerializeObject(models));
                     //更新点位的交握，当Num不等于请求0时，发送指令。
                     redisDb14.UpdateHashValue("PrintBarCode", "num", num);
                 }
