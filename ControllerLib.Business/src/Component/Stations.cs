@@ -2745,8 +2745,8 @@ namespace ControllerLib.Business.Component
                     {
                         // The disable state is matched by ClientHandle equal to the tank number.
                         // Tanks without a point keep their last value.
-                        string dev = GroupTankState.Devices.Where(w => w.ClientHandle == this.TankShowAttributes[i].TankNo).Select(s => s.Key).FirstOrDefault();
-                        if (!string.IsNullOrEmpty(dev)) TankShowAttributes[i].BucketNoLock = redisDbEx.GetHashValue($"H{dev}", "Value") == "1";
+                        string key = GroupTankState.Devices.Where(w => w.ClientHandle == this.TankShowAttributes[i].TankNo).Select(s => s.Key).FirstOrDefault();
+                        if (!string.IsNullOrEmpty(key)) TankShowAttributes[i].BucketNoLock = redisDbEx.GetHashValue($"H{key}", "Value") == "1";
                     }
                 }
             }
