@@ -852,7 +852,7 @@ namespace ControllerLib.Business.Component
                     {
                         try
                         {
-                            bool Type = dboWeighingRecord.AddWeighingRecord(workOrderCompletionBarcodeModel);                            
+                            dboWeighingRecord.AddWeighingRecord(workOrderCompletionBarcodeModel);                            
                             WorkOrderCompletionPrinter(workOrderCompletionBarcodeModel);//工单收尾打印
                             if (workOrderCompletionBarcodeModel.CurrentBatch >= workOrderCompletionBarcodeModel.FinishBatch)
                             {
@@ -890,7 +890,7 @@ namespace ControllerLib.Business.Component
                     {
                         try
                         {
-                            bool Type = dboWeighingRecord.AddWeighingRecord(workOrderCompletionBarcodeModel);                            
+                            dboWeighingRecord.AddWeighingRecord(workOrderCompletionBarcodeModel);                            
                         }
                         catch (Exception ex)
                         {
@@ -1761,7 +1761,6 @@ namespace ControllerLib.Business.Component
             {
                 if (GAlarms != null)
                 {
-                    List<Device> Temp = new List<Device>();
                     foreach (var item in GAlarms.Devices)
                     {
                         var value = redisDbEx.GetHashValue("H" + item.Key, "Value");
@@ -1776,7 +1775,7 @@ namespace ControllerLib.Business.Component
             }
             catch (Exception ex)
             {
-                Common.Log.GetIns().WriteErrorLog(ex, default(Common.Log.LogType));
+                Common.Log.GetIns().WriteErrorLog(ex, Common.Log.LogType.E_DEFAULT);
             }
         }
         /// <summary>
@@ -1884,7 +1883,6 @@ namespace ControllerLib.Business.Component
             {
                 if (GAlarms != null && GScanBarcodes != null)
                 {
-                    List<Device> Temp = new List<Device>();
                     foreach (var item in GScanBarcodes.Devices)
                     {
                         if (item.ClientHandle == 1)
@@ -1907,7 +1905,7 @@ namespace ControllerLib.Business.Component
             }
             catch (Exception ex)
             {
-                Common.Log.GetIns().WriteErrorLog(ex, default(Common.Log.LogType));
+                Common.Log.GetIns().WriteErrorLog(ex, Common.Log.LogType.E_DEFAULT);
             }
         }
         /// <summary>
@@ -2199,9 +2197,8 @@ namespace ControllerLib.Business.Component
                 {
                     station.Reset();
                 }
-                var Temp = GroupAM.Devices;
-                Temp.ForEach(v => v.Value = SystemState.AM ? "0" : "1");
-                GroupAM.AsyncWrite(Temp);
+                GroupAM.Devices.ForEach(v => v.Value = SystemState.AM ? "0" : "1");
+                GroupAM.AsyncWrite(GroupAM.Devices);
             }
             catch (Exception ex)
             {
@@ -2333,7 +2330,7 @@ namespace ControllerLib.Business.Component
                     try
                     {
                         TimeSpan ts = DateTime.Now - new DateTime(1970, 1, 1, 0, 0, 0, 0);
-                        long strId = (long)ts.TotalMilliseconds;
+                        long timestamp = (long)ts.TotalMilliseconds;
                         if (GOutputStates != null)
                         {
                             foreach (var item in GOutputStates.Devices)
@@ -2349,7 +2346,7 @@ namespace ControllerLib.Business.Component
                                             //更新点位值
                                             redisDbEx.UpdateHashValue($"H{item.Key}", "WriteValue", WriteOutputState.UpDown ? "1" : "0");
                                             //更新点位的交握时间，和标识
-                                            redisDbEx.UpdateStringValue(item.Key, strId.ToString(), 90, 13);
+                                            redisDbEx.UpdateStringValue(item.Key, timestamp.ToString(), 90, 13);
                                             redisDbEx.UpdateStringValue(item.Key, "1", 2, 1);
                                         }
                                         break;
@@ -2359,7 +2356,7 @@ namespace ControllerLib.Business.Component
                                             //更新点位值
                                             redisDbEx.UpdateHashValue($"H{item.Key}", "WriteValue", WriteOutputState.DebugLockingValve ? "1" : "0");
                                             //更新点位的交握时间，和标识
-                                            redisDbEx.UpdateStringValue(item.Key, strId.ToString(), 90, 13);
+                                            redisDbEx.UpdateStringValue(item.Key, timestamp.ToString(), 90, 13);
                                             redisDbEx.UpdateStringValue(item.Key, "1", 2, 1);
                                         }
                                         break;
@@ -2369,7 +2366,7 @@ namespace ControllerLib.Business.Component
                                             //更新点位值
                                             redisDbEx.UpdateHashValue($"H{item.Key}", "WriteValue", WriteOutputState.ConveyerValve ? "1" : "0");
                                             //更新点位的交握时间，和标识
-                                            redisDbEx.UpdateStringValue(item.Key, strId.ToString(), 90, 13);
+                                            redisDbEx.UpdateStringValue(item.Key, timestamp.ToString(), 90, 13);
                                             redisDbEx.UpdateStringValue(item.Key, "1", 2, 1);
                                         }
                                         break;
@@ -2379,7 +2376,7 @@ namespace ControllerLib.Business.Component
                                             //更新点位值
                                             redisDbEx.UpdateHashValue($"H{item.Key}", "WriteValue", WriteOutputState.BucketDetection ? "1" : "0");
                                             //更新点位的交握时间，和标识
-                                            redisDbEx.UpdateStringValue(item.Key, strId.ToString(), 90, 13);
+                                            redisDbEx.UpdateStringValue(item.Key, timestamp.ToString(), 90, 13);
                                             redisDbEx.UpdateStringValue(item.Key, "1", 2, 1);
                                         }
                                         break;
@@ -2438,7 +2435,7 @@ namespace ControllerLib.Business.Component
                 if (TankControls != null)
                 {
                     TimeSpan ts = DateTime.Now - new DateTime(1970, 1, 1, 0, 0, 0, 0);
-                    long strId = (long)ts.TotalMilliseconds;
+                    long timestamp = (long)ts.TotalMilliseconds;
                     foreach (Business.Model.TankControl item in TankControls)
                     {
                         foreach (var did in item.Devices)
@@ -2451,7 +2448,7 @@ namespace ControllerLib.Business.Component
                                         //更新点位值
                                         redisDbEx.UpdateHashValue($"H{did.Key}", "WriteValue", item.WriteControlAddress.Run ? "1" : "0");
                                         //更新点位的交握时间，和标识
-                                        redisDbEx.UpdateStringValue(did.Key, strId.ToString(), 90, 13);
+                                        redisDbEx.UpdateStringValue(did.Key, timestamp.ToString(), 90, 13);
                                         redisDbEx.UpdateStringValue(did.Key, "1", 2, 1);
                                     }
                                     break;
@@ -2463,7 +2460,7 @@ namespace ControllerLib.Business.Component
                                         //更新点位值
                                         redisDbEx.UpdateHashValue($"H{did.Key}", "WriteValue", item.WriteControlAddress.SmallRun ? "1" : "0");
                                         //更新点位的交握时间，和标识
-                                        redisDbEx.UpdateStringValue(did.Key, strId.ToString(), 90, 13);
+                                        redisDbEx.UpdateStringValue(did.Key, timestamp.ToString(), 90, 13);
                                         redisDbEx.UpdateStringValue(did.Key, "1", 2, 1);
                                     }
                                     break;
@@ -2473,7 +2470,7 @@ namespace ControllerLib.Business.Component
                                         //更新点位值
                                         redisDbEx.UpdateHashValue($"H{did.Key}", "WriteValue", item.WriteControlAddress.Leakproof ? "1" : "0");
                                         //更新点位的交握时间，和标识
-                                        redisDbEx.UpdateStringValue(did.Key, strId.ToString(), 90, 13);
+                                        redisDbEx.UpdateStringValue(did.Key, timestamp.ToString(), 90, 13);
                                         redisDbEx.UpdateStringValue(did.Key, "1", 2, 1);
                                     }
                                     break;
@@ -2483,7 +2480,7 @@ namespace ControllerLib.Business.Component
                                         //更新点位值
                                         redisDbEx.UpdateHashValue($"H{did.Key}", "WriteValue", item.WriteControlAddress.InchRun ? "1" : "0");
                                         //更新点位的交握时间，和标识
-                                        redisDbEx.UpdateStringValue(did.Key, strId.ToString(), 90, 13);
+                                        redisDbEx.UpdateStringValue(did.Key, timestamp.ToString(), 90, 13);
                                         redisDbEx.UpdateStringValue(did.Key, "1", 2, 1);
                                     }
                                     break;
@@ -2493,7 +2490,7 @@ namespace ControllerLib.Business.Component
                                         //更新点位值
                                         redisDbEx.UpdateHashValue($"H{did.Key}", "WriteValue", item.WriteControlAddress.Vibrate ? "1" : "0");
                                         //更新点位的交握时间，和标识
-                                        redisDbEx.UpdateStringValue(did.Key, strId.ToString(), 90, 13);
+                                        redisDbEx.UpdateStringValue(did.Key, timestamp.ToString(), 90, 13);
                                         redisDbEx.UpdateStringValue(did.Key, "1", 2, 1);
                                     }
                                     break;
@@ -2503,7 +2500,7 @@ namespace ControllerLib.Business.Component
                                         //更新点位值
                                         redisDbEx.UpdateHashValue($"H{did.Key}", "WriteValue", item.WriteControlAddress.FrequencyInchRun ? "1" : "0");
                                         //更新点位的交握时间，和标识
-                                        redisDbEx.UpdateStringValue(did.Key, strId.ToString(), 90, 13);
+                                        redisDbEx.UpdateStringValue(did.Key, timestamp.ToString(), 90, 13);
                                         redisDbEx.UpdateStringValue(did.Key, "1", 2, 1);
                                     }
                                     break;
@@ -2513,7 +2510,7 @@ namespace ControllerLib.Business.Component
                                         //更新点位值
                                         redisDbEx.UpdateHashValue($"H{did.Key}", "WriteValue", Math.Floor(item.WriteControlAddress.VibrateON * Math.Pow(10, did.DecimalDigit)).ToString());
                                         //更新点位的交握时间，和标识
-                                        redisDbEx.UpdateStringValue(did.Key, strId.ToString(), 90, 13);
+                                        redisDbEx.UpdateStringValue(did.Key, timestamp.ToString(), 90, 13);
                                         redisDbEx.UpdateStringValue(did.Key, "1", 2, 1);
                                     }
                                     break;
@@ -2523,7 +2520,7 @@ namespace ControllerLib.Business.Component
                                         //更新点位值
                                         redisDbEx.UpdateHashValue($"H{did.Key}", "WriteValue", Math.Floor(item.WriteControlAddress.VibrateOFF * Math.Pow(10, did.DecimalDigit)).ToString());
                                         //更新点位的交握时间，和标识
-                                        redisDbEx.UpdateStringValue(did.Key, strId.ToString(), 90, 13);
+                                        redisDbEx.UpdateStringValue(did.Key, timestamp.ToString(), 90, 13);
                                         redisDbEx.UpdateStringValue(did.Key, "1", 2, 1);
                                     }
                                     break;
@@ -2533,7 +2530,7 @@ namespace ControllerLib.Business.Component
                                         //更新点位值
                                         redisDbEx.UpdateHashValue($"H{did.Key}", "WriteValue", Math.Floor(item.WriteControlAddress.InchON * Math.Pow(10, did.DecimalDigit)).ToString());
                                         //更新点位的交握时间，和标识
-                                        redisDbEx.UpdateStringValue(did.Key, strId.ToString(), 90, 13);
+                                        redisDbEx.UpdateStringValue(did.Key, timestamp.ToString(), 90, 13);
                                         redisDbEx.UpdateStringValue(did.Key, "1", 2, 1);
                                     }
                                     break;
@@ -2543,7 +2540,7 @@ namespace ControllerLib.Business.Component
                                         //更新点位值
                                         redisDbEx.UpdateHashValue($"H{did.Key}", "WriteValue", Math.Floor(item.WriteControlAddress.InchOFF * Math.Pow(10, did.DecimalDigit)).ToString());
                                         //更新点位的交握时间，和标识
-                                        redisDbEx.UpdateStringValue(did.Key, strId.ToString(), 90, 13);
+                                        redisDbEx.UpdateStringValue(did.Key, timestamp.ToString(), 90, 13);
                                         redisDbEx.UpdateStringValue(did.Key, "1", 2, 1);
                                     }
                                     break;
@@ -2553,7 +2550,7 @@ namespace ControllerLib.Business.Component
                                         //更新点位值
                                         redisDbEx.UpdateHashValue($"H{did.Key}", "WriteValue", Math.Floor(item.WriteControlAddress.FrequencyON * Math.Pow(10, did.DecimalDigit)).ToString());
                                         //更新点位的交握时间，和标识
-                                        redisDbEx.UpdateStringValue(did.Key, strId.ToString(), 90, 13);
+                                        redisDbEx.UpdateStringValue(did.Key, timestamp.ToString(), 90, 13);
                                         redisDbEx.UpdateStringValue(did.Key, "1", 2, 1);
                                     }
                                     break;
@@ -2563,7 +2560,7 @@ namespace ControllerLib.Business.Component
                                         //更新点位值
                                         redisDbEx.UpdateHashValue($"H{did.Key}", "WriteValue", Math.Floor(item.WriteControlAddress.FrequencyOFF * Math.Pow(10, did.DecimalDigit)).ToString());
                                         //更新点位的交握时间，和标识
-                                        redisDbEx.UpdateStringValue(did.Key, strId.ToString(), 90, 13);
+                                        redisDbEx.UpdateStringValue(did.Key, timestamp.ToString(), 90, 13);
                                         redisDbEx.UpdateStringValue(did.Key, "1", 2, 1);
                                     }
                                     break;
@@ -2573,7 +2570,7 @@ namespace ControllerLib.Business.Component
                                         //更新点位值
                                         redisDbEx.UpdateHashValue($"H{did.Key}", "WriteValue", item.WriteControlAddress.AlarmTimeOut ? "1" : "0");
                                         //更新点位的交握时间，和标识
-                                        redisDbEx.UpdateStringValue(did.Key, strId.ToString(), 90, 13);
+                                        redisDbEx.UpdateStringValue(did.Key, timestamp.ToString(), 90, 13);
                                         redisDbEx.UpdateStringValue(did.Key, "1", 2, 1);
                                     }
                                     break;
@@ -2583,7 +2580,7 @@ namespace ControllerLib.Business.Component
                                         //更新点位值
                                         redisDbEx.UpdateHashValue($"H{did.Key}", "WriteValue", item.WriteControlAddress.AlarmOverproof ? "1" : "0");
                                         //更新点位的交握时间，和标识
-                                        redisDbEx.UpdateStringValue(did.Key, strId.ToString(), 90, 13);
+                                        redisDbEx.UpdateStringValue(did.Key, timestamp.ToString(), 90, 13);
                                         redisDbEx.UpdateStringValue(did.Key, "1", 2, 1);
                                     }
                                     break;
@@ -2619,7 +2616,7 @@ namespace ControllerLib.Business.Component
                 if (StationParameters != null)
                 {
                     TimeSpan ts = DateTime.Now - new DateTime(1970, 1, 1, 0, 0, 0, 0);
-                    long strId = (long)ts.TotalMilliseconds;
+                    long timestamp = (long)ts.TotalMilliseconds;
                     foreach (Business.Model.StationParameter item in StationParameters)
                     {
                         if (!item.EmptyScale)
@@ -2641,7 +2638,7 @@ namespace ControllerLib.Business.Component
                                             //更新点位值
                                             redisDbEx.UpdateHashValue($"H{did.Key}", "WriteValue", item.WriteStationAttribute.ReweighingOverproof ? "1" : "0");
                                             //更新点位的交握时间，和标识
-                                            redisDbEx.UpdateStringValue(did.Key, strId.ToString(), 90, 13);
+                                            redisDbEx.UpdateStringValue(did.Key, timestamp.ToString(), 90, 13);
                                             redisDbEx.UpdateStringValue(did.Key, "1", 2, 1);
                                         }
                                         break;
@@ -2677,7 +2674,7 @@ namespace ControllerLib.Business.Component
                 if (TankControls != null)
                 {
                     TimeSpan ts = DateTime.Now - new DateTime(1970, 1, 1, 0, 0, 0, 0);
-                    long strId = (long)ts.TotalMilliseconds;
+                    long timestamp = (long)ts.TotalMilliseconds;
                     foreach (var did in GPCAlarms.Devices)
                     {
                         switch (did.Name)
@@ -2688,7 +2685,7 @@ namespace ControllerLib.Business.Component
                                     //更新点位值
                                         redisDbEx.UpdateHashValue($"H{did.Key}", "WriteValue", AlarmMsg.PCWriteLight ? "1" : "0");
                                     //更新点位的交握时间，和标识
-                                    redisDbEx.UpdateStringValue(did.Key, strId.ToString(), 90, 13);
+                                    redisDbEx.UpdateStringValue(did.Key, timestamp.ToString(), 90, 13);
                                     redisDbEx.UpdateStringValue(did.Key, "1", 2, 1);
                                 }
                                 break;
@@ -2748,8 +2745,8 @@ namespace ControllerLib.Business.Component
                     {
                         // The disable state is matched by ClientHandle equal to the tank number.
                         // Tanks without a point keep their last value.
-                        string dev = GroupTankState.Devices.Where(w => w.ClientHandle == this.TankShowAttributes[i].TankNo).Select(s => s.Key).FirstOrDefault();
-                        if (!string.IsNullOrEmpty(dev)) TankShowAttributes[i].BucketNoLock = redisDbEx.GetHashValue($"H{dev}", "Value") == "1";
+                        string key = GroupTankState.Devices.Where(w => w.ClientHandle == this.TankShowAttributes[i].TankNo).Select(s => s.Key).FirstOrDefault();
+                        if (!string.IsNullOrEmpty(key)) TankShowAttributes[i].BucketNoLock = redisDbEx.GetHashValue($"H{key}", "Value") == "1";
                     }
                 }
             }
@@ -2891,7 +2888,7 @@ namespace ControllerLib.Business.Component
                             item.ReadStationAttribute.Frequency = item.Frequency;
                             item.ReadStationAttribute.WriteFlag = (redisTIEx.GetHashValue($"HI_{item.Number}_HZ", "WriteFlag") ?? "0") == "1";
                             // The raw weight is in tenths, so 1234 reads as 123.4.
-                            item.Weight = double.Parse((int.Parse(redisTIEx.GetHashValue($"HT_{item.Number}_12", "Value") ?? "0") / 10.0).ToString());
+                            item.Weight = int.Parse(redisTIEx.GetHashValue($"HT_{item.Number}_12", "Value") ?? "0") / 10.0;
                             // A station counts as having lost frequency communication when its
                             // TimeBase is more than 400 behind HT001.
                             item.WriteStationAttribute.FrequencyCommunicationAnomaly = GetFrequencyCommunicationAbnormal(item.Number, 400);//默认4S
@@ -2936,17 +2933,17 @@ namespace ControllerLib.Business.Component
             try
             {
                 Regex r = new Regex("^[0-9]+$");
-                string c0 = redisTIEx.GetHashValue($"HI_{Number}_HZ", "TimeBase");
-                string c1 = redisTIEx.GetStringValue("HT001");
+                string timeBase = redisTIEx.GetHashValue($"HI_{Number}_HZ", "TimeBase");
+                string referenceTime = redisTIEx.GetStringValue("HT001");
                 // A missing or non-numeric value on either side counts as abnormal (true), as does
                 // any exception.
-                if (!string.IsNullOrWhiteSpace(c0) && !string.IsNullOrWhiteSpace(c1))
+                if (!string.IsNullOrWhiteSpace(timeBase) && !string.IsNullOrWhiteSpace(referenceTime))
                 {
-                    if (r.Match(c0.Trim()).Success && r.Match(c1.Trim()).Success)
+                    if (r.Match(timeBase.Trim()).Success && r.Match(referenceTime.Trim()).Success)
                     {
-                        // The difference is taken as c1 − c0. If TimeBase is ahead of the
-                        // reference, the result is negative and reads as normal.
-                        if (long.Parse(c1) - long.Parse(c0) > TimeOut) { return true; }
+                        // The difference is taken as referenceTime − timeBase. If TimeBase is ahead
+                        // of the reference, the result is negative and reads as normal.
+                        if (long.Parse(referenceTime) - long.Parse(timeBase) > TimeOut) { return true; }
                         else { return false; }
                     }
                     else
@@ -2974,8 +2971,6 @@ namespace ControllerLib.Business.Component
             {
                 if (TankControls != null)
                 {
-                    TimeSpan ts = DateTime.Now - new DateTime(1970, 1, 1, 0, 0, 0, 0);
-                    long strId = (long)ts.TotalMilliseconds;
                     foreach (var did in GPCAlarms.Devices)
                     {
                         switch (did.Name)
@@ -3050,21 +3045,21 @@ namespace ControllerLib.Business.Component
             {
                 DataTable dt = dboWorkOrder.GetWorkOrderList(2, 6);
                 // The schedule always has 6 rows. Rows beyond the returned data are blanked.
-                for (int i2 = 0; i2 < ScheduleModels.Length; i2++)
+                for (int i = 0; i < ScheduleModels.Length; i++)
                 {
-                    ScheduleModels[i2].OrderState = "0";
-                    ScheduleModels[i2].FormulaNo = "";
-                    ScheduleModels[i2].WorkOrderNo = "";
-                    ScheduleModels[i2].Batch = "";
-                    if (dt.Rows.Count > i2)
+                    ScheduleModels[i].OrderState = "0";
+                    ScheduleModels[i].FormulaNo = "";
+                    ScheduleModels[i].WorkOrderNo = "";
+                    ScheduleModels[i].Batch = "";
+                    if (dt.Rows.Count > i)
                     {
-                        ScheduleModels[i2].OrderState = dt.Rows[i2]["OrderState"].ToString();
+                        ScheduleModels[i].OrderState = dt.Rows[i]["OrderState"].ToString();
                         if (ShowFormulaName)
-                            ScheduleModels[i2].FormulaNo = dt.Rows[i2]["FormulaName"].ToString();
+                            ScheduleModels[i].FormulaNo = dt.Rows[i]["FormulaName"].ToString();
                         else
-                            ScheduleModels[i2].FormulaNo = dt.Rows[i2]["FormulaCode"].ToString();
-                        ScheduleModels[i2].WorkOrderNo = dt.Rows[i2]["WorkOrderNo"].ToString();
-                        ScheduleModels[i2].Batch = dt.Rows[i2]["BatchNum"].ToString();
+                            ScheduleModels[i].FormulaNo = dt.Rows[i]["FormulaCode"].ToString();
+                        ScheduleModels[i].WorkOrderNo = dt.Rows[i]["WorkOrderNo"].ToString();
+                        ScheduleModels[i].Batch = dt.Rows[i]["BatchNum"].ToString();
                     }
                 }
             }
@@ -3452,10 +3447,10 @@ namespace ControllerLib.Business.Component
                         {
                             if (SystemState.CalibratingScale)
                             {
-                                List<AutoCalibrateScaleModel> m = new List<AutoCalibrateScaleModel>();
+                                List<AutoCalibrateScaleModel> models = new List<AutoCalibrateScaleModel>();
                                 foreach (var item in calibratingModels)
                                 {
-                                    m.Add(new AutoCalibrateScaleModel()
+                                    models.Add(new AutoCalibrateScaleModel()
                                     {
                                         BU_Code = "A1",
                                         MachineID = 1,
@@ -3469,7 +3464,7 @@ namespace ControllerLib.Business.Component
                                         IsCalibrate = true
                                     });
                                 }
-                                dboWeighingRecord.AddAutoCheckScaleRecord(m);
+                                dboWeighingRecord.AddAutoCheckScaleRecord(models);
                             }
                             else
                             {
@@ -3539,15 +3534,15 @@ namespace ControllerLib.Business.Component
             {
                 if (PrintBarcode && IsPrint())
                 {
-                    List<WorkOrderCompletionBarcodeModel> l = new List<WorkOrderCompletionBarcodeModel>();
-                    l.Add(model);
+                    List<WorkOrderCompletionBarcodeModel> models = new List<WorkOrderCompletionBarcodeModel>();
+                    models.Add(model);
                     string num = redisDb14.GetHashValue("PrintBarCode", "num");//num默认为1
                     if (string.IsNullOrEmpty(num))
                         num = "1";
                     else
                         num = System.Convert.ToInt32(num) + 1 > 255 ? "1" : (System.Convert.ToInt32(num) + 1).ToString();
                     //写入
-                    redisDb14.UpdateHashValue("PrintBarCode", "content", JsonConvert.SerializeObject(l));
+                    redisDb14.UpdateHashValue("PrintBarCode", "content", JsonConvert.SerializeObject(models));
                     //更新点位的交握，当Num不等于请求0时，发送指令。
                     redisDb14.UpdateHashValue("PrintBarCode", "num", num);
                 }
