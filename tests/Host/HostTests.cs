@@ -27,7 +27,7 @@ namespace Tests.Host
             if (window == null) return;
             if (window.Stations != null)
             {
-                // Stations 的四个线程是永不结束的前台线程：测试结束时中止
+                // Stations 的四个后台线程永不结束：测试结束时中止
                 foreach (Thread thread in ControllerTests.Threads(window.Stations)) thread.Abort();
             }
             window.Dispose();
