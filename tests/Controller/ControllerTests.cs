@@ -261,6 +261,27 @@ namespace Tests.Controller
         }
 
         [Fact]
+        public void TankWithNoFrequencyBandStartsSlowFeedAgainOnItsSecondDose()
+        {
+            // 料斗 96 没有频率段：每次称量都只能慢投
+            db.ExecuteNonQuery("delete from BucketFrequency where TankNo=96");
+            db.ExecuteNonQuery("delete from FrequencySlope where TankNo=96");
+            TankControl control = new TankControl(96, new List<Group>());
+            control.ReadControlAddress.FeedMode = true;
+            StationParameter parameter = new StationParameter(1, new List<Group>()) { SetValue = 1 };
+            BaseTank tank = new BaseTank(parameter, 96, new[] { control }, null, new Group(), new SystemState(), systemConfig);
+
+            tank.Start(out double tare);
+            Assert.True(tank.WriteControlAddress.SmallRun);
+            tank.BStop();
+            Assert.False(tank.WriteControlAddress.SmallRun);
+            tank.Start(out tare);
+            bool smallRunAgain = tank.WriteControlAddress.SmallRun;
+            tank.BStop();
+            Assert.True(smallRunAgain);
+        }
+
+        [Fact]
         public void RestartInterruptsRunningOrderWhichResumesAfterItsLastCompletedBatch()
         {
             string running = AddOrder(5, 2, ("NO.01", "MX", 1m));

@@ -1060,6 +1060,9 @@ namespace ControllerLib.Business.Component
             {
                 TotalElapsedMilliseconds = 0;
                 TotalIntervalWatch.Reset();
+                // Each dose starts from no speed, as feeding resumes in ReportTimer_Elapsed, so the
+                // first Speed assignment is a real change even if the last dose ended in slow feed.
+                Speed = 0;
                 Parameter.TareWeight = Parameter.Weight;
                 TareWeight = Parameter.TareWeight;
                 // The working table is rebuilt from the stored one with IsRun false. Stored slopes
