@@ -235,6 +235,35 @@ namespace Tests.Controller
         }
 
         [Fact]
+        public void StationsFinishingTogetherLowerTheScalesOnce()
+        {
+            // 两个称位同时称完（如工单最后一轮：两站都无料可投），各自的完成处理都看到全部完成
+            points.UpdateHashValue("HI_Decline", "Value", "1");
+            NewStations();
+            Assert.True(Line.Pump(() => InputState.DeclineConfirm));
+            StationsAction action = (StationsAction)typeof(Stations).GetProperty("StationAction", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(stations);
+            List<ActionSteps> completed = new List<ActionSteps>();
+            action.ActionComplete += (step, obj) => { lock (completed) completed.Add(step); };
+            MethodInfo weighComplete = typeof(Stations).GetMethod("Stations_WeighComplete", BindingFlags.NonPublic | BindingFlags.Instance);
+            try
+            {
+                stations.SystemState.CurrentStep = ActionSteps.ScaleUp;
+                foreach (Station station in stations.ArrStation) station.IsComplete = true;
+                weighComplete.Invoke(stations, new object[] { 1 });
+                weighComplete.Invoke(stations, new object[] { 2 });
+
+                // 称位下降只执行一次：最后一批只保存一次
+                Assert.True(Line.Pump(() => { lock (completed) return completed.Contains(ActionSteps.ScaleDown); }, 3000));
+                Thread.Sleep(500);
+                lock (completed) Assert.Single(completed, ActionSteps.ScaleDown);
+            }
+            finally
+            {
+                stations.SystemState.CurrentStep = ActionSteps.Default;
+            }
+        }
+
+        [Fact]
         public void TankStartsAtTheHighestFastFrequencyThatLeavesTheReserves()
         {
             // 料斗 97：快投 50..10 Hz，斜率为频率的 1/10；慢投一条，频率为 0

@@ -586,16 +586,19 @@ namespace ControllerLib.Business.Component
             try
             {                                
                 // Scale-down is issued only when no station is incomplete. Each finishing station
-                // re-checks, and only the last one triggers the step.
-                if (ArrStation.Count(ic => ic.IsComplete == false) == 0)
+                // re-checks under LockArrStation, and only the first to see all complete triggers
+                // the step: stations that finish together would otherwise each issue it.
+                lock (LockArrStation)
                 {
-                    arrLog = new ArrayList();
-                    arrLog.Add("所有称位计量完成");
-                    arrLog.Add("执行称位下降");
-                    Common.Log.GetIns().WriteReadmeLog(arrLog, Common.Log.LogType.TXT, "Station");
-                    SystemState.CurrentStep = Model.CommonEnum.ActionSteps.ScaleDown;
-                    StationAction.Action(Model.CommonEnum.ActionSteps.ScaleDown, false);
-                    
+                    if (ArrStation.Count(ic => ic.IsComplete == false) == 0 && SystemState.CurrentStep != Model.CommonEnum.ActionSteps.ScaleDown)
+                    {
+                        arrLog = new ArrayList();
+                        arrLog.Add("所有称位计量完成");
+                        arrLog.Add("执行称位下降");
+                        Common.Log.GetIns().WriteReadmeLog(arrLog, Common.Log.LogType.TXT, "Station");
+                        SystemState.CurrentStep = Model.CommonEnum.ActionSteps.ScaleDown;
+                        StationAction.Action(Model.CommonEnum.ActionSteps.ScaleDown, false);
+                    }
                 }
             }
             catch (Exception ex)
