@@ -28,10 +28,14 @@ lay_out ControllerSetting/Device "$RUN"
 bash scripts/stand-ins.sh start || exit 1
 export MONO_IOMAP=all
 if [ -z "${DISPLAY:-}" ]; then
-  Xvfb :1 -screen 0 1280x1024x24 >/dev/null 2>&1 &
+  # -displayfd writes the display's number to xvfb.ready once it serves clients; its messages go to xvfb.log.
+  rm -f "$RUN/xvfb.ready"  # an old one would pass the wait before the new Xvfb opens it
+  Xvfb :1 -screen 0 1280x1024x24 -displayfd 3 3>"$RUN/xvfb.ready" >"$RUN/xvfb.log" 2>&1 &
   xvfb=$!
   export DISPLAY=:1
-  sleep 1
+  deadline=$((SECONDS + 120))
+  while [ ! -s "$RUN/xvfb.ready" ] && kill -0 $xvfb 2>/dev/null && [ $SECONDS -lt $deadline ]; do sleep 0.1; done
+  [ -s "$RUN/xvfb.ready" ] || { echo "display :1 did not come up; Xvfb printed:"; cat "$RUN/xvfb.log"; kill $xvfb 2>/dev/null; exit 1; }
 fi
 cd "$RUN/$dir" && mono "$exe"
 rc=$?
